@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using MadLevelManager;
 
 public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRequestReceiptsListener
 {

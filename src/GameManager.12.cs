@@ -1,5 +1,5 @@
 using UnityEngine;
-using OuyaSDK;
+using static OuyaSDK;
 
 public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequestPurchaseListener
 {

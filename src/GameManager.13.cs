@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Xml.Serialization;
-using Mad;
 
 public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRequestReceiptsListener
 {
@@ -711,7 +710,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 								// Setting the item's value to the current icon rotation is how the
 								// shard retypes the piece. The collision check then resolves any
 								// match.
-								players[playerID].items[curRemove].value = (int)curIconTextureRotation;
+								players[playerID].items[curRemove].value = curIconTextureRotation;
 
 								players[playerID].checkForCollisions = true;
 								
@@ -928,10 +927,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// toolPoints holds the score already credited to tools. Only the increase since the last
 		// frame feeds point regeneration. For example, a score rising from 120 to 150 adds 30 to
 		// each eligible tool.
-		if(currentToolPoints > this.toolPoints[playerIndex])
+		if(currentToolPoints > toolPoints[playerIndex])
 		{
-			toolPointsPenalty = currentToolPoints - this.toolPoints[playerIndex];
-			this.toolPoints[playerIndex] = currentToolPoints;
+			toolPointsPenalty = currentToolPoints - toolPoints[playerIndex];
+			toolPoints[playerIndex] = currentToolPoints;
 		}
 		
 		for(i = 0; i < NUM_TOOLS; i++)

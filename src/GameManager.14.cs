@@ -1,12 +1,6 @@
 using UnityEngine;
-using UnityEngine.UI;
-using OuyaSDK;
-using com.veltalix.madworks;
-using com.veltalix.madcommons;
-using com.veltalix.madcommons.ouyamigration;
-using MiniJSON;
+using static OuyaSDK;
 
-using Event = OuyaSDK.IJSONObject;
 
 public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IRequestReceiptsListener
 {
@@ -347,7 +341,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                                 players[playerID].items[startItem].value = 255;
                                 break;
                             case BoardType.Tape:
-                                players[playerID].items[startItem].type = (ushort)PlayerToolType.TAPE;
+                                players[playerID].items[startItem].type = (byte)PlayerToolType.TAPE;
                                 break;
                         }
                         // Counts tape still unbroken; breakStatus was set to 3 above unless

@@ -980,7 +980,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			// While the board is moving, the timer is reset to 0.15 s and nothing is drawn. The
 			// arrows and text reappear only after the board has been still for that long.
-			if (players [playerPairIDA].boardInMotion == false) {
+			if (players [playerPairIDA].boardInMotion == 0) {
 
 				if (arrowTimer <= 0) {
 

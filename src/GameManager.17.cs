@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
-using MadLevelManager;
-using OuyaSDK;
+using static OuyaSDK;
 using System.Runtime.InteropServices;
 
 public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IRequestReceiptsListener

@@ -1,7 +1,6 @@
-using OuyaSDK;
+using static OuyaSDK;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IRequestReceiptsListener
 {

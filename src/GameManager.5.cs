@@ -1,5 +1,4 @@
 using UnityEngine;
-using Mad;
 using InControl;
 
 ////////////////////////////////////////////////////////////////////////////////
@@ -32,21 +31,21 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         controllerStickRightValueY = 0.0f;
 
         // Reduce screen change timer
-        if (this.screenChangeWaitTimer > 0.0f)
+        if (screenChangeWaitTimer > 0.0f)
         {
-            this.screenChangeWaitTimer -= frametime;
+            screenChangeWaitTimer -= frametime;
         }
 
         //ProcessesHandled controllers
         for (i = 0; i < InputManager.Devices.Count; ++i)
         {
             // Reset Directional Inputs
-            this.stickDownPressed[i] = false;
-            this.stickUpPressed[i] = false;
-            this.stickLeftPressed[i] = false;
-            this.stickRightPressed[i] = false;
+            stickDownPressed[i] = false;
+            stickUpPressed[i] = false;
+            stickLeftPressed[i] = false;
+            stickRightPressed[i] = false;
 
-            this.DPadNavigation[i] = false;
+            DPadNavigation[i] = false;
 
             // Get_Player_ID gives 2 or more for a device that isn't linked to a player. Only
             // linked devices reset or set backKeyPressed.
@@ -54,12 +53,12 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
             //set "Back" Key press if linked to player
             if (playerIndex < 2)
-                this.players[playerIndex].backKeyPressed = false;
+                players[playerIndex].backKeyPressed = false;
 
             currentDevice = InputManager.Devices[i];
 
             //handle input for this controller
-            this.gameButtonPress[i] = 0;
+            gameButtonPress[i] = 0;
             // While the screen change timer is still running, nothing is recorded. gameButtonPress
             // stays 0 and the stick edge states are left as they were, so input can't leak into
             // the next screen.
@@ -69,69 +68,69 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 // priority order. A press of B in the same frame as an A event is dropped.
                 if (currentDevice.Action1.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_A_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_A_PRESSED;
 
                     this.Set_Mouse_Button_Status((byte)i, true);
                 }
                 else if (currentDevice.Action1.WasReleased)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_A_RELEASED;
+                    gameButtonPress[i] = BUTTON_BIT_A_RELEASED;
 
                     this.Set_Mouse_Button_Status((byte)i, false);
                 }
                 else if (currentDevice.Action2.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_B_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_B_PRESSED;
                 }
                 else if (currentDevice.Action2.WasReleased)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_B_RELEASED;
+                    gameButtonPress[i] = BUTTON_BIT_B_RELEASED;
                 }
                 else if (currentDevice.Action3.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_X_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_X_PRESSED;
                 }
                 else if (currentDevice.Action4.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_Y_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_Y_PRESSED;
                 }
                 else if (currentDevice.DPadUp.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_DPAD_UP;
+                    gameButtonPress[i] = BUTTON_BIT_DPAD_UP;
                     DPadNavigation[i] = true;
 
                 }
                 else if (currentDevice.DPadDown.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_DPAD_DOWN;
+                    gameButtonPress[i] = BUTTON_BIT_DPAD_DOWN;
                     DPadNavigation[i] = true;
 
                 }
                 else if (currentDevice.DPadLeft.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_DPAD_LEFT;
+                    gameButtonPress[i] = BUTTON_BIT_DPAD_LEFT;
                     DPadNavigation[i] = true;
                 }
                 else if (currentDevice.DPadRight.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_DPAD_RIGHT;
+                    gameButtonPress[i] = BUTTON_BIT_DPAD_RIGHT;
                     DPadNavigation[i] = true;
 
                 }
                 else if (currentDevice.LeftBumper.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_SHOULDER_LEFT_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_SHOULDER_LEFT_PRESSED;
                 }
                 else if (currentDevice.RightBumper.WasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_SHOULDER_RIGHT_PRESSED;
+                    gameButtonPress[i] = BUTTON_BIT_SHOULDER_RIGHT_PRESSED;
                 }
                 else if (currentDevice.MenuWasPressed)
                 {
-                    this.gameButtonPress[i] = BUTTON_BIT_START;
+                    gameButtonPress[i] = BUTTON_BIT_START;
 
                     if (playerIndex < 2)
-                        this.players[playerIndex].backKeyPressed = true;
+                        players[playerIndex].backKeyPressed = true;
                 }
 
                 // The first device to produce any input takes control when no controller owns it
@@ -148,124 +147,124 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // crosses 0.5 from a different state. stickDPadX and stickDPadY remember the
                     // last zone, so holding the stick does not fire every frame. The stick has to
                     // return inside ±0.5 before it can fire again.
-                    if (this.stickDPadX[i] != 1)
+                    if (stickDPadX[i] != 1)
                     {
-                        this.stickRightPressed[i] = true;
+                        stickRightPressed[i] = true;
                         DPadNavigation[i] = true;
                         if (controllingPlayerIndex < 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
                         }
                     }
-                    this.stickDPadX[i] = 1;
+                    stickDPadX[i] = 1;
                 }
                 else if (currentDevice.LeftStickX.Value < -0.5f)
                 {
-                    if (this.stickDPadX[i] != -1)
+                    if (stickDPadX[i] != -1)
                     {
-                        this.stickLeftPressed[i] = true;
+                        stickLeftPressed[i] = true;
                         DPadNavigation[i] = true;
                         if (controllingPlayerIndex < 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
                         }
                     }
-                    this.stickDPadX[i] = -1;
+                    stickDPadX[i] = -1;
                 }
                 else
                 {
-                    this.stickDPadX[i] = 0;
+                    stickDPadX[i] = 0;
                 }
 
                 // Handle Left Stick Y
                 if (currentDevice.LeftStickY.Value > 0.5f)
                 {
-                    if (this.stickDPadY[i] != 1)
+                    if (stickDPadY[i] != 1)
                     {
-                        this.stickUpPressed[i] = true;
+                        stickUpPressed[i] = true;
                         DPadNavigation[i] = true;
                         if (controllingPlayerIndex < 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
                         }
                     }
-                    this.stickDPadY[i] = 1;
+                    stickDPadY[i] = 1;
                 }
                 else if (currentDevice.LeftStickY.Value < -0.5f)
                 {
-                    if (this.stickDPadY[i] != -1)
+                    if (stickDPadY[i] != -1)
                     {
-                        this.stickDownPressed[i] = true;
+                        stickDownPressed[i] = true;
                         DPadNavigation[i] = true;
                         if (controllingPlayerIndex < 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
                         }
                     }
-                    this.stickDPadY[i] = -1;
+                    stickDPadY[i] = -1;
                 }
                 else
                 {
-                    this.stickDPadY[i] = 0;
+                    stickDPadY[i] = 0;
                 }
 
                 // Handle D-Pad repeated input
-                if (this.gameButtonPress[i] == 0)
+                if (gameButtonPress[i] == 0)
                 {
                     if (currentDevice.DPadUp.IsPressed || (dpadStickRepeat && stickDPadY[i] == 1))
                     {
-                        this.DPadRepeatTimer[i] += frametime;
+                        DPadRepeatTimer[i] += frametime;
                         // Key repeat: the first repeat fires once the held time passes
                         // DPAD_REPEAT_INITIAL_DELAY. Taking DPAD_REPEAT_SPEED off the timer,
                         // instead of zeroing it, makes each later repeat fire every
                         // DPAD_REPEAT_SPEED. For example, with a delay of 0.4 and a speed of 0.1,
                         // the timer drops to about 0.3 after firing and passes 0.4 again 0.1
                         // seconds later.
-                        if (this.DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
+                        if (DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
                         {
-                            this.DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
-                            this.gameButtonPress[i] = BUTTON_BIT_DPAD_UP;
+                            DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
+                            gameButtonPress[i] = BUTTON_BIT_DPAD_UP;
                             DPadNavigation[i] = true;
                         }
                     }
                     else if (currentDevice.DPadDown.IsPressed || (dpadStickRepeat && stickDPadY[i] == -1))
                     {
-                        this.DPadRepeatTimer[i] += frametime;
-                        if (this.DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
+                        DPadRepeatTimer[i] += frametime;
+                        if (DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
                         {
-                            this.DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
-                            this.gameButtonPress[i] = BUTTON_BIT_DPAD_DOWN;
+                            DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
+                            gameButtonPress[i] = BUTTON_BIT_DPAD_DOWN;
                             DPadNavigation[i] = true;
                         }
                     }
                     else if (currentDevice.DPadRight.IsPressed || (dpadStickRepeat && stickDPadX[i] == 1))
                     {
-                        this.DPadRepeatTimer[i] += frametime;
-                        if (this.DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
+                        DPadRepeatTimer[i] += frametime;
+                        if (DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
                         {
-                            this.DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
-                            this.gameButtonPress[i] = BUTTON_BIT_DPAD_RIGHT;
+                            DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
+                            gameButtonPress[i] = BUTTON_BIT_DPAD_RIGHT;
                             DPadNavigation[i] = true;
                         }
                     }
                     else if (currentDevice.DPadLeft.IsPressed || (dpadStickRepeat && stickDPadX[i] == -1))
                     {
-                        this.DPadRepeatTimer[i] += frametime;
-                        if (this.DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
+                        DPadRepeatTimer[i] += frametime;
+                        if (DPadRepeatTimer[i] > DPAD_REPEAT_INITIAL_DELAY)
                         {
-                            this.DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
-                            this.gameButtonPress[i] = BUTTON_BIT_DPAD_LEFT;
+                            DPadRepeatTimer[i] -= DPAD_REPEAT_SPEED;
+                            gameButtonPress[i] = BUTTON_BIT_DPAD_LEFT;
                             DPadNavigation[i] = true;
                         }
                     }
                     else
                     {
-                        this.DPadRepeatTimer[i] = 0.0f;
+                        DPadRepeatTimer[i] = 0.0f;
                     }
                 }
                 else
                 {
-                    this.DPadRepeatTimer[i] = 0.0f;
+                    DPadRepeatTimer[i] = 0.0f;
                 }
             }
 
@@ -275,82 +274,82 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
             // We need to show the cursor even if the player doesn't touch the controller
             // as long as the input manager is. Let's check to see if the cursor has moved.
-            this.mouseMovedLeft[i] = 0;
-            this.mouseMovedUp[i] = 0;
-            if (this.lastGlobalMousePositionX[i] != this.globalMousePositionX[i] || this.lastGlobalMousePositionY[i] != this.globalMousePositionY[i])
+            mouseMovedLeft[i] = 0;
+            mouseMovedUp[i] = 0;
+            if (lastGlobalMousePositionX[i] != globalMousePositionX[i] || lastGlobalMousePositionY[i] != globalMousePositionY[i])
             {
                 // Sign convention: movement to the right stores -1 in mouseMovedLeft and movement
                 // to the left stores 1. Y works the same way with mouseMovedUp.
-                if (this.lastGlobalMousePositionX[i] < this.globalMousePositionX[i])
+                if (lastGlobalMousePositionX[i] < globalMousePositionX[i])
                 {
-                    this.mouseMovedLeft[i] = -1;
+                    mouseMovedLeft[i] = -1;
                 }
-                else if (this.lastGlobalMousePositionX[i] > this.globalMousePositionX[i])
+                else if (lastGlobalMousePositionX[i] > globalMousePositionX[i])
                 {
-                    this.mouseMovedLeft[i] = 1;
+                    mouseMovedLeft[i] = 1;
                 }
 
-                if (this.lastGlobalMousePositionY[i] < this.globalMousePositionY[i])
+                if (lastGlobalMousePositionY[i] < globalMousePositionY[i])
                 {
-                    this.mouseMovedUp[i] = -1;
+                    mouseMovedUp[i] = -1;
                 }
-                else if (this.lastGlobalMousePositionY[i] > this.globalMousePositionY[i])
+                else if (lastGlobalMousePositionY[i] > globalMousePositionY[i])
                 {
-                    this.mouseMovedUp[i] = 1;
+                    mouseMovedUp[i] = 1;
                 }
 
                 // The last position is updated only when it changed, so the comparison above
                 // always measures against the previous frame's position.
-                this.lastGlobalMousePositionX[i] = this.globalMousePositionX[i];
-                this.lastGlobalMousePositionY[i] = this.globalMousePositionY[i];
+                lastGlobalMousePositionX[i] = globalMousePositionX[i];
+                lastGlobalMousePositionY[i] = globalMousePositionY[i];
 
                 // A slider message box never reveals the cursor through movement. Otherwise moving
                 // shows the cursor for SHOW_CURSOR_AFTER_MOVEMENT seconds, and the timer counts
                 // down only while the cursor stays still.
-                if (this.showCursor && this.messageBoxOnScreen != MESSAGE_BOX_SLIDERS)
+                if (showCursor && messageBoxOnScreen != MESSAGE_BOX_SLIDERS)
                 {
-                    this.cursorVisible[i] = true;
-                    this.cursorVisibleTimer[i] = SHOW_CURSOR_AFTER_MOVEMENT;
+                    cursorVisible[i] = true;
+                    cursorVisibleTimer[i] = SHOW_CURSOR_AFTER_MOVEMENT;
                 }
 
                 mouseMoved = true;
             }
-            else if (this.cursorVisible[i])
+            else if (cursorVisible[i])
             {
-                this.cursorVisibleTimer[i] -= frametime;
-                if (this.cursorVisibleTimer[i] <= 0.0f)
+                cursorVisibleTimer[i] -= frametime;
+                if (cursorVisibleTimer[i] <= 0.0f)
                 {
-                    this.cursorVisible[i] = false;
+                    cursorVisible[i] = false;
                 }
             }
 
             // The right stick is summed over all devices, so any pad can scroll the map. Two pads
             // pushed the same way scroll at double speed.
-            this.controllerStickRightValueX += currentDevice.RightStickX.Value;
-            this.controllerStickRightValueY += currentDevice.RightStickY.Value;
+            controllerStickRightValueX += currentDevice.RightStickX.Value;
+            controllerStickRightValueY += currentDevice.RightStickY.Value;
         }
 
         // While the slider box is open, it takes all input and the state switch below is skipped
         // for this frame.
-        if (this.messageBoxOnScreen == MESSAGE_BOX_SLIDERS)
+        if (messageBoxOnScreen == MESSAGE_BOX_SLIDERS)
         {
-            if (this.toyFactoryGameState == GAME_STATE_MAIN_MENU)
+            if (toyFactoryGameState == GAME_STATE_MAIN_MENU)
             {
-                if (this.mouseButtonLeft[this.controllingPlayerIndex])
+                if (mouseButtonLeft[controllingPlayerIndex])
                 {
-                    this.Handle_Sliders(globalMousePositionX[this.controllingPlayerIndex], globalMousePositionY[this.controllingPlayerIndex]);
+                    this.Handle_Sliders(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
                 }
             }
 
-            this.Handle_Message_Boxes(this.cursorVisible[this.controllingPlayerIndex]);
+            this.Handle_Message_Boxes(cursorVisible[controllingPlayerIndex]);
         }
         else
         {
-            switch (this.toyFactoryGameState)
+            switch (toyFactoryGameState)
             {
                 case GAME_STATE_MAIN_MENU:
 
-                    if (this.needToSaveGameData)
+                    if (needToSaveGameData)
                     {
                         this.Save_User_Settings();
                     }
@@ -361,15 +360,15 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // means one device drives the menu per frame.
                     for (i = 0; i < InputManager.Devices.Count; i++)
                     {
-                        if (this.gameButtonPress[i] != 0)
+                        if (gameButtonPress[i] != 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
 
-                            if (this.gameButtonPress[i] == BUTTON_BIT_A_RELEASED)
+                            if (gameButtonPress[i] == BUTTON_BIT_A_RELEASED)
                             {
                                 controllerButtonAPressed = true;
                             }
-                            else if (this.gameButtonPress[i] == BUTTON_BIT_B_RELEASED)
+                            else if (gameButtonPress[i] == BUTTON_BIT_B_RELEASED)
                             {
                                 controllerButtonBPressed = true;
                             }
@@ -385,8 +384,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         {
                             if (curButtonMainMenuColumn == 0)
                             {
-                                this.primaryPlayerIndex = this.controllingPlayerIndex;
-                                this.secondaryPlayerIndex = -1;
+                                primaryPlayerIndex = controllingPlayerIndex;
+                                secondaryPlayerIndex = -1;
                                 Switch_To_Map_Screen();
                             }
                             else
@@ -438,29 +437,29 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     //handle mouse input
                     if (controllingPlayerIndex > -1)
                     {
-                        if (this.mouseDown[controllingPlayerIndex])
+                        if (mouseDown[controllingPlayerIndex])
                         {
                             // If the mouse button is released, just reset this to false
-                            if (this.mouseButtonLeftReleased[controllingPlayerIndex])
+                            if (mouseButtonLeftReleased[controllingPlayerIndex])
                             {
-                                this.mouseButtonLeftReleased[controllingPlayerIndex] = false;
-                                this.mouseDown[controllingPlayerIndex] = false;
+                                mouseButtonLeftReleased[controllingPlayerIndex] = false;
+                                mouseDown[controllingPlayerIndex] = false;
                             }
 
                             // This runs only in the frame the button is released. The pressed
                             // action fires only if the release lands on the same button the press
                             // started on. Otherwise buttonPressed is cleared and the switch does
                             // nothing.
-                            if (!this.mouseDown[controllingPlayerIndex])
+                            if (!mouseDown[controllingPlayerIndex])
                             {
                                 controllingMouseButtonState = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
 
-                                if (controllingMouseButtonState != this.buttonPressed)
+                                if (controllingMouseButtonState != buttonPressed)
                                 {
-                                    this.buttonPressed = BUTTON_ID_NULL;
+                                    buttonPressed = BUTTON_ID_NULL;
                                 }
 
-                                switch (this.buttonPressed)
+                                switch (buttonPressed)
                                 {
                                     case BUTTON_0_SINGLE_PLAYER:
                                         this.Switch_To_Map_Screen();
@@ -485,16 +484,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                         // The new press is handled after the release, so a press and a release in
                         // the same frame start a fresh hold rather than firing an action.
-                        if (this.mouseButtonLeftPressed[controllingPlayerIndex])
+                        if (mouseButtonLeftPressed[controllingPlayerIndex])
                         {
-                            this.buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
-                            if (this.buttonPressed < BUTTON_ID_NULL)
+                            buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
+                            if (buttonPressed < BUTTON_ID_NULL)
                             {
                                 Game_Game_Play_Sound(4);
                             }
 
-                            this.mouseDown[controllingPlayerIndex] = true;
-                            this.mouseButtonLeftPressed[controllingPlayerIndex] = false;
+                            mouseDown[controllingPlayerIndex] = true;
+                            mouseButtonLeftPressed[controllingPlayerIndex] = false;
                         }
                     }
 
@@ -503,44 +502,44 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 case GAME_STATE_MAP_SCREEN_SETUP:
 
                     // Slots whose pad has disconnected are freed before joining is processed.
-                    if (this.primaryPlayerIndex > -1 && !this.gamePadStates[primaryPlayerIndex].IsConnected)
+                    if (primaryPlayerIndex > -1 && !gamePadStates[primaryPlayerIndex].IsConnected)
                     {
-                        this.primaryPlayerIndex = -1;
+                        primaryPlayerIndex = -1;
                     }
-                    if (this.secondaryPlayerIndex > -1 && !this.gamePadStates[secondaryPlayerIndex].IsConnected)
+                    if (secondaryPlayerIndex > -1 && !gamePadStates[secondaryPlayerIndex].IsConnected)
                     {
-                        this.secondaryPlayerIndex = -1;
+                        secondaryPlayerIndex = -1;
                     }
 
                     //ProcessesHandled controllers
                     for (i = 0; i < InputManager.Devices.Count; ++i)
                     {
                         // Swap/Assign/Remove Primary Player
-                        if (this.primaryPlayerIndex == i && this.gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
+                        if (primaryPlayerIndex == i && gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
                         {
                             Play_Sound_By_Index(ENGLISH_MAIN_MENU_BANK, SOUND_PLAYER_TOGGLED);
-                            this.primaryPlayerIndex = -1;
+                            primaryPlayerIndex = -1;
                         }
                         // Swap/Assign/Remove Secondary Player
-                        else if (this.secondaryPlayerIndex == i && this.gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
+                        else if (secondaryPlayerIndex == i && gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
                         {
                             Play_Sound_By_Index(ENGLISH_MAIN_MENU_BANK, SOUND_PLAYER_TOGGLED);
-                            this.secondaryPlayerIndex = -1;
+                            secondaryPlayerIndex = -1;
                         }
                         // Set Primary Player
-                        else if (this.primaryPlayerIndex < 0 && this.gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
+                        else if (primaryPlayerIndex < 0 && gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
                         {
                             Play_Sound_By_Index(ENGLISH_MAIN_MENU_BANK, SOUND_PLAYER_TOGGLED);
-                            this.primaryPlayerIndex = (sbyte)i;
+                            primaryPlayerIndex = (sbyte)i;
                         }
                         // Set Secondary Player
-                        else if (this.secondaryPlayerIndex < 0 && this.gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
+                        else if (secondaryPlayerIndex < 0 && gameButtonPress[i] == BUTTON_BIT_Y_PRESSED)
                         {
                             Play_Sound_By_Index(ENGLISH_MAIN_MENU_BANK, SOUND_PLAYER_TOGGLED);
-                            this.secondaryPlayerIndex = (sbyte)i;
+                            secondaryPlayerIndex = (sbyte)i;
                         }
 
-                        if (this.gameButtonPress[i] != 0)
+                        if (gameButtonPress[i] != 0)
                         {
                             controllingPlayerIndex = (sbyte)i;
                         }
@@ -549,26 +548,26 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // The primary slot is never left empty while something can fill it. It is
                     // filled from the secondary slot first, then from the current controller, then
                     // from the first connected pad.
-                    if (this.primaryPlayerIndex < 0)
+                    if (primaryPlayerIndex < 0)
                     {
-                        if (this.secondaryPlayerIndex > -1)
+                        if (secondaryPlayerIndex > -1)
                         {
-                            this.primaryPlayerIndex = this.secondaryPlayerIndex;
-                            this.secondaryPlayerIndex = -1;
-                            this.controllingPlayerIndex = this.primaryPlayerIndex;
+                            primaryPlayerIndex = secondaryPlayerIndex;
+                            secondaryPlayerIndex = -1;
+                            controllingPlayerIndex = primaryPlayerIndex;
                         }
-                        else if (controllingPlayerIndex > -1 && this.gamePadStates[controllingPlayerIndex].IsConnected)
+                        else if (controllingPlayerIndex > -1 && gamePadStates[controllingPlayerIndex].IsConnected)
                         {
-                            this.primaryPlayerIndex = this.controllingPlayerIndex;
+                            primaryPlayerIndex = controllingPlayerIndex;
                         }
                         else
                         {
                             for (i = 0; i < InputManager.Devices.Count; ++i)
                             {
-                                if (this.gamePadStates[i].IsConnected)
+                                if (gamePadStates[i].IsConnected)
                                 {
-                                    this.primaryPlayerIndex = (sbyte)i;
-                                    this.controllingPlayerIndex = (sbyte)i;
+                                    primaryPlayerIndex = (sbyte)i;
+                                    controllingPlayerIndex = (sbyte)i;
                                     break;
                                 }
                             }
@@ -577,23 +576,23 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                     // Control always sits with a joined player. It falls back to device 0 when
                     // nobody has joined.
-                    if (this.controllingPlayerIndex != this.primaryPlayerIndex && this.controllingPlayerIndex != this.secondaryPlayerIndex)
+                    if (controllingPlayerIndex != primaryPlayerIndex && controllingPlayerIndex != secondaryPlayerIndex)
                     {
-                        if (this.primaryPlayerIndex > -1)
+                        if (primaryPlayerIndex > -1)
                         {
-                            this.controllingPlayerIndex = this.primaryPlayerIndex;
+                            controllingPlayerIndex = primaryPlayerIndex;
                         }
-                        else if (this.secondaryPlayerIndex > -1)
+                        else if (secondaryPlayerIndex > -1)
                         {
-                            this.controllingPlayerIndex = (sbyte)this.secondaryPlayerIndex;
+                            controllingPlayerIndex = (sbyte)secondaryPlayerIndex;
                         }
                         else
                         {
-                            this.controllingPlayerIndex = 0;
+                            controllingPlayerIndex = 0;
                         }
                     }
 
-                    if (this.needToSaveGameData)
+                    if (needToSaveGameData)
                     {
                         this.Save_User_Settings();
                     }
@@ -601,129 +600,129 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // Up moves to the next level only if that level is unlocked, and it stops at
                     // NUM_GAME_LEVELS - 1. Down always steps back and stops at 0. Either player
                     // can navigate.
-                    if (((primaryPlayerIndex > -1 && ((gameButtonPress[primaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[this.primaryPlayerIndex])) ||
-                         (secondaryPlayerIndex > -1 && ((gameButtonPress[secondaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[this.secondaryPlayerIndex]))) &&
-                        this.curButtonMapLevel < NUM_GAME_LEVELS - 1)
+                    if (((primaryPlayerIndex > -1 && ((gameButtonPress[primaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[primaryPlayerIndex])) ||
+                         (secondaryPlayerIndex > -1 && ((gameButtonPress[secondaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[secondaryPlayerIndex]))) &&
+                        curButtonMapLevel < NUM_GAME_LEVELS - 1)
                     {
-                        if (gameLevels[this.curButtonMapLevel + 1].unlocked)
+                        if (gameLevels[curButtonMapLevel + 1].unlocked)
                         {
-                            this.curButtonMapLevel++;
+                            curButtonMapLevel++;
                             this.Scroll_Map_When_UpDown_Pressed();
                             needToSetMaps = true;
                             Game_Game_Play_Sound(20);
                         }
                     }
-                    else if (((primaryPlayerIndex > -1 && ((gameButtonPress[primaryPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0 || stickDownPressed[this.primaryPlayerIndex])) ||
-                              (secondaryPlayerIndex > -1 && ((gameButtonPress[secondaryPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0 || stickDownPressed[this.secondaryPlayerIndex]))) &&
-                             this.curButtonMapLevel > 0)
+                    else if (((primaryPlayerIndex > -1 && ((gameButtonPress[primaryPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0 || stickDownPressed[primaryPlayerIndex])) ||
+                              (secondaryPlayerIndex > -1 && ((gameButtonPress[secondaryPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0 || stickDownPressed[secondaryPlayerIndex]))) &&
+                             curButtonMapLevel > 0)
                     {
-                        this.curButtonMapLevel--;
+                        curButtonMapLevel--;
                         this.Scroll_Map_When_UpDown_Pressed();
                         needToSetMaps = true;
                         Game_Game_Play_Sound(20);
                     }
 
-                    if (this.controllingPlayerIndex > -1 && this.controllerStickRightValueY != 0.0f)
+                    if (controllingPlayerIndex > -1 && controllerStickRightValueY != 0.0f)
                     {
                         // Manual scrolling cancels any automatic scroll toward a target.
-                        this.mapAutoScrollDistance = 0.0f;
+                        mapAutoScrollDistance = 0.0f;
 
                         // moveY / frametime is just stick * MAP_SCROLL_CONTROLLER_SPEED. That
                         // value is stored as a velocity so the map keeps coasting and slows down
                         // after the stick is released.
-                        float moveY = this.controllerStickRightValueY * this.frametime * MAP_SCROLL_CONTROLLER_SPEED;
+                        float moveY = controllerStickRightValueY * frametime * MAP_SCROLL_CONTROLLER_SPEED;
 
-                        this.mapSpeedY = moveY / this.frametime;
-                        this.mapSpeedDecelerationY = this.mapSpeedY * MAP_SHOULDER_DECELERATION_RATIO;
+                        mapSpeedY = moveY / frametime;
+                        mapSpeedDecelerationY = mapSpeedY * MAP_SHOULDER_DECELERATION_RATIO;
 
-                        this.mapOffset += moveY;
+                        mapOffset += moveY;
 
-                        if (this.currentBoardOrientation == 0)
+                        if (currentBoardOrientation == 0)
                         {
-                            float moveX = this.controllerStickRightValueX * this.frametime * MAP_SCROLL_CONTROLLER_SPEED;
+                            float moveX = controllerStickRightValueX * frametime * MAP_SCROLL_CONTROLLER_SPEED;
 
-                            this.mapSpeedX = moveX / this.frametime;
-                            this.mapSpeedDecelerationX = this.mapSpeedX * MAP_SHOULDER_DECELERATION_RATIO;
+                            mapSpeedX = moveX / frametime;
+                            mapSpeedDecelerationX = mapSpeedX * MAP_SHOULDER_DECELERATION_RATIO;
 
-                            this.mapScreenXOffset += (globalMousePositionX[controllingPlayerIndex] - this.mapOffSetStartX);
+                            mapScreenXOffset += (globalMousePositionX[controllingPlayerIndex] - mapOffSetStartX);
                         }
 
                         // The selected level follows the scrolled view, but only onto unlocked
                         // levels.
                         ushort newMapLevel = this.Get_Closest_Map_Button();
-                        if (newMapLevel != this.curButtonMapLevel && newMapLevel < 55 && gameLevels[newMapLevel].unlocked)
+                        if (newMapLevel != curButtonMapLevel && newMapLevel < 55 && gameLevels[newMapLevel].unlocked)
                         {
-                            this.curButtonMapLevel = (ushort)newMapLevel;
+                            curButtonMapLevel = (ushort)newMapLevel;
                         }
                         needToSetMaps = true;
                     }
 
                     // Map touch and click handling: press, release over the same target, drag to
                     // scroll, or swipe past a threshold to cancel.
-                    if (this.controllingPlayerIndex > -1 && this.mouseDown[controllingPlayerIndex])
+                    if (controllingPlayerIndex > -1 && mouseDown[controllingPlayerIndex])
                     {
                         // If the mouse button is released, just reset this to false
-                        if (this.mouseButtonLeftReleased[controllingPlayerIndex])
+                        if (mouseButtonLeftReleased[controllingPlayerIndex])
                         {
-                            this.mouseButtonLeftReleased[controllingPlayerIndex] = false;
-                            this.mouseDown[controllingPlayerIndex] = false;
+                            mouseButtonLeftReleased[controllingPlayerIndex] = false;
+                            mouseDown[controllingPlayerIndex] = false;
                         }
 
-                        if (!this.mouseDown[controllingPlayerIndex])
+                        if (!mouseDown[controllingPlayerIndex])
                         {
                             // A release activates a screen button or a map level only when it
                             // lands on the same target it was pressed on.
-                            if (this.buttonPressed < BUTTON_ID_NULL)
+                            if (buttonPressed < BUTTON_ID_NULL)
                             {
-                                controllingMouseButtonState = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + this.screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + this.screenCoordAdjustY - mapScreenCursorAspectAdjY);
+                                controllingMouseButtonState = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + screenCoordAdjustY - mapScreenCursorAspectAdjY);
                                 if (controllingMouseButtonState < BUTTON_ID_NULL && controllingMouseButtonState == buttonPressed)
                                 {
-                                    if (this.buttonPressed == BUTTON_0_BACK)
+                                    if (buttonPressed == BUTTON_0_BACK)
                                     {
                                         this.Switch_To_Main_Menu();
                                     }
                                 }
                             }
-                            else if (this.mapButtonPressed < NUM_GAME_LEVELS)
+                            else if (mapButtonPressed < NUM_GAME_LEVELS)
                             {
                                 controllingMouseButtonState = this.Get_Map_Button(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
 
-                                if (controllingMouseButtonState == this.mapButtonPressed && this.mapButtonPressed < NUM_GAME_LEVELS)
+                                if (controllingMouseButtonState == mapButtonPressed && mapButtonPressed < NUM_GAME_LEVELS)
                                 {
-                                    if (this.gameLevels[this.mapButtonPressed].unlocked)
+                                    if (gameLevels[mapButtonPressed].unlocked)
                                     {
-                                        ushort mapIndex = this.Get_Map_From_Level(this.mapButtonPressed);
+                                        ushort mapIndex = this.Get_Map_From_Level(mapButtonPressed);
 
                                         // An unpurchased map among the first four blocks starting
                                         // the level and shows a message instead.
-                                        if (mapIndex < 4 && !this.gameMaps[mapIndex].purchased)
+                                        if (mapIndex < 4 && !gameMaps[mapIndex].purchased)
                                         {
                                             this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_CHALLENGE_MODE_P1, false);
                                         }
-                                        else if (!this.needToshowRateMyApp)
+                                        else if (!needToshowRateMyApp)
                                         {
-                                            this.players[0].playerName = this.controllerNames[this.primaryPlayerIndex];
+                                            players[0].playerName = controllerNames[primaryPlayerIndex];
 
-                                            if (this.players.Length > 1)
+                                            if (players.Length > 1)
                                             {
-                                                if (this.secondaryPlayerIndex >= 0 && this.secondaryPlayerIndex < this.controllerNames.Length)
+                                                if (secondaryPlayerIndex >= 0 && secondaryPlayerIndex < controllerNames.Length)
                                                 {
-                                                    this.players[1].playerName = this.controllerNames[this.secondaryPlayerIndex];
+                                                    players[1].playerName = controllerNames[secondaryPlayerIndex];
                                                 }
                                                 else
                                                 {
-                                                    this.players[1].playerName = string.Empty;
+                                                    players[1].playerName = string.Empty;
                                                 }
                                             }
 
-                                            this.numActivePlayers = (byte)(this.secondaryPlayerIndex > -1 ? 2 : 1);
+                                            numActivePlayers = (byte)(secondaryPlayerIndex > -1 ? 2 : 1);
 
                                             // Without the purchase, only the first five levels can
                                             // be played, and only by one player.
-                                            if (this.purchased || (this.curButtonMapLevel < 5 && this.numActivePlayers < 2))
+                                            if (purchased || (curButtonMapLevel < 5 && numActivePlayers < 2))
                                             {
-                                                this.gameMode = (this.numActivePlayers < 2) ? (byte)0 : (byte)1;
-                                                this.gameLevel = this.mapButtonPressed;
+                                                gameMode = (numActivePlayers < 2) ? (byte)0 : (byte)1;
+                                                gameLevel = mapButtonPressed;
                                                 this.Game_Start_New_Round();
                                             }
                                             else
@@ -733,102 +732,102 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         }
                                         else
                                         {
-                                            this.needToshowRateMyApp = false;
-                                            this.shownRateMyApp = true;
+                                            needToshowRateMyApp = false;
+                                            shownRateMyApp = true;
                                         }
                                     }
                                 }
                             }
                         }
-                        else if (this.buttonPressed == BUTTON_ID_NULL && this.mapButtonPressed == NUM_GAME_LEVELS)
+                        else if (buttonPressed == BUTTON_ID_NULL && mapButtonPressed == NUM_GAME_LEVELS)
                         {
                             // Drag scrolling: the cursor's offset from the anchor scrolls the map,
                             // then the cursor snaps back to the anchor. Each frame therefore
                             // applies only the new movement, and its speed is kept for coasting.
-                            float moveY = globalMousePositionY[controllingPlayerIndex] - this.mapOffSetStart;
+                            float moveY = globalMousePositionY[controllingPlayerIndex] - mapOffSetStart;
 
-                            this.mapSpeedY = moveY / this.frametime;
-                            this.mapSpeedDecelerationY = this.mapSpeedY * MAP_SHOULDER_DECELERATION_RATIO;
+                            mapSpeedY = moveY / frametime;
+                            mapSpeedDecelerationY = mapSpeedY * MAP_SHOULDER_DECELERATION_RATIO;
 
-                            this.mapOffset += moveY;
+                            mapOffset += moveY;
 
-                            globalMousePositionY[controllingPlayerIndex] = (int)this.mapOffSetStart;
+                            globalMousePositionY[controllingPlayerIndex] = (int)mapOffSetStart;
 
-                            if (this.currentBoardOrientation == 0)
+                            if (currentBoardOrientation == 0)
                             {
-                                float moveX = globalMousePositionX[controllingPlayerIndex] - this.mapOffSetStartX;
+                                float moveX = globalMousePositionX[controllingPlayerIndex] - mapOffSetStartX;
 
-                                this.mapSpeedX = moveX / this.frametime;
-                                this.mapSpeedDecelerationX = this.mapSpeedX * MAP_SHOULDER_DECELERATION_RATIO;
+                                mapSpeedX = moveX / frametime;
+                                mapSpeedDecelerationX = mapSpeedX * MAP_SHOULDER_DECELERATION_RATIO;
 
-                                this.mapScreenXOffset += (globalMousePositionX[controllingPlayerIndex] - this.mapOffSetStartX);
+                                mapScreenXOffset += (globalMousePositionX[controllingPlayerIndex] - mapOffSetStartX);
 
-                                globalMousePositionX[controllingPlayerIndex] = (int)this.mapOffSetStartX;
+                                globalMousePositionX[controllingPlayerIndex] = (int)mapOffSetStartX;
                             }
 
                             needToSetMaps = true;
                         }
                         else
                         {
-                            float moveY = globalMousePositionY[controllingPlayerIndex] - this.mapOffSetStart;
-                            float moveY2 = globalMousePositionX[controllingPlayerIndex] - this.mapOffSetStartX;
+                            float moveY = globalMousePositionY[controllingPlayerIndex] - mapOffSetStart;
+                            float moveY2 = globalMousePositionX[controllingPlayerIndex] - mapOffSetStartX;
 
                             // The squared distance is compared directly, so mapButtonSwipeDistance
                             // is in squared pixels. For example, a move of 3 by 4 gives 25. Past
                             // that threshold the press becomes a drag: the anchor is reset and
                             // both press targets are cleared.
-                            if ((moveY * moveY) + (moveY2 * moveY2) > this.mapButtonSwipeDistance)
+                            if ((moveY * moveY) + (moveY2 * moveY2) > mapButtonSwipeDistance)
                             {
-                                this.mapOffSetStartX = globalMousePositionX[controllingPlayerIndex];
-                                this.mapOffSetStart = globalMousePositionY[controllingPlayerIndex];
-                                this.buttonPressed = BUTTON_ID_NULL;
-                                this.mapButtonPressed = NUM_GAME_LEVELS;
+                                mapOffSetStartX = globalMousePositionX[controllingPlayerIndex];
+                                mapOffSetStart = globalMousePositionY[controllingPlayerIndex];
+                                buttonPressed = BUTTON_ID_NULL;
+                                mapButtonPressed = NUM_GAME_LEVELS;
                             }
                         }
                     }
-                    else if (this.mapSpeedY != 0.0f || this.mapSpeedX != 0.0f)
+                    else if (mapSpeedY != 0.0f || mapSpeedX != 0.0f)
                     {
                         needToSetMaps = true;
-                        if (this.mapSpeedY != 0.0f)
+                        if (mapSpeedY != 0.0f)
                         {
                             // mapSpeedDecelerationY has the same sign as the speed it was taken
                             // from. The speed therefore moves toward zero and is set to zero when
                             // it falls below 0.25 or overshoots past zero.
-                            this.mapSpeedY -= this.frametime * this.mapSpeedDecelerationY;
+                            mapSpeedY -= frametime * mapSpeedDecelerationY;
 
-                            if (Mathf.Abs(this.mapSpeedY) < 0.25f || Sign(this.mapSpeedY) != Sign(this.mapSpeedDecelerationY))
+                            if (Mathf.Abs(mapSpeedY) < 0.25f || Sign(mapSpeedY) != Sign(mapSpeedDecelerationY))
                             {
-                                this.mapSpeedY = 0.0f;
-                                this.mapAutoScrollDistance = 0.0f;
+                                mapSpeedY = 0.0f;
+                                mapAutoScrollDistance = 0.0f;
                             }
 
-                            float moveY = this.mapSpeedY * this.frametime;
+                            float moveY = mapSpeedY * frametime;
 
-                            this.mapOffset += moveY;
+                            mapOffset += moveY;
                         }
 
-                        if (this.mapSpeedX != 0.0f)
+                        if (mapSpeedX != 0.0f)
                         {
-                            this.mapSpeedX -= this.frametime * this.mapSpeedDecelerationX;
+                            mapSpeedX -= frametime * mapSpeedDecelerationX;
 
-                            if (Mathf.Abs(this.mapSpeedX) < 0.25f || Sign(this.mapSpeedX) != Sign(this.mapSpeedDecelerationX))
+                            if (Mathf.Abs(mapSpeedX) < 0.25f || Sign(mapSpeedX) != Sign(mapSpeedDecelerationX))
                             {
-                                this.mapSpeedX = 0.0f;
+                                mapSpeedX = 0.0f;
                             }
 
-                            float moveX = this.mapSpeedX * this.frametime;
+                            float moveX = mapSpeedX * frametime;
 
-                            this.mapScreenXOffset += moveX;
+                            mapScreenXOffset += moveX;
                         }
                     }
 
-                    if (this.mapAutoScrollDistance != 0.0f)
+                    if (mapAutoScrollDistance != 0.0f)
                     {
                         // The auto scroll speed is set to cover the remaining distance in 0.4
                         // seconds, with deceleration at twice that speed. For example, 200 units
                         // left gives a speed of 500 and a deceleration of 1000.
-                        this.mapSpeedY = (this.mapAutoScrollDistance - this.mapOffset) / 0.4f;
-                        this.mapSpeedDecelerationY = this.mapSpeedY * 2.0f;
+                        mapSpeedY = (mapAutoScrollDistance - mapOffset) / 0.4f;
+                        mapSpeedDecelerationY = mapSpeedY * 2.0f;
 
                         needToSetMaps = true;
                     }
@@ -837,48 +836,48 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     {
                         // mapOffset is clamped to [minMapOffset, maxMapOffset] before it is used
                         // for placement.
-                        if (this.mapOffset < this.minMapOffset)
+                        if (mapOffset < minMapOffset)
                         {
-                            this.mapOffset = this.minMapOffset;
+                            mapOffset = minMapOffset;
                         }
-                        else if (this.mapOffset > this.maxMapOffset)
+                        else if (mapOffset > maxMapOffset)
                         {
-                            this.mapOffset = this.maxMapOffset;
+                            mapOffset = maxMapOffset;
                         }
 
-                        this.currentMatrixOffset = this.mapOffset;
+                        currentMatrixOffset = mapOffset;
 
                         //set horizontal and vertical for Zoom Between calculations
-                        if (this.currentBoardOrientation == 1)
+                        if (currentBoardOrientation == 1)
                         {
                             //Update Horizontal Pos from OffsetSpeed
-                            this.currentMatrixOffsetH = this.currentMatrixOffset;
+                            currentMatrixOffsetH = currentMatrixOffset;
 
                             //Update Vertical Pos from OffsetSpeed
-                            this.currentMatrixOffsetV = this.currentMatrixOffsetH + 840.0f + (this.boardAspectAdjustment * this.localToGlobal);
+                            currentMatrixOffsetV = currentMatrixOffsetH + 840.0f + (boardAspectAdjustment * localToGlobal);
 
-                            this.Set_Matrix_Offset(this.boardAspectAdjustment * this.localToGlobal, this.mapOffset);
+                            this.Set_Matrix_Offset(boardAspectAdjustment * localToGlobal, mapOffset);
                         }
                         else
                         {
                             // In the other orientation, horizontal scrolling is limited to the
                             // range -840 to 0.
-                            if (this.mapScreenXOffset > 0.0f)
+                            if (mapScreenXOffset > 0.0f)
                             {
-                                this.mapScreenXOffset = 0.0f;
+                                mapScreenXOffset = 0.0f;
                             }
-                            else if (this.mapScreenXOffset < -840.0f)
+                            else if (mapScreenXOffset < -840.0f)
                             {
-                                this.mapScreenXOffset = -840.0f;
+                                mapScreenXOffset = -840.0f;
                             }
 
                             //Update Horizontal Pos from OffsetSpeed
-                            this.currentMatrixOffsetV = this.currentMatrixOffset;
+                            currentMatrixOffsetV = currentMatrixOffset;
 
                             //Update Vertical Pos from OffsetSpeed
-                            this.currentMatrixOffsetH = this.currentMatrixOffsetV - 840.0f - (this.boardAspectAdjustment * this.localToGlobal);
+                            currentMatrixOffsetH = currentMatrixOffsetV - 840.0f - (boardAspectAdjustment * localToGlobal);
 
-                            this.Set_Matrix_Offset(this.mapScreenXOffset, this.mapOffset + (this.boardAspectAdjustment * this.localToGlobal));
+                            this.Set_Matrix_Offset(mapScreenXOffset, mapOffset + (boardAspectAdjustment * localToGlobal));
                         }
 
                         this.Set_Maps();
@@ -886,30 +885,30 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                     if (controllingPlayerIndex > -1)
                     {
-                        if (this.mouseButtonLeftPressed[controllingPlayerIndex])
+                        if (mouseButtonLeftPressed[controllingPlayerIndex])
                         {
-                            this.mouseDown[controllingPlayerIndex] = true;
+                            mouseDown[controllingPlayerIndex] = true;
                             // NUM_GAME_LEVELS stands for "no map button". A screen button hit
                             // takes priority over a map level under the cursor.
-                            this.mapButtonPressed = NUM_GAME_LEVELS;
+                            mapButtonPressed = NUM_GAME_LEVELS;
 
-                            this.buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + this.screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + this.screenCoordAdjustY - mapScreenCursorAspectAdjY);
-                            if (this.buttonPressed == BUTTON_ID_NULL)
+                            buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + screenCoordAdjustY - mapScreenCursorAspectAdjY);
+                            if (buttonPressed == BUTTON_ID_NULL)
                             {
-                                this.mapButtonPressed = this.Get_Map_Button(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
+                                mapButtonPressed = this.Get_Map_Button(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
                             }
-                            if (this.buttonPressed < BUTTON_ID_NULL ||
-                                (this.mapButtonPressed < NUM_GAME_LEVELS &&
-                                  this.gameLevels[this.mapButtonPressed].unlocked))
+                            if (buttonPressed < BUTTON_ID_NULL ||
+                                (mapButtonPressed < NUM_GAME_LEVELS &&
+                                  gameLevels[mapButtonPressed].unlocked))
                             {
                                 Game_Game_Play_Sound(4);
                             }
 
                             // This records the anchor for later drag or swipe measurements.
-                            this.mapOffSetStartX = globalMousePositionX[controllingPlayerIndex];
-                            this.mapOffSetStart = globalMousePositionY[controllingPlayerIndex];
+                            mapOffSetStartX = globalMousePositionX[controllingPlayerIndex];
+                            mapOffSetStart = globalMousePositionY[controllingPlayerIndex];
 
-                            this.mouseButtonLeftPressed[controllingPlayerIndex] = false;
+                            mouseButtonLeftPressed[controllingPlayerIndex] = false;
                         }
                     
                         if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_B_RELEASED) != 0)
@@ -918,18 +917,18 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         }
                         else if (gameButtonPress[controllingPlayerIndex] == BUTTON_BIT_A_RELEASED)
                         {
-                            if (this.primaryPlayerIndex > -1)
-                                this.players[0].playerName = this.gamePadStates[this.primaryPlayerIndex].controllerName;
-                            if (this.secondaryPlayerIndex > -1)
-                                this.players[1].playerName = this.gamePadStates[this.secondaryPlayerIndex].controllerName;
+                            if (primaryPlayerIndex > -1)
+                                players[0].playerName = gamePadStates[primaryPlayerIndex].controllerName;
+                            if (secondaryPlayerIndex > -1)
+                                players[1].playerName = gamePadStates[secondaryPlayerIndex].controllerName;
 
 
-                            this.numActivePlayers = (byte)(this.secondaryPlayerIndex > -1 ? 2 : 1);
+                            numActivePlayers = (byte)(secondaryPlayerIndex > -1 ? 2 : 1);
 
-                            if (this.purchased || (this.curButtonMapLevel < 5 && this.numActivePlayers < 2))
+                            if (purchased || (curButtonMapLevel < 5 && numActivePlayers < 2))
                             {
-                                this.gameMode = (this.numActivePlayers < 2) ? (byte)0 : (byte)1;
-                                this.gameLevel = (byte)this.curButtonMapLevel;
+                                gameMode = (numActivePlayers < 2) ? (byte)0 : (byte)1;
+                                gameLevel = (byte)curButtonMapLevel;
 
                                 this.Game_Start_New_Round();
                             }
@@ -946,16 +945,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                     // In gameplay, controllingPlayerIndex is reassigned for each active player, so
                     // every call below uses that player's own device.
-                    for (playerIndex = 0; playerIndex < this.numActivePlayers; ++playerIndex)
+                    for (playerIndex = 0; playerIndex < numActivePlayers; ++playerIndex)
                     {
                         switch (playerIndex)
                         {
                             case 0:
-                                controllingPlayerIndex = this.primaryPlayerIndex;
+                                controllingPlayerIndex = primaryPlayerIndex;
                                 break;
 
                             case 1:
-                                controllingPlayerIndex = this.secondaryPlayerIndex;
+                                controllingPlayerIndex = secondaryPlayerIndex;
                                 break;
                         };
 
@@ -970,17 +969,17 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         if (players[playerIndex].messageBox.active)
                         {
                             this.Copy_Player_Message_Box_To_MessageBoxes(playerIndex);
-                            this.Handle_Player_Message_Box(playerIndex, controllingPlayerIndex, this.cursorVisible[controllingPlayerIndex]);
+                            this.Handle_Player_Message_Box(playerIndex, controllingPlayerIndex, cursorVisible[controllingPlayerIndex]);
                             this.Copy_MessageBox_To_Player_Message_Box(playerIndex, players[playerIndex].curMessageBoxID);
                         }
                         //handle the game...
                         else
                         {
-                            if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_START) != 0)
+                            if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_START) != 0)
                             {
                                 Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_EXIT_GAME, true);
                             }
-                            else if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_LEFT_PRESSED) != 0
+                            else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_LEFT_PRESSED) != 0
                                    && players[playerIndex].toolInUse && players[playerIndex].currentTool == PARTS_ROW_TOOL)
                             {
                                 //HandlesPaintSwatches Left
@@ -993,7 +992,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                     players[playerIndex].currentPaintBrushColor = PARTS_ROW_COLOR5;
                                 }
                             }
-                            else if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_RIGHT_PRESSED) != 0
+                            else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_RIGHT_PRESSED) != 0
                                    && players[playerIndex].toolInUse && players[playerIndex].currentTool == PARTS_ROW_TOOL)
                             {
                                 //HandlesPaintSwatches Right
@@ -1005,28 +1004,28 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             else 
                             {
                                 //HandlesFrame_X_Direction_Buttons
-                                if ((this.gameButtonPress[controllingPlayerIndex] != 0
-                                  && (this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_LEFT) != 0
+                                if ((gameButtonPress[controllingPlayerIndex] != 0
+                                  && (gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_LEFT) != 0
                                   && (players[playerIndex].curSwipeX == -1 || players[playerIndex].curSwipeX > players[playerIndex].curItemX)))
                                 {
                                     this.Move_Board_Frame(playerIndex, controllingPlayerIndex, 0, 1);
                                 }
-                                else if ((this.gameButtonPress[controllingPlayerIndex] != 0
-                                       && (this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_RIGHT) != 0
+                                else if ((gameButtonPress[controllingPlayerIndex] != 0
+                                       && (gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_RIGHT) != 0
                                        && (players[playerIndex].curSwipeX == -1 || players[playerIndex].curSwipeX < players[playerIndex].curItemX)))
                                 {
                                     this.Move_Board_Frame(playerIndex, controllingPlayerIndex, 0, -1);
                                 }
 
                                 // HandlesFrame_Y_Direction_Buttons
-                                else if ((this.gameButtonPress[controllingPlayerIndex] != 0
-                                       && (this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0
+                                else if ((gameButtonPress[controllingPlayerIndex] != 0
+                                       && (gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0
                                        && (players[playerIndex].curSwipeY == -1 || players[playerIndex].curSwipeY < players[playerIndex].curItemY)))
                                 {
                                     this.Move_Board_Frame(playerIndex, controllingPlayerIndex, 1, 0);
                                 }
-                                else if ((this.gameButtonPress[controllingPlayerIndex] != 0
-                                       && (this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0
+                                else if ((gameButtonPress[controllingPlayerIndex] != 0
+                                       && (gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_DPAD_DOWN) != 0
                                        && (players[playerIndex].curSwipeY == -1 || players[playerIndex].curSwipeY > players[playerIndex].curItemY)))
                                 {
                                     this.Move_Board_Frame(playerIndex, controllingPlayerIndex, -1, 0);
@@ -1038,7 +1037,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                     foundController = Get_Selected_Item(playerIndex, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex], out j, out k);
                                     //BoundaryCheck CurrentItem is located on a game board
                                     if (j > -1 && j < 9 && k > -1 && k < 9 &&
-                                        this.players[playerIndex].boardSpaces[j, k].type != SOLID_SPACKER)
+                                        players[playerIndex].boardSpaces[j, k].type != SOLID_SPACKER)
                                     {
                                         //only follow the mouse if the board is still and nothing else
                                         //is selected or if the cursor goes to the current or swiped space
@@ -1061,24 +1060,24 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                             // Moves are accepted only while the board is still, no message box is
                             // open and the level is running.
-                            if ((players[playerIndex].boardInMotion | players[playerIndex].boardWasInMotion | messageBoxOnScreen) == 0 && !this.levelOver && !players[playerIndex].levelComplete && !players[playerIndex].inReshuffleMode)
+                            if ((players[playerIndex].boardInMotion | players[playerIndex].boardWasInMotion | messageBoxOnScreen) == 0 && !levelOver && !players[playerIndex].levelComplete && !players[playerIndex].inReshuffleMode)
                             {
-                                if (!players[playerIndex].itemsCountingDownToBeRemoved && this.toyFactoryGameState == GAME_STATE_PLAY)
+                                if (!players[playerIndex].itemsCountingDownToBeRemoved && toyFactoryGameState == GAME_STATE_PLAY)
                                 {
-                                    if (this.mouseDown[controllingPlayerIndex])
+                                    if (mouseDown[controllingPlayerIndex])
                                     {
                                         // If the mouse button is released, just reset this to false
-                                        if (this.mouseButtonLeftReleased[controllingPlayerIndex])
+                                        if (mouseButtonLeftReleased[controllingPlayerIndex])
                                         {
-                                            this.mouseButtonLeftReleased[controllingPlayerIndex] = false;
-                                            this.mouseDown[controllingPlayerIndex] = false;
+                                            mouseButtonLeftReleased[controllingPlayerIndex] = false;
+                                            mouseDown[controllingPlayerIndex] = false;
                                         }
 
                                         // A tool acts on release and picks up the item under the
                                         // cursor if none is selected.
                                         if (players[playerIndex].toolInUse)
                                         {
-                                            if (!this.mouseDown[controllingPlayerIndex])
+                                            if (!mouseDown[controllingPlayerIndex])
                                             {
                                                 if (players[playerIndex].curItemX == -1 || players[playerIndex].curItemY == -1)
                                                 {
@@ -1094,7 +1093,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                             if (players[playerIndex].curItemX > -1 && players[playerIndex].curItemY > -1)
                                             {
                                                 //swipe the current gems with each other
-                                                if (!this.mouseDown[controllingPlayerIndex])
+                                                if (!mouseDown[controllingPlayerIndex])
                                                 {
                                                     if (players[playerIndex].curSwipeX > -1 && players[playerIndex].curSwipeY > -1)
                                                     {
@@ -1123,7 +1122,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                         // the pieces back.
                                                         this.Swap_Items(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY, j, k, false);
 
-                                                        if (!this.showTutorial || this.Handle_Tutorial(playerIndex, j, k))
+                                                        if (!showTutorial || this.Handle_Tutorial(playerIndex, j, k))
                                                         {
                                                             //special case for level 5 power up
                                                             if (players[playerIndex].items[currentItem].type == ITEM_TYPE_ITEM_5 || players[playerIndex].items[swipedItem].type == ITEM_TYPE_ITEM_5)
@@ -1172,8 +1171,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                         if ((this.Count_Matching_Items(playerIndex, j, k, players[playerIndex].items[currentItem].value, players[playerIndex].items[currentItem].type, players[playerIndex].items[currentItem].collisionMask, out l, out colCol) && (l > 1 || colCol > 1))
                                                                           || (this.Count_Matching_Items(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY, players[playerIndex].items[swipedItem].value, players[playerIndex].items[swipedItem].type, players[playerIndex].items[swipedItem].collisionMask, out l, out colCol) && (l > 1 || colCol > 1)))
                                                                         {
-                                                                            this.Game_Item_Collision(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY);
-                                                                            this.Game_Item_Collision(playerIndex, j, k);
+                                                                            this.Game_Item_Collision(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY, -1, -1);
+                                                                            this.Game_Item_Collision(playerIndex, j, k, -1, -1);
                                                                             if (players[playerIndex].numMoves > 0)
                                                                                 --players[playerIndex].numMoves;
                                                                         }
@@ -1238,8 +1237,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                         else if ((this.Count_Matching_Items(playerIndex, j, k, players[playerIndex].items[currentItem].value, players[playerIndex].items[currentItem].type, players[playerIndex].items[currentItem].collisionMask, out l, out colCol) && (l > 1 || colCol > 1))
                                                                                || (this.Count_Matching_Items(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY, players[playerIndex].items[swipedItem].value, players[playerIndex].items[swipedItem].type, players[playerIndex].items[swipedItem].collisionMask, out l, out colCol) && (l > 1 || colCol > 1)))
                                                                         {
-                                                                            this.Game_Item_Collision(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY);
-                                                                            this.Game_Item_Collision(playerIndex, j, k);
+                                                                            this.Game_Item_Collision(playerIndex, players[playerIndex].curItemX, players[playerIndex].curItemY, -1, -1);
+                                                                            this.Game_Item_Collision(playerIndex, j, k, -1, -1);
                                                                             if (players[playerIndex].numMoves > 0)
                                                                                 --players[playerIndex].numMoves;
                                                                         }
@@ -1293,7 +1292,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                                                             // Blockers and locked items can't be swiped. In that
                                                             // case the swipe is dropped.
-                                                            if (curItem < this.numBoardItems && curSwipeItem < this.numBoardItems && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_VERTICAL_BLOCKER && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_HORIZONTAL_BLOCKER && !players[playerIndex].items[curItem].locked && !players[playerIndex].items[curSwipeItem].locked)
+                                                            if (curItem < numBoardItems && curSwipeItem < numBoardItems && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_VERTICAL_BLOCKER && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_HORIZONTAL_BLOCKER && !players[playerIndex].items[curItem].locked && !players[playerIndex].items[curSwipeItem].locked)
                                                             {
                                                                 players[playerIndex].items[curItem].speed = ITEM_BASE_SPEED;
                                                                 players[playerIndex].items[curItem].acceleration = 0.0f;
@@ -1340,26 +1339,26 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                     }
 
                                     //see if the user clicked a button
-                                    if (this.mouseButtonLeftPressed[controllingPlayerIndex] && !this.mouseDown[controllingPlayerIndex])
+                                    if (mouseButtonLeftPressed[controllingPlayerIndex] && !mouseDown[controllingPlayerIndex])
                                     {
                                         // A click starts a selection only while the options tray
                                         // is closed. A click that hits no button while the tray is
                                         // open closes the tray.
-                                        if (this.optionsClosed)
+                                        if (optionsClosed)
                                         {
                                             this.Set_Current_Item(playerIndex, controllingPlayerIndex);
 
-                                            this.mouseDown[controllingPlayerIndex] = true;
+                                            mouseDown[controllingPlayerIndex] = true;
                                         }
 
-                                        this.buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
-                                        if (this.buttonPressed < BUTTON_ID_NULL)
+                                        buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
+                                        if (buttonPressed < BUTTON_ID_NULL)
                                         {
-                                            this.Handle_Button_Press(controllingPlayerIndex, this.buttonPressed);
+                                            this.Handle_Button_Press(controllingPlayerIndex, buttonPressed);
 
                                             Game_Game_Play_Sound(4);
                                         }
-                                        else if (!this.optionsClosed)
+                                        else if (!optionsClosed)
                                         {
                                             this.Set_Button_Group_Status(BUTTON_GROUP_OPTIONS, false);
                                             this.Set_Button_Status(BUTTON_BACK_SETTINGS, 0, true);
@@ -1367,19 +1366,19 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                             this.Set_Purchase_Tool_Buttons_Status();
                                         }
 
-                                        this.mouseButtonLeftPressed[controllingPlayerIndex] = false;
+                                        mouseButtonLeftPressed[controllingPlayerIndex] = false;
                                     }
 
                                     // The face buttons act as tool shortcuts.
-                                    if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_X_PRESSED) != 0)
+                                    if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_X_PRESSED) != 0)
                                     {
                                         this.Activate_Player_Tool(playerIndex, PUNCH_BUTTON);
                                     }
-                                    else if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_Y_PRESSED) != 0)
+                                    else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_Y_PRESSED) != 0)
                                     {
                                         this.Activate_Player_Tool(playerIndex, OXYGEN_BUTTON);
                                     }
-                                    else if ((this.gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_B_PRESSED) != 0)
+                                    else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_B_PRESSED) != 0)
                                     {
                                         this.Activate_Player_Tool(playerIndex, 2);
                                     }
@@ -1391,23 +1390,23 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // All players share one continuous conveyor sound. The flag makes sure it is
                     // started and stopped only on a change, not restarted every frame.
                     bool needToPlayConveyorSound = false;
-                    for (playerIndex = 0; playerIndex < this.numActivePlayers; ++playerIndex)
+                    for (playerIndex = 0; playerIndex < numActivePlayers; ++playerIndex)
                     {
-                        if (this.players[playerIndex].playingConveyorSound)
+                        if (players[playerIndex].playingConveyorSound)
                         {
                             needToPlayConveyorSound = true;
                             break;
                         }
                     }
 
-                    if (needToPlayConveyorSound && !this.playingConveyorSound)
+                    if (needToPlayConveyorSound && !playingConveyorSound)
                     {
                         this.Play_Continual_Sound(16, 0, 0);
-                        this.playingConveyorSound = true;
+                        playingConveyorSound = true;
                     }
-                    else if (!needToPlayConveyorSound && this.playingConveyorSound)
+                    else if (!needToPlayConveyorSound && playingConveyorSound)
                     {
-                        this.playingConveyorSound = false;
+                        playingConveyorSound = false;
                         this.Stop_Continual_Sound(0, 0);
                     }
                     break;

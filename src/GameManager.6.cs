@@ -5,8 +5,6 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Globalization;
 using System.Collections.Generic;
-using UnityEngine.UI;
-using MadLevelManager;
 
 
 public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRequestReceiptsListener

@@ -1,6 +1,6 @@
 using UnityEngine;
 using InControl;
-using OuyaSDK;
+using static OuyaSDK;
 
 public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRequestReceiptsListener
 {
