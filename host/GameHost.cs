@@ -11,6 +11,7 @@ using System.Text;
 using InControl;
 using TMPro;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public class GameHost
 {
@@ -23,11 +24,21 @@ public class GameHost
 	private readonly List<InputDevice> controllers = new List<InputDevice>();
 	private readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
 
-	public GameHost(TextWriter output)
+	/// <summary>Loads the scene afresh, as a new start of the game does: engine state and the game's statics are reset.</summary>
+	public GameHost(TextWriter output, int seed = 0)
 	{
 		this.output = output;
+		GameObject.ClearScene();
+		InputManager.Reset();
+		typeof(GameManager).TypeInitializer.Invoke(null, null);
+		UnityEngine.Random.InitState(seed);
 		Time.time = 0.0f;
 		Time.deltaTime = FRAME_TIME;
+		for (int button = 0; button < 3; button++)
+			Input.SetMouseButton(button, false);
+		Input.NextFrame();
+		Input.NextFrame();
+		Input.SetMousePosition(0, 0);
 		Application.quitRequested = false;
 		AudioSource.played.Clear();
 		game = Scene.Build();

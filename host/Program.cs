@@ -8,14 +8,15 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		TextReader script = Console.In;
+		int seed = 0;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--seed")
-				UnityEngine.Random.InitState(int.Parse(args[++i]));
+				seed = int.Parse(args[++i]);
 			else
 				script = File.OpenText(args[i]);
 		}
-		GameHost host = new GameHost(Console.Out);
+		GameHost host = new GameHost(Console.Out, seed);
 		string line;
 		while (!host.quit && (line = script.ReadLine()) != null)
 		{

@@ -371,11 +371,11 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		sbyte playerIndex;
 		ushort j, k;
 		
-		for(j=0; j<MAX_NUM_MESSAGE_BOXES; j++){
+		for(j=0; j<NUM_MESSAGE_BOXES; j++){
 			if(messageBoxes[j].active){
-				// With no current box (MAX_NUM_MESSAGE_BOXES), the first active box becomes
+				// With no current box (NUM_MESSAGE_BOXES), the first active box becomes
 				// current.
-				if(curMessageBox >= MAX_NUM_MESSAGE_BOXES){
+				if(curMessageBox >= NUM_MESSAGE_BOXES){
 					curMessageBox = j;
 				}
 				skipMessageBox = false;
@@ -391,7 +391,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			}
 		}
 		
-		if(curMessageBox<MAX_NUM_MESSAGE_BOXES){
+		if(curMessageBox<NUM_MESSAGE_BOXES){
 			for(j=0; j<2; j++){
 				if(players[j].curMessageBoxID == curMessageBox && players[j].messageBox.active){
 					//skip current message box & handle the player based message box only
@@ -748,15 +748,15 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 	public void Show_Message_Box(sbyte playerIndex, ushort mbID, bool showCloseButton){
 		// An out-of-range or already open box is a no-op, so a box never becomes its own
 		// previousMessageBox.
-		if(mbID>= MAX_NUM_MESSAGE_BOXES || messageBoxes[mbID].active){
+		if(mbID>= NUM_MESSAGE_BOXES || messageBoxes[mbID].active){
 			return;
 		}
 		messageBoxes[mbID].playerIndex = playerIndex;
 		messageBoxes[mbID].curWaitTime = 0;
-		messageBoxes[mbID].previousMessageBox = MAX_NUM_MESSAGE_BOXES;
+		messageBoxes[mbID].previousMessageBox = NUM_MESSAGE_BOXES;
 
 		// Links to the box that was current to form a back chain; Close_Message_Box restores it.
-		if(curMessageBox<MAX_NUM_MESSAGE_BOXES && curMessageBox != mbID){
+		if(curMessageBox<NUM_MESSAGE_BOXES && curMessageBox != mbID){
 			messageBoxes[mbID].previousMessageBox = curMessageBox;
 		}	
 		
@@ -834,19 +834,19 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 	public void Close_Message_Box(ushort mbID){
 		ushort i;
 		ushort modal = 1;
-		if(mbID>= MAX_NUM_MESSAGE_BOXES){
+		if(mbID>= NUM_MESSAGE_BOXES){
 			return;
 		}
 		
 		messageBoxOnScreen=0;
-		for(i=0; i<MAX_NUM_MESSAGE_BOXES;i++){
+		for(i=0; i<NUM_MESSAGE_BOXES;i++){
 			if(messageBoxes[i].active){
 				messageBoxOnScreen |= messageBoxes[i].modal;
 			}
 		}
 		
 		// The current box returns to whichever was current when this one opened, or to
-		// MAX_NUM_MESSAGE_BOXES if none.
+		// NUM_MESSAGE_BOXES if none.
 		curMessageBox = messageBoxes[mbID].previousMessageBox;
 		Set_Message_Box_Rendering(mbID, false);
 		
@@ -950,19 +950,19 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		}
 		else{
 			// Closing removes the entry by shifting the rest left and filling the last slot with
-			// MAX_NUM_MESSAGE_BOXES.
-			for(i = 0; i<MAX_NUM_MESSAGE_BOXES; i++){
+			// NUM_MESSAGE_BOXES.
+			for(i = 0; i<NUM_MESSAGE_BOXES; i++){
 				if(messageBoxRenderingOrder[i]==mbID){
 					j = (ushort)(i+1);
 					
-					while(j<MAX_NUM_MESSAGE_BOXES){
+					while(j<NUM_MESSAGE_BOXES){
 						//shift 
 						messageBoxRenderingOrder[i] = messageBoxRenderingOrder[j];
 						i++;
 						j++;
 					}
 					
-					messageBoxRenderingOrder[i] = MAX_NUM_MESSAGE_BOXES;
+					messageBoxRenderingOrder[i] = NUM_MESSAGE_BOXES;
 				}
 			}		
 		}
@@ -970,20 +970,20 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 	
 	public void Reset_Message_Boxes(){
 		messageBoxOnScreen = 0;
-		// MAX_NUM_MESSAGE_BOXES stands for "no box" in curMessageBox, previousMessageBox and the
+		// NUM_MESSAGE_BOXES stands for "no box" in curMessageBox, previousMessageBox and the
 		// rendering order.
-		curMessageBox=MAX_NUM_MESSAGE_BOXES;
+		curMessageBox=NUM_MESSAGE_BOXES;
 		ushort i;
-		for(i=0; i<MAX_NUM_MESSAGE_BOXES; i++){
+		for(i=0; i<NUM_MESSAGE_BOXES; i++){
 			messageBoxes[i].active = false;
-			messageBoxes[i].previousMessageBox=MAX_NUM_MESSAGE_BOXES;
-			messageBoxRenderingOrder[i] = MAX_NUM_MESSAGE_BOXES;
+			messageBoxes[i].previousMessageBox=NUM_MESSAGE_BOXES;
+			messageBoxRenderingOrder[i] = NUM_MESSAGE_BOXES;
 		}
 		
 		for(i=0; i<2; i++){
 			players[i].curMessageBoxID=0;
 			players[i].messageBox.active = false;
-			players[i].messageBox.previousMessageBox=MAX_NUM_MESSAGE_BOXES;
+			players[i].messageBox.previousMessageBox=NUM_MESSAGE_BOXES;
 		}
 	}
 	

@@ -54,9 +54,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	{
 		byte i;
 
-		if(currentBoardOrientation == ORI_HORIZ)
+		if(currentBoardOrientation == BOARD_ORIENTATION_HORIZONTAL)
 		{
-			for (i = 0; i < MAX_NUM_BUTTONS; i++)
+			for (i = 0; i < NUM_BUTTONS; i++)
 			{
 				if(gameButtons[i].enabled && x >= gameButtons[i].posX_h && y >= gameButtons[i].posY_h && x <= gameButtons[i].posX_h + gameButtons[i].width && y <= gameButtons[i].posY_h + gameButtons[i].height)
 				{
@@ -66,7 +66,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		}
 		else
 		{
-			for (i = 0; i < MAX_NUM_BUTTONS; i++)
+			for (i = 0; i < NUM_BUTTONS; i++)
 			{
 				if(gameButtons[i].enabled && x >= gameButtons[i].posX_v && y >= gameButtons[i].posY_v && x <= gameButtons[i].posX_v + gameButtons[i].width && y <= gameButtons[i].posY_v + gameButtons[i].height)
 				{
@@ -75,9 +75,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 		
-		// MAX_NUM_BUTTONS is the "no button hit" sentinel. When buttons overlap, the lowest
+		// NUM_BUTTONS is the "no button hit" sentinel. When buttons overlap, the lowest
 		// enabled index wins.
-		return(MAX_NUM_BUTTONS);
+		return(NUM_BUTTONS);
 	}
 	/// <summary>
 	/// Only disabling is applied. A true status returns at once, so these buttons are left as they
@@ -177,7 +177,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// of view never match. The first hit wins.
 		for(ushort m = curMap; m <= curMapTop; m++)
 		{
-			if(currentBoardOrientation == ORI_HORIZ)
+			if(currentBoardOrientation == BOARD_ORIENTATION_HORIZONTAL)
 			{
 				for(i = 0; i < gameMaps[m].numLevels; i++)
 				{
@@ -201,9 +201,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 		
-		// MAX_NUM_LEVELS is the "no level hit" sentinel. Callers must compare against it before
+		// NUM_LEVELS is the "no level hit" sentinel. Callers must compare against it before
 		// using the result.
-		return(MAX_NUM_LEVELS);
+		return(NUM_LEVELS);
 	}
 	public void Set_Map_Button_Position(ushort map, byte buttonID, float x_h, float y_h, float x_v, float y_v, float width, float height)
 	{
@@ -307,7 +307,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			case 7:		// Next help screen button pressed
 				curHelpScreen++;
 				// When the last help screen has been passed, the Next button is disabled.
-				if(curHelpScreen >= MAX_NUM_HELP_SCREENS)
+				if(curHelpScreen >= NUM_HELP_SCREENS - 1)
 				{
 					Set_Button_Status(7, 7, false);
 					Set_Button_Status(8, 8, true);
@@ -325,14 +325,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			case 25:	// Retry Level button pressed
 				switch(levelType)
 				{
-					case TYPE_SINGLE_1P:
-					case TYPE_SINGLE_2P:
-					case TYPE_BLITZ_SPECIAL:
+					case LEVEL_TYPE_POINTS:
+					case LEVEL_TYPE_TOYS:
+					case LEVEL_TYPE_TAPE:
 						setMessage(8);
 						break;
 							
-					case TYPE_MULTI_PVC:
-					case TYPE_MULTI_PVP:
+					case LEVEL_TYPE_TIMED_POINTS:
+					case LEVEL_TYPE_TIMED_TOYS:
 						setMessage(9);
 						break;
 				}
@@ -473,9 +473,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				Close_Message_Box(15);
 				break;
 		}
-		// Every handled button ID is below MAX_NUM_BUTTONS, so the click sound plays even for
+		// Every handled button ID is below NUM_BUTTONS, so the click sound plays even for
 		// cases that do nothing.
-		if(buttonID < MAX_NUM_BUTTONS)
+		if(buttonID < NUM_BUTTONS)
 			Game_Game_Play_Sound(SOUND_BUTTON);
 	}
 	
@@ -529,7 +529,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// Single-player and multiplayer keep separate tool counts. Each tool's purchase button is
 		// disabled when the count is zero. Both players are checked, and the second player's state
 		// is applied last.
-		if(gameMode == GAME_MODE_SINGLE)
+		if(gameMode == GAME_MODE_SP)
 		{
 			for(byte i = 0; i < 2; i++)
 			{
@@ -558,7 +558,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		{
 			if(gameMaps[i].firstLevel <= curButtonMapLevel && gameMaps[i].lastLevel >= curButtonMapLevel)
 			{
-				if(currentBoardOrientation == ORI_HORIZ)
+				if(currentBoardOrientation == BOARD_ORIENTATION_HORIZONTAL)
 				{
 					// In horizontal layout, the offset is the negated distance of the button's Y
 					// from 540, so the selected level lands at that line. It is clamped into the
@@ -598,7 +598,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		{
 			for(k = 0; k < gameMaps[i].numLevels; k++)
 			{
-				if(currentBoardOrientation == ORI_HORIZ)
+				if(currentBoardOrientation == BOARD_ORIENTATION_HORIZONTAL)
 				{
 					currDist = Mathf.Abs(mapOffset + (gameMaps[i].buttons[k].posY_h - 540.0f));
 				}
@@ -630,7 +630,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		{
 			if(gameMaps[i].firstLevel <= curButtonMapLevel && gameMaps[i].lastLevel >= curButtonMapLevel)
 			{
-				if(currentBoardOrientation == ORI_HORIZ)
+				if(currentBoardOrientation == BOARD_ORIENTATION_HORIZONTAL)
 				{
 					mapOffset = -(gameMaps[i].buttons[curButtonMapLevel - gameMaps[i].firstLevel].posY_h - 540.0f);
 				}
@@ -665,8 +665,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// clamped so it never indexes past the last map.
 		curMapTop = (byte)(curMap + 1);
 
-		if(curMapTop >= LEVEL_MAPS)
-			curMapTop = LEVEL_MAPS - 1;
+		if(curMapTop >= NUM_MAPS)
+			curMapTop = NUM_MAPS - 1;
 		
 		curMapRenderingOffset = 1920.0f * (float)curMap;
 	}
@@ -679,16 +679,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				return i;
 			}
 		}
-		// LEVEL_MAPS is returned as the "not found" value.
-		return LEVEL_MAPS;
+		// NUM_MAPS is returned as the "not found" value.
+		return NUM_MAPS;
 	}
 	public void Game_Handle_Tool(byte playerID)
 	{
 		byte numAvailable = Get_Num_Available_Tools(playerID, players[playerID].currentTool);
 
 		// currentTool is range-checked here, but Get_Num_Available_Tools has already indexed it
-		// above, so currentTool must be valid, or NO_TOOL must still be inside the array.
-		if(players[playerID].currentTool < NUM_TOOLS && players[playerID].playerTools[players[playerID].currentTool].isActive == true && numAvailable > 0)
+		// above, so currentTool must be valid, or PlayerToolType.NONE must still be inside the array.
+		if(players[playerID].currentTool < NUM_PLAYER_TOOLS && players[playerID].playerTools[players[playerID].currentTool].isActive == true && numAvailable > 0)
 		{
 			switch(players[playerID].currentTool)
 			{
@@ -696,7 +696,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					byte curRemove;
 					
-					if(players[playerID].curItemX > -1 && players[playerID].curItemX < GRID_SIZE && players[playerID].curItemY > -1 && players[playerID].curItemY < GRID_SIZE && players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != SPACE_TYPE_OBSTACLE)
+					if(players[playerID].curItemX > -1 && players[playerID].curItemX < BOARD_WIDTH && players[playerID].curItemY > -1 && players[playerID].curItemY < BOARD_HEIGHT && players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						curRemove = players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].curItem;
 						if(curRemove < numBoardItems)
@@ -727,7 +727,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					// shard mode.
 					players[playerID].playerTools[players[playerID].currentTool].isActive = false;
 					players[playerID].toolInUse = false;
-					players[playerID].currentTool = NO_TOOL;
+					players[playerID].currentTool = (byte)PlayerToolType.NONE;
 					players[playerID].curItemX = -1;
 					players[playerID].curItemY = -1;
 				}
@@ -735,7 +735,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					
 				case 1:		// Shuffle
 					
-					if(players[playerID].curItemX > -1 && players[playerID].curItemX < GRID_SIZE && players[playerID].curItemY > -1 && players[playerID].curItemY < GRID_SIZE)
+					if(players[playerID].curItemX > -1 && players[playerID].curItemX < BOARD_WIDTH && players[playerID].curItemY > -1 && players[playerID].curItemY < BOARD_HEIGHT)
 					{
 						// Shuffle needs only an in-grid tap. The tapped cell's contents do not
 						// matter.
@@ -750,7 +750,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					}
 					players[playerID].playerTools[players[playerID].currentTool].isActive = false;
 					players[playerID].toolInUse = false;
-					players[playerID].currentTool = NO_TOOL;
+					players[playerID].currentTool = (byte)PlayerToolType.NONE;
 					players[playerID].curItemX = -1;
 					players[playerID].curItemY = -1;
 					break;
@@ -760,13 +760,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					byte curItemA, curItemB;
 					
 					// if we have something currently selected for swapping and we also pick a row piece or swapping piece to swap with
-					if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < GRID_SIZE && players[playerID].toolItemY > -1 && players[playerID].toolItemY < GRID_SIZE)
+					if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < BOARD_WIDTH && players[playerID].toolItemY > -1 && players[playerID].toolItemY < BOARD_HEIGHT)
 					{
 						// The current cell is re-read from the cursor before validating the second
 						// target.
 						Set_Current_Item(playerID, controllingPlayerIndex);
 				
-						if(players[playerID].curItemX > -1 && players[playerID].curItemX < GRID_SIZE && players[playerID].curItemY > -1 && players[playerID].curItemY < GRID_SIZE && players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != SPACE_TYPE_OBSTACLE)
+						if(players[playerID].curItemX > -1 && players[playerID].curItemX < BOARD_WIDTH && players[playerID].curItemY > -1 && players[playerID].curItemY < BOARD_HEIGHT && players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							// Tapping the same cell again cancels the swap without spending a
 							// charge.
@@ -782,7 +782,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 										case 3:
 										case 4:
 										case 5:
-											if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+											if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 											{
 												curItemB = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 												
@@ -817,7 +817,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 								}
 								else
 								{
-									if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+									if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 									{
 										curItemB = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 										
@@ -831,7 +831,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 							}
 							else
 							{
-								if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+								if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 								{
 									curItemB = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 									
@@ -845,7 +845,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						}
 						else
 						{
-							if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+							if(players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 							{
 								curItemB = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 								
@@ -860,7 +860,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						
 						players[playerID].playerTools[players[playerID].currentTool].isActive = false;
 						players[playerID].toolInUse = false;
-						players[playerID].currentTool = NO_TOOL;
+						players[playerID].currentTool = (byte)PlayerToolType.NONE;
 						players[playerID].curItemX = -1;
 						players[playerID].curItemY = -1;
 						players[playerID].toolItemX = -1;
@@ -868,9 +868,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						
 						Game_Game_Play_Sound(SOUND_ROTATE);
 					}
-					else if(players[playerID].curItemX > -1 && players[playerID].curItemX < GRID_SIZE && players[playerID].curItemY > -1 && players[playerID].curItemY < GRID_SIZE)
+					else if(players[playerID].curItemX > -1 && players[playerID].curItemX < BOARD_WIDTH && players[playerID].curItemY > -1 && players[playerID].curItemY < BOARD_HEIGHT)
 					{
-						if(players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != SPACE_TYPE_OBSTACLE)
+						if(players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							curItemA = players[playerID].boardSpaces[players[playerID].curItemX, players[playerID].curItemY].curItem;
 							
@@ -895,7 +895,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						// A tap outside the grid with no selection cancels the swap tool.
 						players[playerID].playerTools[players[playerID].currentTool].isActive = false;
 						players[playerID].toolInUse = false;
-						players[playerID].currentTool = NO_TOOL;
+						players[playerID].currentTool = (byte)PlayerToolType.NONE;
 						players[playerID].curItemX = -1;
 						players[playerID].curItemY = -1;
 						players[playerID].toolItemX = -1;
@@ -933,7 +933,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			toolPoints[playerIndex] = currentToolPoints;
 		}
 		
-		for(i = 0; i < NUM_TOOLS; i++)
+		for(i = 0; i < NUM_PLAYER_TOOLS; i++)
 		{
 			numAvailable = Get_Num_Available_Tools(playerID, (byte)(i));
 			
@@ -1051,7 +1051,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		int xMouse = globalMousePositionX[playerID] - toolSelectAdjustX;
 		int yMouse = globalMousePositionY[playerID] - toolSelectAdjustY;
 		
-		for(i = 0; i < NUM_TOOLS; i++)
+		for(i = 0; i < NUM_PLAYER_TOOLS; i++)
 		{
 			numAvailable = Get_Num_Available_Tools(playerID, i);
 			
@@ -1063,13 +1063,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				// same tool again toggles it off, and selecting another one switches to it.
 				prevStatus = players[playerID].playerTools[i].isActive;
 				// Reusing i ends the outer loop as well. The method returns right after.
-				for(i = 0; i < NUM_TOOLS; i++)
+				for(i = 0; i < NUM_PLAYER_TOOLS; i++)
 				{
 					players[playerID].playerTools[i].isActive = false;
 				}
 				players[playerID].playerTools[players[playerID].currentTool].isActive = !prevStatus;
 				
-				if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < GRID_SIZE && players[playerID].toolItemY > -1 && players[playerID].toolItemY < GRID_SIZE && players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+				if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < BOARD_WIDTH && players[playerID].toolItemY > -1 && players[playerID].toolItemY < BOARD_HEIGHT && players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 				{
 					tempItem = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 					
@@ -1107,14 +1107,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			prevStatus = players[playerID].playerTools[toolID].isActive;
 			// toolID is reused as the loop counter, so currentTool must already hold the requested
 			// tool.
-			for(toolID = 0; toolID < NUM_TOOLS; toolID++)
+			for(toolID = 0; toolID < NUM_PLAYER_TOOLS; toolID++)
 			{
 				players[playerID].playerTools[toolID].isActive = false;
 			}
 			
 			players[playerID].playerTools[players[playerID].currentTool].isActive = !prevStatus;
 			
-			if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < GRID_SIZE && players[playerID].toolItemY > -1 && players[playerID].toolItemY < GRID_SIZE && players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != SPACE_TYPE_OBSTACLE)
+			if(players[playerID].toolItemX > -1 && players[playerID].toolItemX < BOARD_WIDTH && players[playerID].toolItemY > -1 && players[playerID].toolItemY < BOARD_HEIGHT && players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].type != BOARD_SPACE_TYPE_NULL)
 			{
 				tempItem = players[playerID].boardSpaces[players[playerID].toolItemX, players[playerID].toolItemY].curItem;
 				
@@ -1138,7 +1138,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	}
 	public byte Get_Num_Available_Tools(byte playerID, byte toolID)
 	{			
-		if(gameMode == GAME_MODE_SINGLE)
+		if(gameMode == GAME_MODE_SP)
 		{
 			return players[playerID].playerTools[toolID].numAvailableSP;
 		}

@@ -40,7 +40,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         cur = players[playerID].boardSpaces[itemX, itemY].curItem;
         if (cur >= numBoardItems) { return; }
-        if (players[playerID].items[cur].value == 255 && players[playerID].items[cur].type != ITEM_BARRICADE) { return; }
+        if (players[playerID].items[cur].value == 255 && players[playerID].items[cur].type != ITEM_TYPE_BARRICADE) { return; }
 
         int j;
         ushort mask;
@@ -51,13 +51,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         switch (players[playerID].items[cur].type)
         {
-            case BOX_BOTTOM:
+            case ITEM_TYPE_BOX:
                 Platform_Sprite_Draw_Scaled(box[players[playerID].items[cur].value], pos.x, pos.y, boardScale, boardScale, Color.white);
                 break;
-            case PALLET:
+            case ITEM_TYPE_PALLET:
                 Platform_Sprite_Draw_Scaled(tex_pallet[players[playerID].items[cur].value], pos.x, pos.y, boardScale, boardScale, Color.white);
                 break;
-            case ITEM_BARRICADE:
+            case ITEM_TYPE_BARRICADE:
                 if (players[playerID].boardSpaces[itemX, itemY].breakStatus == 3)
                 {
                     Platform_Sprite_Draw_Scaled(tex_BoardSpace_Barricade0, pos.x, pos.y, boardScale, boardScale, Color.white);
@@ -67,16 +67,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     Platform_Sprite_Draw_Scaled(tex_BoardSpace_Barricade1, pos.x, pos.y, boardScale, boardScale, Color.white);
                 }
                 break;
-            case POWERUP_BREAK_COL:
+            case ITEM_TYPE_POWERUP_COL:
                 Platform_Sprite_Draw_Scaled(texPowerUpCol[players[playerID].items[cur].value], pos.x, pos.y, boardScale, boardScale, Color.white);
                 break;
-            case POWERUP_BREAK_ROW:
+            case ITEM_TYPE_POWERUP_ROW:
                 Platform_Sprite_Draw_Scaled(texPowerUpRow[players[playerID].items[cur].value], pos.x, pos.y, boardScale, boardScale, Color.white);
                 break;
-            case POWERUP_REMOVE_ITEMS_LEVEL5:
+            case ITEM_TYPE_POWERUP_LVL_5:
                 Platform_Sprite_Draw_Scaled(texPowerUpLvl5, pos.x, pos.y, boardScale, boardScale, Color.white);
                 break;
-            case TOY_BODY:
+            case ITEM_TYPE_TOY_PART:
                 pos.x += toyAdjustX;
                 pos.y += toyAdjustY;
 
@@ -226,7 +226,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
     {
         if (playerIndex < 0) { return 0; }
 
-        if (gameMode == GAME_MODE_SINGLE)
+        if (gameMode == GAME_MODE_SP)
         {
             return playerScoreSP[playerIndex];
         }
@@ -235,7 +235,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
     public void Set_Player_Points(int points, sbyte playerIndex)
     {
-        if (gameMode == GAME_MODE_SINGLE)
+        if (gameMode == GAME_MODE_SP)
         {
             playerScoreSP[playerIndex] = points;
         }
@@ -249,38 +249,38 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
     {
         byte curPlayer;
 
-        if (gameMode == GAME_MODE_SINGLE || attackingPlayer >= 2) { return; }
+        if (gameMode == GAME_MODE_SP || attackingPlayer >= 2) { return; }
         if (players[attackingPlayer].attackTimer > 0) { return; }
 
         curPlayer = (byte)((attackingPlayer + 1) % 2);
 
         switch (attackID)
         {
-            case ATTACK_CURSOR:
+            case ATTACK_HIDE_CURSOR:
                 players[attackingPlayer].attackTimer = 1;
-                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_CURSOR, frameX[curPlayer], frameY[curPlayer], 3);
+                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_HIDE_CURSOR, frameX[curPlayer], frameY[curPlayer], 3);
                 break;
-            case ATTACK_REMOVE_ITEM:
+            case ATTACK_MAKE_PALLET:
                 {
                     ushort x, y;
-                    if (Find_Attackable_Item(curPlayer, BOX_BOTTOM, out x, out y))
+                    if (Find_Attackable_Item(curPlayer, ITEM_TYPE_BOX, out x, out y))
                     {
                         players[attackingPlayer].attackTimer = 1;
-                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_REMOVE_ITEM, x, y, ATTACK_REMOVE_ITEM_PART_LENGTH);
+                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_MAKE_PALLET, x, y, PARTICLE_ATTACK_BLUE_FIREBALL);
                     }
                 }
                 break;
-            case ATTACK_FREEZE_ITEM:
+            case ATTACK_MAKE_BARRICADE:
                 {
                     ushort x, y;
-                    if (Find_Attackable_Item(curPlayer, BOX_BOTTOM, out x, out y))
+                    if (Find_Attackable_Item(curPlayer, ITEM_TYPE_BOX, out x, out y))
                     {
                         players[attackingPlayer].attackTimer = 1;
-                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_FREEZE_ITEM, x, y, ATTACK_FREEZE_ITEM_PART_LENGTH);
+                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_MAKE_BARRICADE, x, y, PARTICLE_ATTACK_GREEN_FIREBALL);
                     }
                 }
                 break;
-            case ATTACK_BOARD_MOVE:
+            case ATTACK_SHAKE_BOARD:
                 players[attackingPlayer].attackTimer = 1;
                 players[curPlayer].attackBoardMoveTimer = BOARD_MOVE_TIMER_MAX;
                 players[curPlayer].attackBoardMoveDirectionX = (sbyte)((Random_Ushort(0, 1) == 0) ? 1 : -1);
@@ -289,37 +289,37 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 players[curPlayer].attackBoardMoveSpeedY = (2 + 1.5f * Platform_RandomNumber()) * itemSpacing;
                 Play_Continual_Sound(SOUND_CONTINUOUS_BOARD_WIGGLE, curPlayer, 1);
                 break;
-            case ATTACK_FREEZE_POWERUP:
+            case ATTACK_FREEZE_ITEMS:
                 {
                     ushort x, y;
-                    if (Find_Attackable_Item(curPlayer, BOX_BOTTOM, out x, out y))
+                    if (Find_Attackable_Item(curPlayer, ITEM_TYPE_BOX, out x, out y))
                     {
                         players[attackingPlayer].attackTimer = 1;
-                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_FREEZE_POWERUP, x, y, ATTACK_FREEZE_POWERUP_PART_LENGTH);
+                        Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_FREEZE_ITEMS, x, y, PARTICLE_ATTACK_FROST_METEOR);
                     }
                 }
                 break;
-            case ATTACK_BARRICADE:
+            case ATTACK_BREAK_TOY:
                 switch (levelType)
                 {
-                    case OVERCOME_3_ITEMS:
-                    case OVERCOME_3_TYPE:
+                    case LEVEL_TYPE_TOYS:
+                    case LEVEL_TYPE_TIMED_TOYS:
                         {
                             ushort x, y;
                             if (Find_Attackable_Toy(curPlayer, out x, out y))
                             {
                                 players[attackingPlayer].attackTimer = 1;
-                                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_BARRICADE, x, y, ATTACK_BARRICADE_PART_LENGTH);
+                                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_BREAK_TOY, x, y, PARTICLE_ATTACK_PURPLE_FIREBALL);
                             }
                         }
                         break;
-                    case OVERCOME_3_TAPE:
+                    case LEVEL_TYPE_TAPE:
                         {
                             ushort x, y;
                             if (Find_Attackable_Tape(curPlayer, out x, out y))
                             {
                                 players[attackingPlayer].attackTimer = 1;
-                                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_TOY_BREAK, x, y, ATTACK_TOY_BREAK_PART_LENGTH);
+                                Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_FIX_TAPE, x, y, PARTICLE_ATTACK_PURPLE_FIREBALL);
                             }
                         }
                         break;
@@ -330,20 +330,20 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
     public void Attack_Player_Random_Attack(byte attackingPlayer)
     {
-        ushort attackID = Random_Ushort(0, NUM_ATTACKS_SP-1);
+        ushort attackID = Random_Ushort(0, NUM_RANDOM_ATTACKS-1);
 
         Attack_Player(attackingPlayer, attackID);
     }
 
     public bool Find_Attackable_Item(byte playerID, byte attackType, out ushort x, out ushort y)
     {
-        x = Random_Ushort(0, LVL_BOARD_WIDTH-1);
-        y = Random_Ushort(0, LVL_BOARD_HEIGHT-1);
+        x = Random_Ushort(0, BOARD_WIDTH-1);
+        y = Random_Ushort(0, BOARD_HEIGHT-1);
         int cur;
 
-        for (ushort i = x; i < LVL_BOARD_WIDTH; i++)
+        for (ushort i = x; i < BOARD_WIDTH; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
@@ -376,7 +376,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         for (ushort i = 0; i < x; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
@@ -412,18 +412,18 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
     public bool Find_Attackable_Toy(byte playerID, out ushort x, out ushort y)
     {
-        x = Random_Ushort(0, LVL_BOARD_WIDTH-1);
-        y = Random_Ushort(0, LVL_BOARD_HEIGHT-1);
+        x = Random_Ushort(0, BOARD_WIDTH-1);
+        y = Random_Ushort(0, BOARD_HEIGHT-1);
         int cur;
 
-        for (ushort i = x; i < LVL_BOARD_WIDTH; i++)
+        for (ushort i = x; i < BOARD_WIDTH; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
                     cur = players[playerID].boardSpaces[i, j].curItem;
-                    if (cur < numBoardItems && players[playerID].items[cur].type == TOY_BODY
+                    if (cur < numBoardItems && players[playerID].items[cur].type == ITEM_TYPE_TOY_PART
                         && !players[playerID].items[cur].inMotion && Count_Toy_Pieces(playerID, (ushort)cur) > 1)
                     {
                         x = i;
@@ -438,7 +438,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
                     cur = players[playerID].boardSpaces[i, j].curItem;
-                    if (cur < numBoardItems && players[playerID].items[cur].type == TOY_BODY
+                    if (cur < numBoardItems && players[playerID].items[cur].type == ITEM_TYPE_TOY_PART
                         && !players[playerID].items[cur].inMotion && Count_Toy_Pieces(playerID, (ushort)cur) > 1)
                     {
                         x = i;
@@ -451,12 +451,12 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         for (ushort i = 0; i < x; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
                     cur = players[playerID].boardSpaces[i, j].curItem;
-                    if (cur < numBoardItems && players[playerID].items[cur].type == TOY_BODY
+                    if (cur < numBoardItems && players[playerID].items[cur].type == ITEM_TYPE_TOY_PART
                         && !players[playerID].items[cur].inMotion && Count_Toy_Pieces(playerID, (ushort)cur) > 1)
                     {
                         x = i;
@@ -471,7 +471,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 if (players[playerID].boardSpaces[i, j].type == BOARD_SPACE_TYPE_NORMAL)
                 {
                     cur = players[playerID].boardSpaces[i, j].curItem;
-                    if (cur < numBoardItems && players[playerID].items[cur].type == TOY_BODY
+                    if (cur < numBoardItems && players[playerID].items[cur].type == ITEM_TYPE_TOY_PART
                         && !players[playerID].items[cur].inMotion && Count_Toy_Pieces(playerID, (ushort)cur) > 1)
                     {
                         x = i;
@@ -487,12 +487,12 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
     public bool Find_Attackable_Tape(byte playerID, out ushort x, out ushort y)
     {
-        x = Random_Ushort(0, LVL_BOARD_WIDTH-1);
-        y = Random_Ushort(0, LVL_BOARD_HEIGHT-1);
+        x = Random_Ushort(0, BOARD_WIDTH-1);
+        y = Random_Ushort(0, BOARD_HEIGHT-1);
 
-        for (ushort i = x; i < LVL_BOARD_WIDTH; i++)
+        for (ushort i = x; i < BOARD_WIDTH; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].isTape && players[playerID].boardSpaces[i, j].breakStatus != 3)
                 {
@@ -515,7 +515,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         for (ushort i = 0; i < x; i++)
         {
-            for (ushort j = y; j < LVL_BOARD_HEIGHT; j++)
+            for (ushort j = y; j < BOARD_HEIGHT; j++)
             {
                 if (players[playerID].boardSpaces[i, j].isTape && players[playerID].boardSpaces[i, j].breakStatus != 3)
                 {
@@ -579,40 +579,40 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
     {
         switch (attackID)
         {
-            case ATTACK_CURSOR:
+            case ATTACK_HIDE_CURSOR:
                 players[playerID].cursorHiddenTimer = PLAYER_CURSOR_HIDE_TIMER_MAX;
                 break;
-            case ATTACK_REMOVE_ITEM:
-                players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = BOARD_SPACE_TYPE_FROZEN;
-                players[playerID].items[players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem].type = PALLET;
+            case ATTACK_MAKE_PALLET:
+                players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = BOARD_SPACE_TYPE_PALLET;
+                players[playerID].items[players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem].type = ITEM_TYPE_PALLET;
                 break;
-            case ATTACK_FREEZE_ITEM:
+            case ATTACK_MAKE_BARRICADE:
                 {
                     ushort curItem = players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem;
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = 5;
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].breakStatus = 3;
-                    players[playerID].items[curItem].type = ITEM_BARRICADE;
+                    players[playerID].items[curItem].type = ITEM_TYPE_BARRICADE;
                     players[playerID].items[curItem].value = 255;
                 }
                 break;
-            case ATTACK_FREEZE_POWERUP:
+            case ATTACK_FREEZE_ITEMS:
                 {
                     Platform_Initialize_Frozen_Particles(4, playerID, boardSpaceX, boardSpaceY, 1, boardSpaceX, boardSpaceX, boardSpaceY, -1);
                     players[playerID].items[players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem].locked = true;
                 }
                 break;
-            case ATTACK_BARRICADE:
+            case ATTACK_BREAK_TOY:
                 if (players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type == BOARD_SPACE_TYPE_NORMAL)
                 {
                     ushort curItem = players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem;
-                    if (curItem < numBoardItems && players[playerID].items[curItem].type == TOY_BODY
+                    if (curItem < numBoardItems && players[playerID].items[curItem].type == ITEM_TYPE_TOY_PART
                         && !players[playerID].items[curItem].inMotion && Count_Toy_Pieces(playerID, curItem) > 1)
                     {
                         players[playerID].items[curItem].mask = (ushort)(1 << Random_Ushort(0, (ushort)(toys[players[playerID].items[curItem].toyID].numPieces - 1)));
                     }
                 }
                 break;
-            case ATTACK_TOY_BREAK:
+            case ATTACK_FIX_TAPE:
                 if (players[playerID].boardSpaces[boardSpaceX, boardSpaceY].isTape)
                 {
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].breakStatus = 3;
@@ -630,10 +630,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         InControl.InputManager.OnDeviceAttached += (inputDevice) => Controller_Attached(inputDevice);
         InControl.InputManager.OnDeviceDetached += (inputDevice) => Controller_Detached(inputDevice);
 
-        for (byte i = 0; i < CONTROLLER_SLOTS; i++)
+        for (byte i = 0; i < MAX_CONTROLLERS; i++)
         {
-            gamePadStates[i].Buttons = new byte[BUTTON_NUM_BUTTONS];
-            gamePadStates[i].controllerName = uiStrings[STRING_CONTROLLER] + " " + (i + 1);
+            gamePadStates[i].Buttons = new byte[NUM_CONTROLLER_BUTTONS];
+            gamePadStates[i].controllerName = uiStrings[STRING_PLAYER] + " " + (i + 1);
             DPadRepeatTimer[i] = 0;
             DPadRepeat[i] = 0;
             stickDPadX[i] = 0;
@@ -668,7 +668,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             gamePadStates[i].IsConnected = true;
         }
 
-        for (byte i = numConnnectedControllers; i < CONTROLLER_SLOTS; i++)
+        for (byte i = numConnnectedControllers; i < MAX_CONTROLLERS; i++)
         {
             gamePadStates[i].IsConnected = false;
         }
@@ -683,7 +683,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             players[1].playerName = gamePadStates[secondaryPlayerIndex].controllerName;
         }
         
-        for (byte i = 0; i < CONTROLLER_SLOTS; i++)
+        for (byte i = 0; i < MAX_CONTROLLERS; i++)
         {
             gamePadStates[i].controllerNameLength = Get_String_Width(gamePadStates[i].controllerName, 0.3f, -1, 0);
 
@@ -710,7 +710,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             if (!mouseDown[controllingPlayerIndex])
             {
-                globalMousePositionX[controllingPlayerIndex] = (int)(players[playerID].boardStartingX + itemSpacing * LVL_BOARD_WIDTH - itemSpacingHalf);
+                globalMousePositionX[controllingPlayerIndex] = (int)(players[playerID].boardStartingX + itemSpacing * BOARD_WIDTH - itemSpacingHalf);
             }
             else
             {
@@ -718,7 +718,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             }
             Move_Cursor_To_Valid_Space(playerID, controllingPlayerIndex, 0, 1);
         }
-        else if (globalMousePositionX[controllingPlayerIndex] > players[playerID].boardStartingX + itemSpacing * LVL_BOARD_WIDTH - itemSpacingQuarter)
+        else if (globalMousePositionX[controllingPlayerIndex] > players[playerID].boardStartingX + itemSpacing * BOARD_WIDTH - itemSpacingQuarter)
         {
             if (!mouseDown[controllingPlayerIndex])
             {
@@ -726,7 +726,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             }
             else
             {
-                globalMousePositionX[controllingPlayerIndex] = (int)(players[playerID].boardStartingX + itemSpacing * LVL_BOARD_WIDTH - itemSpacingQuarter);
+                globalMousePositionX[controllingPlayerIndex] = (int)(players[playerID].boardStartingX + itemSpacing * BOARD_WIDTH - itemSpacingQuarter);
             }
             Move_Cursor_To_Valid_Space(playerID, controllingPlayerIndex, 0, -1);
         }
@@ -739,7 +739,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             if (!mouseDown[controllingPlayerIndex])
             {
-                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * LVL_BOARD_WIDTH - itemSpacingHalf);
+                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * BOARD_WIDTH - itemSpacingHalf);
             }
             else
             {
@@ -747,7 +747,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             }
             Move_Cursor_To_Valid_Space(playerID, controllingPlayerIndex, 1, 0);
         }
-        else if (globalMousePositionY[controllingPlayerIndex] > players[playerID].boardStartingY + itemSpacing * LVL_BOARD_HEIGHT - itemSpacingQuarter)
+        else if (globalMousePositionY[controllingPlayerIndex] > players[playerID].boardStartingY + itemSpacing * BOARD_HEIGHT - itemSpacingQuarter)
         {
             if (!mouseDown[controllingPlayerIndex])
             {
@@ -755,7 +755,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             }
             else
             {
-                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * LVL_BOARD_HEIGHT - itemSpacingQuarter);
+                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * BOARD_HEIGHT - itemSpacingQuarter);
             }
             Move_Cursor_To_Valid_Space(playerID, controllingPlayerIndex, -1, 0);
         }

@@ -306,7 +306,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 // A slider message box never reveals the cursor through movement. Otherwise moving
                 // shows the cursor for SHOW_CURSOR_AFTER_MOVEMENT seconds, and the timer counts
                 // down only while the cursor stays still.
-                if (showCursor && messageBoxOnScreen != MESSAGE_BOX_SLIDERS)
+                if (showCursor && messageBoxOnScreen != MESSAGE_BOX_OPTIONS)
                 {
                     cursorVisible[i] = true;
                     cursorVisibleTimer[i] = SHOW_CURSOR_AFTER_MOVEMENT;
@@ -331,9 +331,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         // While the slider box is open, it takes all input and the state switch below is skipped
         // for this frame.
-        if (messageBoxOnScreen == MESSAGE_BOX_SLIDERS)
+        if (messageBoxOnScreen == MESSAGE_BOX_OPTIONS)
         {
-            if (toyFactoryGameState == GAME_STATE_MAIN_MENU)
+            if (toyFactoryGameState == GAME_STATE_MAIN_SCREEN)
             {
                 if (mouseButtonLeft[controllingPlayerIndex])
                 {
@@ -347,7 +347,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             switch (toyFactoryGameState)
             {
-                case GAME_STATE_MAIN_MENU:
+                case GAME_STATE_MAIN_SCREEN:
 
                     if (needToSaveGameData)
                     {
@@ -390,25 +390,25 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             }
                             else
                             {
-                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_PURCHASE_MENU, true);
+                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_ABOUT, true);
                             }
                         }
                         else
                         {
                             if (curButtonMainMenuColumn == 0)
                             {
-                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_ACHIVEMENTS, true);
+                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_OPTIONS, true);
                             }
                             else
                             {
                                 Set_Button_Status(BUTTON_0_SINGLE_PLAYER, MAX_NUM_ENERGY_BARS, false);
-                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_SETTINGS, true);
+                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_HELP, true);
                             }
                         }
                     }
                     else if (controllerButtonBPressed)
                     {
-                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_QUIT_GAME, false);
+                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_EXIT_APPLICATION, false);
                     }
                     else if (controllingPlayerIndex > -1)
                     {
@@ -456,7 +456,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                                 if (controllingMouseButtonState != buttonPressed)
                                 {
-                                    buttonPressed = BUTTON_ID_NULL;
+                                    buttonPressed = NUM_BUTTONS;
                                 }
 
                                 switch (buttonPressed)
@@ -466,17 +466,17 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         break;
 
                                     case BUTTON_0_ACHIEVEMENTS:
-                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_ACHIVEMENTS, true);
+                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_OPTIONS, true);
                                         break;
 
                                     case BUTTON_0_PURCHASE_MENU:
-                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_PURCHASE_MENU, true);
+                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_ABOUT, true);
                                         break;
 
                                     case BUTTON_0_SETTINGS:
                                         Set_Options_Tray_Closed(true, false);
                                         Set_Button_Status(BUTTON_0_SINGLE_PLAYER, MAX_NUM_ENERGY_BARS, false);
-                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_SETTINGS, true);
+                                        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_HELP, true);
                                         break;
                                 }                        
                             }
@@ -487,7 +487,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         if (mouseButtonLeftPressed[controllingPlayerIndex])
                         {
                             buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
-                            if (buttonPressed < BUTTON_ID_NULL)
+                            if (buttonPressed < NUM_BUTTONS)
                             {
                                 Game_Game_Play_Sound(4);
                             }
@@ -499,7 +499,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                     break;
 
-                case GAME_STATE_MAP_SCREEN_SETUP:
+                case GAME_STATE_MAP_SCREEN:
 
                     // Slots whose pad has disconnected are freed before joining is processed.
                     if (primaryPlayerIndex > -1 && !gamePadStates[primaryPlayerIndex].IsConnected)
@@ -598,11 +598,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     }
 
                     // Up moves to the next level only if that level is unlocked, and it stops at
-                    // NUM_GAME_LEVELS - 1. Down always steps back and stops at 0. Either player
+                    // NUM_LEVELS - 1. Down always steps back and stops at 0. Either player
                     // can navigate.
                     if (((primaryPlayerIndex > -1 && ((gameButtonPress[primaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[primaryPlayerIndex])) ||
                          (secondaryPlayerIndex > -1 && ((gameButtonPress[secondaryPlayerIndex] & BUTTON_BIT_DPAD_UP) != 0 || stickUpPressed[secondaryPlayerIndex]))) &&
-                        curButtonMapLevel < NUM_GAME_LEVELS - 1)
+                        curButtonMapLevel < NUM_LEVELS - 1)
                     {
                         if (gameLevels[curButtonMapLevel + 1].unlocked)
                         {
@@ -672,22 +672,22 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         {
                             // A release activates a screen button or a map level only when it
                             // lands on the same target it was pressed on.
-                            if (buttonPressed < BUTTON_ID_NULL)
+                            if (buttonPressed < NUM_BUTTONS)
                             {
                                 controllingMouseButtonState = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + screenCoordAdjustY - mapScreenCursorAspectAdjY);
-                                if (controllingMouseButtonState < BUTTON_ID_NULL && controllingMouseButtonState == buttonPressed)
+                                if (controllingMouseButtonState < NUM_BUTTONS && controllingMouseButtonState == buttonPressed)
                                 {
-                                    if (buttonPressed == BUTTON_0_BACK)
+                                    if (buttonPressed == BUTTON_MAP_EXIT)
                                     {
                                         this.Switch_To_Main_Menu();
                                     }
                                 }
                             }
-                            else if (mapButtonPressed < NUM_GAME_LEVELS)
+                            else if (mapButtonPressed < NUM_LEVELS)
                             {
                                 controllingMouseButtonState = this.Get_Map_Button(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
 
-                                if (controllingMouseButtonState == mapButtonPressed && mapButtonPressed < NUM_GAME_LEVELS)
+                                if (controllingMouseButtonState == mapButtonPressed && mapButtonPressed < NUM_LEVELS)
                                 {
                                     if (gameLevels[mapButtonPressed].unlocked)
                                     {
@@ -697,7 +697,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         // the level and shows a message instead.
                                         if (mapIndex < 4 && !gameMaps[mapIndex].purchased)
                                         {
-                                            this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_CHALLENGE_MODE_P1, false);
+                                            this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_MAP_PURCHASE_LEVEL, false);
                                         }
                                         else if (!needToshowRateMyApp)
                                         {
@@ -727,7 +727,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                             }
                                             else
                                             {
-                                                this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_MAP_BUY_MAPS, false);
+                                                this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_PURCHASE_GAME, false);
                                             }
                                         }
                                         else
@@ -739,7 +739,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                 }
                             }
                         }
-                        else if (buttonPressed == BUTTON_ID_NULL && mapButtonPressed == NUM_GAME_LEVELS)
+                        else if (buttonPressed == NUM_BUTTONS && mapButtonPressed == NUM_LEVELS)
                         {
                             // Drag scrolling: the cursor's offset from the anchor scrolls the map,
                             // then the cursor snaps back to the anchor. Each frame therefore
@@ -780,8 +780,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             {
                                 mapOffSetStartX = globalMousePositionX[controllingPlayerIndex];
                                 mapOffSetStart = globalMousePositionY[controllingPlayerIndex];
-                                buttonPressed = BUTTON_ID_NULL;
-                                mapButtonPressed = NUM_GAME_LEVELS;
+                                buttonPressed = NUM_BUTTONS;
+                                mapButtonPressed = NUM_LEVELS;
                             }
                         }
                     }
@@ -888,17 +888,17 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         if (mouseButtonLeftPressed[controllingPlayerIndex])
                         {
                             mouseDown[controllingPlayerIndex] = true;
-                            // NUM_GAME_LEVELS stands for "no map button". A screen button hit
+                            // NUM_LEVELS stands for "no map button". A screen button hit
                             // takes priority over a map level under the cursor.
-                            mapButtonPressed = NUM_GAME_LEVELS;
+                            mapButtonPressed = NUM_LEVELS;
 
                             buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex] + screenCoordAdjustX, globalMousePositionY[controllingPlayerIndex] + screenCoordAdjustY - mapScreenCursorAspectAdjY);
-                            if (buttonPressed == BUTTON_ID_NULL)
+                            if (buttonPressed == NUM_BUTTONS)
                             {
                                 mapButtonPressed = this.Get_Map_Button(globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
                             }
-                            if (buttonPressed < BUTTON_ID_NULL ||
-                                (mapButtonPressed < NUM_GAME_LEVELS &&
+                            if (buttonPressed < NUM_BUTTONS ||
+                                (mapButtonPressed < NUM_LEVELS &&
                                   gameLevels[mapButtonPressed].unlocked))
                             {
                                 Game_Game_Play_Sound(4);
@@ -934,7 +934,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             }
                             else
                             {
-                                this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_MAP_BUY_MAPS, false);
+                                this.Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_PURCHASE_GAME, false);
                             }
                         }
                     }
@@ -977,10 +977,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         {
                             if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_START) != 0)
                             {
-                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_EXIT_GAME, true);
+                                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_MENU, true);
                             }
                             else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_LEFT_PRESSED) != 0
-                                   && players[playerIndex].toolInUse && players[playerIndex].currentTool == PARTS_ROW_TOOL)
+                                   && players[playerIndex].toolInUse && players[playerIndex].currentTool == TOOL_PAINTBRUSH)
                             {
                                 //HandlesPaintSwatches Left
                                 if (players[playerIndex].currentPaintBrushColor > PARTS_ROW_COLOR0)
@@ -993,7 +993,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                 }
                             }
                             else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_SHOULDER_RIGHT_PRESSED) != 0
-                                   && players[playerIndex].toolInUse && players[playerIndex].currentTool == PARTS_ROW_TOOL)
+                                   && players[playerIndex].toolInUse && players[playerIndex].currentTool == TOOL_PAINTBRUSH)
                             {
                                 //HandlesPaintSwatches Right
                                 if (++players[playerIndex].currentPaintBrushColor >= PARTS_ROW_COLOR5)
@@ -1037,7 +1037,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                     foundController = Get_Selected_Item(playerIndex, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex], out j, out k);
                                     //BoundaryCheck CurrentItem is located on a game board
                                     if (j > -1 && j < 9 && k > -1 && k < 9 &&
-                                        players[playerIndex].boardSpaces[j, k].type != SOLID_SPACKER)
+                                        players[playerIndex].boardSpaces[j, k].type != BOARD_SPACE_TYPE_NULL)
                                     {
                                         //only follow the mouse if the board is still and nothing else
                                         //is selected or if the cursor goes to the current or swiped space
@@ -1062,7 +1062,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             // open and the level is running.
                             if ((players[playerIndex].boardInMotion | players[playerIndex].boardWasInMotion | messageBoxOnScreen) == 0 && !levelOver && !players[playerIndex].levelComplete && !players[playerIndex].inReshuffleMode)
                             {
-                                if (!players[playerIndex].itemsCountingDownToBeRemoved && toyFactoryGameState == GAME_STATE_PLAY)
+                                if (!players[playerIndex].itemsCountingDownToBeRemoved && toyFactoryGameState == GAME_STATE_NORMAL_PLAY)
                                 {
                                     if (mouseDown[controllingPlayerIndex])
                                     {
@@ -1125,10 +1125,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                         if (!showTutorial || this.Handle_Tutorial(playerIndex, j, k))
                                                         {
                                                             //special case for level 5 power up
-                                                            if (players[playerIndex].items[currentItem].type == ITEM_TYPE_ITEM_5 || players[playerIndex].items[swipedItem].type == ITEM_TYPE_ITEM_5)
+                                                            if (players[playerIndex].items[currentItem].type == ITEM_TYPE_POWERUP_LVL_5 || players[playerIndex].items[swipedItem].type == ITEM_TYPE_POWERUP_LVL_5)
                                                             {
 
-                                                                if (players[playerIndex].items[currentItem].type == ITEM_TYPE_ITEM_5)
+                                                                if (players[playerIndex].items[currentItem].type == ITEM_TYPE_POWERUP_LVL_5)
                                                                 {
                                                                     // The item from this level 5 power-up is removed
                                                                     // from the other space when the power-up takes
@@ -1163,7 +1163,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                             {
                                                                 switch (players[playerIndex].items[currentItem].type)
                                                                 {
-                                                                    case ITEM_TYPE_ITEM_1:
+                                                                    case ITEM_TYPE_BOX:
                                                                         // The move is valid only if a moved piece lines up
                                                                         // with more than one matching piece in a row or
                                                                         // column in its new place. Each valid move uses up
@@ -1183,7 +1183,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                         }
                                                                         break;
 
-                                                                    case ITEM_TYPE_ITEM_2: //two driver pieces
+                                                                    case ITEM_TYPE_TOY_PART: //two driver pieces
                                                                         // Two pieces that can combine merge into the current
                                                                         // item's space.
                                                                         if (this.Toy_Parts_Can_Combine(playerIndex, currentItem, swipedItem))
@@ -1198,7 +1198,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                         {
                                                                             // A failed ITEM_2 swap onto another ITEM_2 stays in
                                                                             // place and still costs a move.
-                                                                            if (players[playerIndex].items[swipedItem].type == ITEM_TYPE_ITEM_2)
+                                                                            if (players[playerIndex].items[swipedItem].type == ITEM_TYPE_TOY_PART)
                                                                             {
                                                                                 if (players[playerIndex].numMoves > 0)
                                                                                     --players[playerIndex].numMoves;
@@ -1211,18 +1211,18 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                         }
                                                                         break;
 
-                                                                    case ITEM_TYPE_ITEM_3:
-                                                                    case ITEM_TYPE_ITEM_4:
-                                                                        if (players[playerIndex].items[swipedItem].type == ITEM_TYPE_ITEM_4 || players[playerIndex].items[swipedItem].type == ITEM_TYPE_ITEM_3)
+                                                                    case ITEM_TYPE_POWERUP_ROW:
+                                                                    case ITEM_TYPE_POWERUP_COL:
+                                                                        if (players[playerIndex].items[swipedItem].type == ITEM_TYPE_POWERUP_COL || players[playerIndex].items[swipedItem].type == ITEM_TYPE_POWERUP_ROW)
                                                                         {
                                                                             // Swapping a type 3 with a type 4 leaves the swiped
                                                                             // item as type 4, and two of the same type leave it
                                                                             // as type 3. Both items are then queued for removal.
-                                                                            players[playerIndex].items[swipedItem].type = ITEM_TYPE_ITEM_4;
+                                                                            players[playerIndex].items[swipedItem].type = ITEM_TYPE_POWERUP_COL;
                                                                             if (players[playerIndex].items[swipedItem].type == players[playerIndex].items[currentItem].type)
                                                                             {
                                                                                 //swapped two same types
-                                                                                players[playerIndex].items[swipedItem].type = ITEM_TYPE_ITEM_3;
+                                                                                players[playerIndex].items[swipedItem].type = ITEM_TYPE_POWERUP_ROW;
                                                                             }
 
                                                                             players[playerIndex].items[currentItem].awaitingRemoval = true;
@@ -1292,7 +1292,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                                                             // Blockers and locked items can't be swiped. In that
                                                             // case the swipe is dropped.
-                                                            if (curItem < numBoardItems && curSwipeItem < numBoardItems && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_VERTICAL_BLOCKER && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_HORIZONTAL_BLOCKER && !players[playerIndex].items[curItem].locked && !players[playerIndex].items[curSwipeItem].locked)
+                                                            if (curItem < numBoardItems && curSwipeItem < numBoardItems && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_BARRICADE && players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_PALLET && !players[playerIndex].items[curItem].locked && !players[playerIndex].items[curSwipeItem].locked)
                                                             {
                                                                 players[playerIndex].items[curItem].speed = ITEM_BASE_SPEED;
                                                                 players[playerIndex].items[curItem].acceleration = 0.0f;
@@ -1305,9 +1305,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                 // Two ITEM_2 pieces with the same toyID move only
                                                                 // the current item, so it slides onto its partner
                                                                 // instead of trading places.
-                                                                if (players[playerIndex].items[curItem].type != ITEM_TYPE_ITEM_2
-                                                                  || players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_ITEM_2
-                                                                  || (players[playerIndex].items[curSwipeItem].type == ITEM_TYPE_ITEM_2 && players[playerIndex].items[curSwipeItem].toyID != players[playerIndex].items[curItem].toyID))
+                                                                if (players[playerIndex].items[curItem].type != ITEM_TYPE_TOY_PART
+                                                                  || players[playerIndex].items[curSwipeItem].type != ITEM_TYPE_TOY_PART
+                                                                  || (players[playerIndex].items[curSwipeItem].type == ITEM_TYPE_TOY_PART && players[playerIndex].items[curSwipeItem].toyID != players[playerIndex].items[curItem].toyID))
                                                                 {
                                                                     players[playerIndex].items[curSwipeItem].speed = ITEM_BASE_SPEED;
                                                                     players[playerIndex].items[curSwipeItem].acceleration = 0.0f;
@@ -1352,7 +1352,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         }
 
                                         buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
-                                        if (buttonPressed < BUTTON_ID_NULL)
+                                        if (buttonPressed < NUM_BUTTONS)
                                         {
                                             this.Handle_Button_Press(controllingPlayerIndex, buttonPressed);
 
@@ -1360,8 +1360,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         }
                                         else if (!optionsClosed)
                                         {
-                                            this.Set_Button_Group_Status(BUTTON_GROUP_OPTIONS, false);
-                                            this.Set_Button_Status(BUTTON_BACK_SETTINGS, 0, true);
+                                            this.Set_Button_Group_Status(BUTTON_GROUP_OPTIONS_TRAY, false);
+                                            this.Set_Button_Status(BUTTON_OPTIONS_TRAY, 0, true);
                                             this.Set_Options_Tray_Closed(true, true);
                                             this.Set_Purchase_Tool_Buttons_Status();
                                         }
@@ -1372,11 +1372,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                     // The face buttons act as tool shortcuts.
                                     if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_X_PRESSED) != 0)
                                     {
-                                        this.Activate_Player_Tool(playerIndex, PUNCH_BUTTON);
+                                        this.Activate_Player_Tool(playerIndex, TOOL_PAINTBRUSH);
                                     }
                                     else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_Y_PRESSED) != 0)
                                     {
-                                        this.Activate_Player_Tool(playerIndex, OXYGEN_BUTTON);
+                                        this.Activate_Player_Tool(playerIndex, TOOL_RESHUFFLE);
                                     }
                                     else if ((gameButtonPress[controllingPlayerIndex] & BUTTON_BIT_B_PRESSED) != 0)
                                     {

@@ -1,11 +1,9 @@
 using UnityEngine; 
 using System;
-using UnityEngine.UI;
 
 using InControl;
 
-using OuyaSDK;
-using OuyaPlayer = OuyaSDK.OuyaPlayer; //added to avoid conflict with InControl
+using static OuyaSDK;
 
 //Allows us to use Lists.
 //Allows us to use Lists.
@@ -22,9 +20,20 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 
     public const byte NUM_RUMBLE_MOTORS = 0;
     public const byte PLATFORM_DEFAULT_SCREEN_ORIENTATION = 1;
+    /// <summary>
+    /// Values of currentBoardOrientation: 0 is portrait (1080-wide reference), 1 is landscape
+    /// (1920-wide reference, the start value).
+    /// </summary>
+    public const byte BOARD_ORIENTATION_VERTICAL = 0;
+    public const byte BOARD_ORIENTATION_HORIZONTAL = 1;
 
     public const byte GAME_MODE_SP = 0;
     public const byte GAME_MODE_MP = 1;
+
+    public enum Game_Mode
+    {
+        SINGLE_PLAYER = GAME_MODE_SP
+    }
 
     /// <summary>
     /// Static fields like this one are shared by every GameManager instance and keep their values
@@ -124,6 +133,23 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte PARTICLE_SOUND_ATTACK_FROST_METEOR = 0x04;
     public const byte PARTICLE_SOUND_ATTACK_GREEN_FIREBALL = 0x01;
     public const byte PARTICLE_SOUND_ATTACK_PURPLE_FIREBALL = 0x02;
+    /// <summary>
+    /// sounds[] entry 11 holds the five attack particle sounds, which the indexes above select.
+    /// </summary>
+    public const byte SOUND_ITEM_FIRE_ATTACK = 11;
+    /// <summary>
+    /// Sound ids are indexes into sounds[] (set up in Start). SOUND_MENU_NAVIGATE and
+    /// SOUND_PLAYER_TOGGLED are variant indexes inside entry 18, ENGLISH_MAIN_MENU_BANK.
+    /// </summary>
+    public const byte GAME_SOUND_TIME = 2;
+    public const byte SOUND_BUTTON = 4;
+    public const byte SOUND_SHARD = 6;
+    public const byte GAME_SOUND_MENU3 = 8;
+    public const byte SOUND_ROTATE = 9;
+    public const byte SOUND_CONTINUOUS_BOARD_WIGGLE = 14;
+    public const byte ENGLISH_MAIN_MENU_BANK = 18;
+    public const byte SOUND_MENU_NAVIGATE = 2;
+    public const byte SOUND_PLAYER_TOGGLED = 3;
 
     /// <summary>
     /// Message box ids run from 0x00 to 0x10, so this count of 0x11 (17) is one above the highest
@@ -178,13 +204,47 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     /// 500 / 1000f is 0.5 seconds, computed in float.
     /// </summary>
     public const float GAME_OVER_WAIT_TIME = 500 / 1000f;
+    /// <summary>
+    /// Held d-pad: first repeat after 0.4 seconds, then one every 0.1 seconds. The cursor stays
+    /// visible 3 seconds after it last moved. A full stick scrolls the map 1080 units (one
+    /// landscape screen height) a second, and a released scroll coasts to a stop in 1 / 2.0 =
+    /// 0.5 seconds, the same ratio the map's auto scroll uses.
+    /// </summary>
+    public const float DPAD_REPEAT_INITIAL_DELAY = 0.4f;
+    public const float DPAD_REPEAT_SPEED = 0.1f;
+    public const float SHOW_CURSOR_AFTER_MOVEMENT = 3.0f;
+    public const float MAP_SCROLL_CONTROLLER_SPEED = 1080f;
+    public const float MAP_SHOULDER_DECELERATION_RATIO = 2.0f;
 
     public const float EXPLOSION_PARTICLE_START_SIZE = 25;
     public const float LINE_PARTICLE_START_SIZE = 50;
     public const float FREEZE_PARTICLE_START_SIZE = 120;
     public const float SPECIAL_EXPLOSION_PARTICLE_START_SIZE = 120;
+    public const float Z_EXPLOSION = 100;
+
+    /// <summary>
+    /// Attack particles use the same z as the other particle calls (100), in front of every
+    /// sprite (sprite depths count down from 650). Frozen particles keep the prefab size (1) times
+    /// boardScale.
+    /// </summary>
+    public const float ATTACK_PARTICLE_Z = 100;
+    public const float ATTACK_FREEZE_SCALE_X = 1;
+    public const float ATTACK_FREEZE_SCALE_Y = 1;
+    public const float ATTACK_FREEZE_SCALE_Z = 1;
+    /// <summary>
+    /// 0 leaves a frozen particle's attack timer unarmed: a freeze ends only when its item is
+    /// removed, and an expiring timer would run Execute_Attack_Actions with the particle's unset
+    /// attackID (0, hide cursor).
+    /// </summary>
+    public const float ATTACK_MAX_TIME_FROZEN = 0;
 
     public const float TIME_BETWEEN_MP_ATTACKS = 1.0f;
+    /// <summary>
+    /// The shaken board eases back during the last 0.5 seconds, so 2 seconds gives 1.5 seconds of
+    /// shaking. The hidden cursor also stays away 2 seconds, twice the attacker's 1 second wait.
+    /// </summary>
+    public const float BOARD_MOVE_TIMER_MAX = 2.0f;
+    public const float PLAYER_CURSOR_HIDE_TIMER_MAX = 2.0f;
 
     /// <summary>
     /// Up to 12 bars overall, with a separate per-player cap of 3.
@@ -361,6 +421,8 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte NUM_BOX_BREAK_ANIMATIONS = 3;
     public const byte NUM_ANIMATIONS = 5;
     public const byte MAX_ANIMATION_FRAMES = 8;
+    public const byte ANIMATION_TYPE_JUST_PLAY = 0;
+    public const byte ANIMATION_TYPE_DOUBLE = 1;
 
 
     public const byte NUM_HELP_SCREENS = 3;
@@ -377,6 +439,14 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte BUTTON_MB_HELP_NEXT = 0x07;
     public const byte BUTTON_MB_HELP_DONE = 0x08;
     public const byte BUTTON_MB_HELP_ENTIRE_WINDOW = 0x09;
+    /// <summary>
+    /// The 2 x 2 main menu (mainMenuButtons): 0x0A Play, 0x0B Options, 0x0C About, 0x0D Help.
+    /// The names do not say which box each opens.
+    /// </summary>
+    public const byte BUTTON_0_SINGLE_PLAYER = 0x0A;
+    public const byte BUTTON_0_ACHIEVEMENTS = 0x0B;
+    public const byte BUTTON_0_PURCHASE_MENU = 0x0C;
+    public const byte BUTTON_0_SETTINGS = 0x0D;
     public const byte BUTTON_MB_ABOUT_CLOSE = 0x0E;
     public const byte BUTTON_MB_SETTINGS_CLOSE = 0x0F;
     public const byte BUTTON_MB_EXIT_GAME_YES = 0x10;
@@ -430,6 +500,20 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte TOOL_PAINTBRUSH = 0x00;
     public const byte TOOL_RESHUFFLE = 0x01;
     public const byte TOOL_CRANE = 0x02;
+    /// <summary>
+    /// First and last of the paint brush's six colour slots (currentPaintBrushColor 0 to 5).
+    /// </summary>
+    public const byte PARTS_ROW_COLOR0 = 0;
+    public const byte PARTS_ROW_COLOR5 = 5;
+    /// <summary>
+    /// NONE is the no-tool value of currentTool (255, as set in Start). TAPE is the item type given
+    /// to items on BoardType.Tape spaces at level start: a pallet.
+    /// </summary>
+    public enum PlayerToolType
+    {
+        NONE = 255,
+        TAPE = ITEM_TYPE_PALLET
+    }
 
     /// <summary>
     /// A 9 x 9 board gives 81 cells.
@@ -449,6 +533,18 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte BOARD_SPACE_TYPE_ENTRANCE = 3;
     public const byte BOARD_SPACE_TYPE_PALLET = 4;
     public const byte BOARD_SPACE_TYPE_BARRICADE = 5;
+    /// <summary>
+    /// The space types named by the board set-up and the reshuffle. Tape holds no tape (tape is
+    /// board_space.isTape): it is the space whose item starts as PlayerToolType.TAPE, and the
+    /// pallet space is the one that needs a pallet item, which frees the space when it breaks.
+    /// </summary>
+    public static class BoardType
+    {
+        public const byte Hole = BOARD_SPACE_TYPE_NULL;
+        public const byte Locked = BOARD_SPACE_TYPE_PALLET;
+        public const byte Barricade = BOARD_SPACE_TYPE_BARRICADE;
+        public const byte Tape = BOARD_SPACE_TYPE_PALLET;
+    }
 
     public const byte ITEM_TYPE_BOX = 1;
     public const byte ITEM_TYPE_TOY_PART = 2;
@@ -473,9 +569,18 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 
     public const byte NUM_ONSCREEN_TEXT = 15;
     public const byte NUM_ONSCREEN_TEXT_DEFINITIONS = 8;
+    /// <summary>
+    /// Indexes into screenTextDefinitions: 0 is the level-complete title text.
+    /// </summary>
+    public enum Add_Onscreen_Text_Index
+    {
+        TEXT_CEREBRITOYS_COMPLETE = 0
+    }
     public const byte NUM_POINTS_LEVELS = 5;
 
     public const byte NUM_SLIDERS = 2;
+    public const byte OPTIONS_SLIDER_SOUND_VOLUME = 0;
+    public const byte OPTIONS_SLIDER_MUSIC_VOLUME = 1;
 
     public const float BOARD_PIECE_RENDERING_OFFSET_Y = 7;
     public const float BOARD_PIECE_RENDERING_OFFSET_X = -2;

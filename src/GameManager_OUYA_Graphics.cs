@@ -60,8 +60,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			boardSpaceAdjustX = 0;
 			boardSpaceAdjustY = 0;
 
-			gameButtons[BUTTON_CHANGE_LEVEL_TYPE].width = 225;
-			gameButtons[BUTTON_CHANGE_LEVEL_TYPE].height = 125;
+			gameButtons[BUTTON_OPTIONS_TRAY].width = 225;
+			gameButtons[BUTTON_OPTIONS_TRAY].height = 125;
 
 			toolSelectAdjustX = 0;
 			toolSelectAdjustY = 0;
@@ -133,8 +133,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			boardSpaceAdjustX = -784;
 			boardSpaceAdjustY = 223;
 
-			gameButtons[BUTTON_CHANGE_LEVEL_TYPE].width = 125;
-			gameButtons[BUTTON_CHANGE_LEVEL_TYPE].height = 225;
+			gameButtons[BUTTON_OPTIONS_TRAY].width = 125;
+			gameButtons[BUTTON_OPTIONS_TRAY].height = 225;
 
 			toolSelectAdjustX = -30;
 			toolSelectAdjustY = 1305;
@@ -208,14 +208,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		switch (currentBoardOrientation)
 		{
 			case BOARD_ORIENTATION_VERTICAL:
-			for (ushort a = 0; a < GAME_MESSAGE_MAX; a++)
+			for (ushort a = 0; a < NUM_MESSAGE_BOXES; a++)
 			{
 				messageBoxes[a].x = messageBoxes[a].xVert;
 				messageBoxes[a].y = messageBoxes[a].yVert;
 			}
 				break;
 			case BOARD_ORIENTATION_HORIZONTAL:
-			for (ushort a = 0; a < GAME_MESSAGE_MAX; a++)
+			for (ushort a = 0; a < NUM_MESSAGE_BOXES; a++)
 			{
 				messageBoxes[a].x = messageBoxes[a].xHoriz;
 				messageBoxes[a].y = messageBoxes[a].yHoriz;
@@ -224,18 +224,18 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		}
 
 		//if this is a rounded bit, make adjustments.
-		if (toyFactoryGameState != DS_MAP_SCREEN)
+		if (toyFactoryGameState != GAME_STATE_MAP_SCREEN)
 		{
 			switch (currentBoardOrientation)
 			{
 			default:
-				for (ushort a = 0; a < GAME_MESSAGE_MAX; a++)
+				for (ushort a = 0; a < NUM_MESSAGE_BOXES; a++)
 				{
 					messageBoxes[a].y += boardAspectAdjustment * localToGlobal;
 				}
 				break;
 			case BOARD_ORIENTATION_HORIZONTAL:
-				for (ushort a = 0; a < GAME_MESSAGE_MAX; a++)
+				for (ushort a = 0; a < NUM_MESSAGE_BOXES; a++)
 				{
 					messageBoxes[a].x += boardAspectAdjustment * localToGlobal;
 				}
@@ -266,7 +266,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		if (controllingPlayerIndex < 0)
 			return;
 
-		if (gameMode == GAME_MODE_SP_VERSUS)
+		if (gameMode == GAME_MODE_SP)
 			playerScoreSP[controllingPlayerIndex] += pointsPerBox[players[playerID].pointsMultiplier];
 		else
 			playerScoreMP[controllingPlayerIndex] += pointsPerBox[players[playerID].pointsMultiplier];
@@ -282,14 +282,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	{
 		switch (levelType)
 		{
-			case MODE_CLASSIC:
-			case MODE_PUZZLE:
-			case MODE_SWIFT_FOX:
+			case LEVEL_TYPE_POINTS:
+			case LEVEL_TYPE_TOYS:
+			case LEVEL_TYPE_TAPE:
 				players[playerID].numMoves += additionalMoves;
 				Add_Onscreen_Text(posX, posY, 6);
 				break;
-			case MODE_FAB_FRENZY:
-			case MODE_5X1O:
+			case LEVEL_TYPE_TIMED_POINTS:
+			case LEVEL_TYPE_TIMED_TOYS:
 				roundCurrentTime += additionalMoves;
 				Add_Onscreen_Text(posX, posY, 7);
 				break;
@@ -599,7 +599,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	{
 		byte index = 0;
 
-		for(index = 0; index < MAX_UI_STRINGS; index++)
+		for(index = 0; index < NUM_GAME_STRINGS; index++)
 		{
 			uiStrings [index] = OuyaSDK.getStringResource (gameStringKeys [index]);
 		}

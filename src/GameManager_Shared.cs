@@ -1,10 +1,6 @@
 using UnityEngine;
-using UnityEngine.UI;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-using UnityEngine.EventSystems;
 using System;
-using OuyaSDK;
+using static OuyaSDK;
 
 #if NOOSIG
   using NoosilApi;
@@ -20,21 +16,21 @@ partial class GameManager
       {
         switch (particlePool[particleIndex].id)
         {
-          case GC.ATTACK_FIRE:
-          case GC.ATTACK_LIGHTNING:
-          case GC.ATTACK_VINE:
-          case GC.ATTACK_ROCK:
-          case GC.ATTACK_ICE:
-            particlePool[particleIndex].gameObject.GetComponent<EffectSettings>().Target.transform.position = new Vector3((players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posX + itemSpacingHalf), (-players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posY - itemSpacingHalf), GC.ATTACK_PARTICLE_Z);
+          case PARTICLE_ATTACK_RED_FIREBALL:
+          case PARTICLE_ATTACK_BLUE_FIREBALL:
+          case PARTICLE_ATTACK_GREEN_FIREBALL:
+          case PARTICLE_ATTACK_PURPLE_FIREBALL:
+          case PARTICLE_ATTACK_FROST_METEOR:
+            particlePool[particleIndex].gameObject.GetComponent<EffectSettings>().Target.transform.position = new Vector3((players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posX + itemSpacingHalf), (-players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posY - itemSpacingHalf), ATTACK_PARTICLE_Z);
             break;
-          case GC.ATTACK_TELEPORT:
-            particlePool[particleIndex].gameObject.transform.position = new Vector3((players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posX + players[particlePool[particleIndex].playerToAttackId].moveOffsetX), (-players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posY - players[particlePool[particleIndex].playerToAttackId].moveOffsetY), GC.ATTACK_PARTICLE_Z);
+          case PARTICLE_FROZEN:
+            particlePool[particleIndex].gameObject.transform.position = new Vector3((players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posX + players[particlePool[particleIndex].playerToAttackId].moveOffsetX), (-players[particlePool[particleIndex].playerToAttackId].items[particlePool[particleIndex].itemToAttack].posY - players[particlePool[particleIndex].playerToAttackId].moveOffsetY), ATTACK_PARTICLE_Z);
             break;
         }
       }
       else
       {
-        particlePool[particleIndex].playerToAttackId = GC.PLAYER_COMPUTER;
+        particlePool[particleIndex].playerToAttackId = MAX_PLAYERS;
       }
     }
   }
@@ -46,13 +42,13 @@ partial class GameManager
     float attackY = -players[attackingPlayer].boardSpaces[players[attackingPlayer].attackSquareX, players[attackingPlayer].attackSquareY].posY - itemSpacingHalf;
     float itemX;
     float itemY;
-    float itemZ = GC.ATTACK_PARTICLE_Z;
+    float itemZ = ATTACK_PARTICLE_Z;
     ushort i;
     float normalDistance = 0;
     float normDistX;
     float normDistY;
 
-    if (currentParticleTarget >= GC.PARTICLE_POOL_TARGET_SIZE)
+    if (currentParticleTarget >= TARGET_MAX_SIZE)
     {
       currentParticleTarget = 0;
     }
@@ -68,7 +64,7 @@ partial class GameManager
         if (!particlePool[i].gameObject.activeSelf)
         {
           particleTargets[currentParticleTarget].transform.position = new Vector3(itemX, itemY, itemZ);
-          particleTargets[currentParticleTarget].layer = GC.ATTACK_LAYER;
+          particleTargets[currentParticleTarget].layer = ATTACK_LAYER;
           particleTargets[currentParticleTarget].SetActive(true);
           particlePool[i].gameObject.GetComponent<EffectSettings>().LayerMask.value = 1 << particleTargets[currentParticleTarget].layer;
           particlePool[i].gameObject.GetComponent<EffectSettings>().Target = particleTargets[currentParticleTarget++];
@@ -81,29 +77,29 @@ partial class GameManager
           particlePool[i].gameObject.GetComponent<EffectSettings>().MoveDistance = normalDistance;
           switch (id)
           {
-            case GC.ATTACK_FIRE:
+            case PARTICLE_ATTACK_RED_FIREBALL:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, GC.SOUND_PITCH_FIRE_ATTACK);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, PARTICLE_SOUND_ATTACK_RED_FIREBALL);
               break;
-            case GC.ATTACK_LIGHTNING:
+            case PARTICLE_ATTACK_BLUE_FIREBALL:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, GC.SOUND_PITCH_LIGHTNING_ATTACK);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, PARTICLE_SOUND_ATTACK_BLUE_FIREBALL);
               break;
-            case GC.ATTACK_VINE:
+            case PARTICLE_ATTACK_GREEN_FIREBALL:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, GC.SOUND_PITCH_VINE_ATTACK);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, PARTICLE_SOUND_ATTACK_GREEN_FIREBALL);
               break;
-            case GC.ATTACK_ROCK:
+            case PARTICLE_ATTACK_PURPLE_FIREBALL:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, GC.SOUND_PITCH_ROCK_ATTACK);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, PARTICLE_SOUND_ATTACK_PURPLE_FIREBALL);
               break;
-            case GC.ATTACK_ICE:
+            case PARTICLE_ATTACK_FROST_METEOR:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, GC.SOUND_PITCH_ICE_ATTACK);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, PARTICLE_SOUND_ATTACK_FROST_METEOR);
               break;
             default:
               particlePool[i].gameObject.GetComponent<EffectSettings>().MoveSpeed = normalDistance / 0.45f;
-              Play_Sound_By_Index(GC.SOUND_ITEM_FIRE_ATTACK, 3);
+              Play_Sound_By_Index(SOUND_ITEM_FIRE_ATTACK, 3);
               break;
           }
           particlePool[i].gameObject.SetActive(true);
@@ -137,18 +133,18 @@ partial class GameManager
       {
         if (!particlePool[i].gameObject.activeSelf)
         {
-          particlePool[i].timeToAttack = GC.ATTACK_MAX_TIME_FROZEN;
-          particlePool[i].attackTimer = GC.ATTACK_MAX_TIME_FROZEN;
-          particlePool[i].gameObject.transform.localScale = new Vector3(GC.ATTACK_FREEZE_SCALE_X * boardScale, GC.ATTACK_FREEZE_SCALE_Y * boardScale, GC.ATTACK_FREEZE_SCALE_Z * boardScale);
+          particlePool[i].timeToAttack = ATTACK_MAX_TIME_FROZEN;
+          particlePool[i].attackTimer = ATTACK_MAX_TIME_FROZEN;
+          particlePool[i].gameObject.transform.localScale = new Vector3(ATTACK_FREEZE_SCALE_X * boardScale, ATTACK_FREEZE_SCALE_Y * boardScale, ATTACK_FREEZE_SCALE_Z * boardScale);
           if (row != -1
             && column == -1)
           {
-            particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[att, row].posX, -players[attackedPlayer].boardSpaces[att, row].posY, GC.ATTACK_FREEZE_END_POS_Z);
+            particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[att, row].posX, -players[attackedPlayer].boardSpaces[att, row].posY, ATTACK_PARTICLE_Z);
           }
           else if (column != -1
             && row == -1)
           {
-            particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[column, att].posX, -players[attackedPlayer].boardSpaces[column, att].posY, GC.ATTACK_FREEZE_END_POS_Z);
+            particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[column, att].posX, -players[attackedPlayer].boardSpaces[column, att].posY, ATTACK_PARTICLE_Z);
           }
           particlePool[i].gameObject.SetActive(true);
           particlePool[i].itemToAttack = attackedItemIndex;
