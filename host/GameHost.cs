@@ -23,6 +23,19 @@ public class GameHost
 
 	private readonly List<InputDevice> controllers = new List<InputDevice>();
 	private readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+	private static readonly Dictionary<FieldInfo, object> initialStatics = Initial_Statics();
+
+	/// <summary>The game's static fields as its type initializer leaves them, before the first start.</summary>
+	private static Dictionary<FieldInfo, object> Initial_Statics()
+	{
+		Dictionary<FieldInfo, object> values = new Dictionary<FieldInfo, object>();
+		foreach (FieldInfo field in typeof(GameManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			if (!field.IsLiteral && !field.IsInitOnly)
+				values[field] = field.GetValue(null) is Array array ? array.Clone() : field.GetValue(null);
+		}
+		return values;
+	}
 
 	/// <summary>Loads the scene afresh, as a new start of the game does: engine state and the game's statics are reset.</summary>
 	public GameHost(TextWriter output, int seed = 0)
@@ -30,7 +43,10 @@ public class GameHost
 		this.output = output;
 		GameObject.ClearScene();
 		InputManager.Reset();
-		typeof(GameManager).TypeInitializer.Invoke(null, null);
+		// .NET runs a type initializer once only, so the game's statics are put back from the
+		// values it gave them (arrays as fresh copies).
+		foreach (KeyValuePair<FieldInfo, object> field in initialStatics)
+			field.Key.SetValue(null, field.Value is Array array ? array.Clone() : field.Value);
 		UnityEngine.Random.InitState(seed);
 		Time.time = 0.0f;
 		Time.deltaTime = FRAME_TIME;
@@ -177,7 +193,7 @@ public class GameHost
 		}
 	}
 
-	/// <summary>What is drawn now: text boxes, then sprites, then the sounds played since the last call.</summary>
+	/// <summary>What is drawn now: text boxes, then sprites, then energy bars (filled part, at their anchor), then the sounds played since the last call.</summary>
 	public string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -190,6 +206,10 @@ public class GameHost
 		{
 			if (sprite.sprite != null)
 				text.AppendLine("sprite " + sprite.sprite.name + " at " + Position(sprite.transform.position));
+		}
+		foreach (EnergyBar bar in Object.FindObjectsOfType<EnergyBar>())
+		{
+			text.AppendLine("bar " + bar.valueCurrent + "/" + bar.valueMax + " at " + Position(bar.anchorObject.transform.position));
 		}
 		foreach (string sound in AudioSource.played)
 			text.AppendLine("sound " + sound);

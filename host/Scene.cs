@@ -50,6 +50,8 @@ public static class Scene
 		"Box_Template_TL", "Box_Template_Spacer_L", "Box_Template_BL", "Box_Template_Spacer_B",
 		"Box_Template_Spacer_T", "Box_Template_TR", "Box_Template_Spacer_R", "Box_Template_BR",
 		"Box_Template_Back", "Box_Template_Button_X",
+		// Named by the level files' Board, BackgroundH and BackgroundV lines (GameManager.6.cs:263-270).
+		"BoardSpace", "Background_H", "Background_V",
 	};
 
 	// Languages: textLineSpacing and textLineStartY have two entries (GameManager.2.cs:205-206),

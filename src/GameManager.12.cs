@@ -95,8 +95,8 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 	}
 	
 	public void Switch_To_Main_Menu(){
+		Set_Music_Track(4);
 		if(musicEnabled){
-			Set_Music_Track(4);
 			Set_Music_Status(true);
 		}
 		

@@ -80,14 +80,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		return(NUM_BUTTONS);
 	}
 	/// <summary>
-	/// Only disabling is applied. A true status returns at once, so these buttons are left as they
-	/// were. The range is inclusive of endButton.
+	/// The range is inclusive of endButton.
 	/// </summary>
 	public void Set_Button_Status(ushort startButton, ushort endButton, bool status)
 	{
-		if(status == true)
-			return;
-
 		for(ushort i = startButton; i <= endButton; i++)
 		{
 			gameButtons[i].enabled = status;
@@ -95,14 +91,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	}
 	/// <summary>
 	/// Group IDs map to fixed button lists, and their loop counts must match those lists' lengths.
-	/// As with Set_Button_Status, a true status changes nothing, and unlisted group IDs are
-	/// ignored.
+	/// Unlisted group IDs are ignored.
 	/// </summary>
 	public void Set_Button_Group_Status(byte groupID, bool status)
 	{
-		if(status == true)
-			return;
-
 		switch(groupID)
 		{
 			case 0:

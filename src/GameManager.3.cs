@@ -1119,7 +1119,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		Set_Button_Group_Status(0,true);
 
-		Set_Slider_Variables(0, 363,154, 213,72, 529,122, 33, 1);
+		Set_Slider_Variables(0, 363,254, 213,72, 529,122, 33, 1);
 		Set_Slider_Variables(1, 363,399, 213,217, 529,122, 33, 1);
 		
 		//init animation instances

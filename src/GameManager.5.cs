@@ -719,7 +719,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                                             // Without the purchase, only the first five levels can
                                             // be played, and only by one player.
-                                            if (purchased || (curButtonMapLevel < 5 && numActivePlayers < 2))
+                                            if (purchased || (mapButtonPressed < 5 && numActivePlayers < 2))
                                             {
                                                 gameMode = (numActivePlayers < 2) ? (byte)0 : (byte)1;
                                                 gameLevel = mapButtonPressed;
@@ -996,7 +996,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                    && players[playerIndex].toolInUse && players[playerIndex].currentTool == TOOL_PAINTBRUSH)
                             {
                                 //HandlesPaintSwatches Right
-                                if (++players[playerIndex].currentPaintBrushColor >= PARTS_ROW_COLOR5)
+                                if (++players[playerIndex].currentPaintBrushColor > PARTS_ROW_COLOR5)
                                 {
                                     players[playerIndex].currentPaintBrushColor = PARTS_ROW_COLOR0;
                                 }

@@ -490,9 +490,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             }	// End for i
         }
 
+        Set_Music_Track((byte)(gameLevel % 4));
         if (musicEnabled)
         {
-            Set_Music_Track((byte)(gameLevel % 4));
             Set_Music_Status(true);
         }
     }

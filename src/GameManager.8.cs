@@ -414,6 +414,9 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
     /// </summary>
     public void Platform_Set_Mouse_Positions(float x, float y)
 	{
+        // Update gives the mouse buttons to slot 0, so a click hands slot 0 control when no device
+        // has it yet.
+        if (controllingPlayerIndex < 0 && GetMouseButtonDown(0)) { controllingPlayerIndex = 0; }
         // A negative index means no controlling player, and it would fail as an array index.
         if (controllingPlayerIndex < 0) { return; }
         switch (screenOrientation)
@@ -431,6 +434,13 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
                 break;
             case 3:
                 break;
+        }
+
+        // Move_Cursor rebuilds the position from the console cursor each frame, so a click or a
+        // drag moves that cursor to the mouse; otherwise the clicked point would be lost.
+        if (Input.GetMouseButton(0) || GetMouseButtonUp(0))
+        {
+            Update_Console_Mouse_Position(controllingPlayerIndex);
         }
 		
         if (GetMouseButtonDown(2))

@@ -44,6 +44,11 @@ namespace UnityEngine
             return !current[button] && previous[button];
         }
 
+        public static bool GetMouseButton(int button)
+        {
+            return current[button];
+        }
+
         // Host-facing: takes effect at once.
         public static void SetMousePosition(float x, float y)
         {

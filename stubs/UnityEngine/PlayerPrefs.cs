@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class PlayerPrefs
     {
-        static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GamePlayerPrefs");
+        static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "GamePlayerPrefs");
         static Dictionary<string, object> values;
 
         // Host/test-facing: where the file is kept; setting it drops the values in memory.
