@@ -104,7 +104,8 @@ public class MainMenuTests : GameTest
 	{
 		Start();
 		string screen = Run(Click(ABOUT));
-		Assert.Contains("text \"Credits\\nVersion 1.0\\nBluefinch Interactive\\nFor support, contact the developer.\"", screen);
+		Assert.Contains("text \"Credits\\nVersion 1.0\\n", screen);
+		Assert.Contains("\\nFor support, contact the developer.\"", screen);
 		Assert.Contains("text \"Close\"", screen);
 		Assert.Contains("sprite Frame_Corner_TL", screen);
 

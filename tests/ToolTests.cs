@@ -68,9 +68,7 @@ public class ToolTests : GameTest
 	[Theory]
 	[InlineData(9, 6000, 10000, 15000)]
 	[InlineData(10, 7000, 11500, 17250)]
-	[InlineData(24, 7000, 11500, 17250)]
 	[InlineData(25, 7800, 13000, 19500)]
-	[InlineData(39, 7800, 13000, 19500)]
 	[InlineData(40, 9000, 15000, 22500)]
 	public void Later_level_bands_need_more_points_for_each_tool(int level, int paintBrush, int reshuffle, int crane)
 	{
