@@ -33,9 +33,9 @@ public class TwoPlayerTests : GameTest
 	{
 		Join(level);
 		OuyaSDK.testPurchasesSucceed = true;
-		Run(Tap(1, "A"));
-		Run(Tap(1, "A"));
-		Run(Tap(1, "A"));
+		Run(Tap(1, "A"));   // the purchase box
+		Run(Tap(1, "A"));   // Yes: the game's own purchase request
+		Run(Tap(1, "A"));   // the map starts the round
 		return Run(Tap(1, "A"));
 	}
 
@@ -111,7 +111,7 @@ public class TwoPlayerTests : GameTest
 	{
 		string map = Join();
 		string box = Run(Tap(1, "A"));
-		Run(Tap(1, "A"));
+		Run(Tap(1, "A"));   // Yes: the store stand-in refuses the purchase
 		string again = Run(Tap(1, "A"));
 
 		Assert.Contains("text \"Player 2 - Ready\"", map);
