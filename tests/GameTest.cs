@@ -28,6 +28,15 @@ public abstract class GameTest : IDisposable
 		return host.game;
 	}
 
+	/// <summary>Saves levels 1 to last as unlocked, as after winning the ones before, for the next start.</summary>
+	protected void Save_Unlocked_Levels(int last)
+	{
+		PlayerPrefs.Folder = prefsFolder;
+		for (int i = 1; i <= last; i++)
+			PlayerPrefs.SetInt("gameLevel" + i, 1);
+		PlayerPrefs.Save();
+	}
+
 	/// <summary>Runs script lines through the host, then returns what is on screen.</summary>
 	protected string Run(params string[] lines)
 	{

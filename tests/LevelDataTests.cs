@@ -17,10 +17,7 @@ public class LevelDataTests : GameTest
 		for (int level = 0; level < 5; level++)
 		{
 			// Levels 1 to 4 are unlocked in the saved settings, as after playing the ones before.
-			PlayerPrefs.Folder = prefsFolder;
-			for (int i = 1; i < 5; i++)
-				PlayerPrefs.SetInt("gameLevel" + i, 1);
-			PlayerPrefs.Save();
+			Save_Unlocked_Levels(4);
 			StartGame();
 			List<string> lines = new List<string>(Press("A"));
 			for (int i = 0; i < level; i++)

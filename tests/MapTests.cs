@@ -33,10 +33,7 @@ public class MapTests : GameTest
 	/// <summary>Starts with levels 0 to lastUnlocked saved as unlocked and opens the map with Play.</summary>
 	void Open_Map(int lastUnlocked = 0)
 	{
-		PlayerPrefs.Folder = prefsFolder;
-		for (int i = 1; i <= lastUnlocked; i++)
-			PlayerPrefs.SetInt("gameLevel" + i, 1);
-		PlayerPrefs.Save();
+		Save_Unlocked_Levels(lastUnlocked);
 		StartGame();
 		Run(Tap("A", frames: 30));
 		Assert.Equal(GameManager.GAME_STATE_MAP_SCREEN, GameManager.toyFactoryGameState);

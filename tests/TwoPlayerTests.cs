@@ -16,10 +16,7 @@ public class TwoPlayerTests : GameTest
 	/// <summary>Controller 1 picks Play and the map's level (unlocked in the saved settings), then controller 2 joins with Y.</summary>
 	string Join(int level = 0)
 	{
-		PlayerPrefs.Folder = prefsFolder;
-		for (int i = 1; i <= level; i++)
-			PlayerPrefs.SetInt("gameLevel" + i, 1);
-		PlayerPrefs.Save();
+		Save_Unlocked_Levels(level);
 		StartGame();
 		Run(Tap(1, "A"));
 		for (int i = 0; i < level; i++)
