@@ -292,7 +292,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 // The extra 0.4s keeps the end-of-game box up a little longer than a normal screen
                 // change.
                 screenChangeWaitTimer = SCREEN_CHANGE_WAIT_TIME + 0.4f;
-                Show_Message_Box(controllingPlayerIndex, 5, false);
+                Show_Message_Box(controllingPlayerIndex, 7, false);
                 changeGameState = true;
                 toyFactoryNewGameState = 5;
                 break;

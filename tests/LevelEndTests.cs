@@ -87,7 +87,7 @@ public class LevelEndTests : GameTest
 	[InlineData(2, "Out of Time")]
 	[InlineData(3, "Out of Time")]
 	[InlineData(4, "Out of Moves")]
-	public void A_level_is_lost_when_moves_or_time_run_out_with_an_offer_then_the_retry_box(int level, string title)
+	public void A_level_is_lost_when_moves_or_time_run_out_and_shows_the_retry_box(int level, string title)
 	{
 		Play_Level(level);
 		if (level == 2 || level == 3)
@@ -99,29 +99,11 @@ public class LevelEndTests : GameTest
 		else
 			GameManager.players[0].numMoves = 0;
 
-		string offer = Run("frames 120");
-		Assert.Contains("\"" + title + "\\nPurchase More?\"", offer);
-		Assert.Contains("\"Yes $0.99\"", offer);
-
-		string retry = Press("B");
+		string retry = Run("frames 120");
 		Assert.DoesNotContain("Purchase More?", retry);
 		Assert.Contains("\"" + title + "\"", retry);
+		Assert.Contains("\"Next\"", retry);
 		Assert.Contains("\"No\"", retry);
-	}
-
-	[Fact]
-	public void The_offer_of_more_moves_grants_nothing_while_the_store_is_unpaid()
-	{
-		Play_Level(1);
-		GameManager.players[0].numMoves = 0;
-		Run("frames 150");
-
-		string screen = Press("A", 120);
-
-		Assert.Contains("Purchase More?", screen);
-		Assert.Equal(0, GameManager.players[0].numMoves);
-		Assert.Equal(GameManager.GAME_STATE_LEVEL_OVER, GameManager.toyFactoryGameState);
-		Assert.False(GameManager.purchased);
 	}
 
 	[Fact]
@@ -130,7 +112,6 @@ public class LevelEndTests : GameTest
 		Play_Level(1);
 		GameManager.players[0].numMoves = 0;
 		Run("frames 150");
-		Press("B");
 
 		Press("A", 60);
 		Assert.Equal(GameManager.GAME_STATE_NORMAL_PLAY, GameManager.toyFactoryGameState);
@@ -139,7 +120,6 @@ public class LevelEndTests : GameTest
 
 		GameManager.players[0].numMoves = 0;
 		Run("frames 150");
-		Press("B");
 		Press("RIGHT");
 		Press("A", 60);
 		Assert.Equal(GameManager.GAME_STATE_MAP_SCREEN, GameManager.toyFactoryGameState);
