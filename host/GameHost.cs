@@ -193,7 +193,7 @@ public class GameHost
 		}
 	}
 
-	/// <summary>What is drawn now: text boxes, then sprites, then energy bars (filled part, at their anchor), then the sounds played since the last call.</summary>
+	/// <summary>What is drawn now: text boxes, then sprites (with their alpha while faded), then energy bars (filled part, at their anchor), then the sounds played since the last call.</summary>
 	public string Screen()
 	{
 		StringBuilder text = new StringBuilder();
@@ -205,7 +205,7 @@ public class GameHost
 		foreach (SpriteRenderer sprite in Object.FindObjectsOfType<SpriteRenderer>())
 		{
 			if (sprite.sprite != null)
-				text.AppendLine("sprite " + sprite.sprite.name + " at " + Position(sprite.transform.position));
+				text.AppendLine("sprite " + sprite.sprite.name + " at " + Position(sprite.transform.position) + (sprite.color.a < 1f ? string.Format(CultureInfo.InvariantCulture, " alpha {0:0.##}", sprite.color.a) : ""));
 		}
 		foreach (EnergyBar bar in Object.FindObjectsOfType<EnergyBar>())
 		{

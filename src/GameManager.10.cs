@@ -152,8 +152,8 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 						if (y >= 9)
 						{
 							y = 0;
+							x++;
 						}
-						x++;
 					}
 				}
 				else
@@ -202,8 +202,8 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 						if (y >= 9)
 						{
 							y = 0;
+							x++;
 						}
-						x++;
 					}
 				}
 				else
@@ -736,9 +736,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			break;
 		}
 		// A vertical line power-up. It works like type 3 but along y, and num2 and num3 are y
-		// coordinates here.
+		// coordinates here, so they default to y.
 		case 4:
 		{
+			num2 = y;
+			num3 = y;
 			players[playerID].attackSquareX = (ushort)x;
 			players[playerID].attackSquareY = (ushort)y;
 			Attack_Player_Random_Attack(playerID);

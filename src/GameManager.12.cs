@@ -838,6 +838,8 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			return;
 		}
 		
+		messageBoxes[mbID].active = false;
+		
 		messageBoxOnScreen=0;
 		for(i=0; i<NUM_MESSAGE_BOXES;i++){
 			if(messageBoxes[i].active){
@@ -849,8 +851,6 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		// NUM_MESSAGE_BOXES if none.
 		curMessageBox = messageBoxes[mbID].previousMessageBox;
 		Set_Message_Box_Rendering(mbID, false);
-		
-		messageBoxes[mbID].active = false;
 		
 		if(messageBoxes[mbID].buttonID< 42){
 			Set_Button_Status(messageBoxes[mbID].buttonID, messageBoxes[mbID].buttonID, false);

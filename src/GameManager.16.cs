@@ -292,7 +292,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             case ATTACK_FREEZE_ITEMS:
                 {
                     ushort x, y;
-                    if (Find_Attackable_Item(curPlayer, ITEM_TYPE_BOX, out x, out y))
+                    if (Find_Attackable_Item(curPlayer, ITEM_TYPE_POWERUP_ROW, out x, out y) || Find_Attackable_Item(curPlayer, ITEM_TYPE_POWERUP_COL, out x, out y) || Find_Attackable_Item(curPlayer, ITEM_TYPE_POWERUP_LVL_5, out x, out y))
                     {
                         players[attackingPlayer].attackTimer = 1;
                         Platform_Play_Player_Attack_Particle(attackingPlayer, curPlayer, ATTACK_FREEZE_ITEMS, x, y, PARTICLE_ATTACK_FROST_METEOR);
@@ -739,7 +739,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             if (!mouseDown[controllingPlayerIndex])
             {
-                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * BOARD_WIDTH - itemSpacingHalf);
+                globalMousePositionY[controllingPlayerIndex] = (int)(players[playerID].boardStartingY + itemSpacing * BOARD_HEIGHT - itemSpacingHalf);
             }
             else
             {
@@ -817,7 +817,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         }
         else
         {
-            consoleMousePositionY[playerIndex] = (globalMousePositionX[playerIndex] + screenCoordAdjustX - 1080) / localToGlobal;
+            consoleMousePositionY[playerIndex] = (1080 - globalMousePositionX[playerIndex] - screenCoordAdjustX) / localToGlobal;
             consoleMousePositionX[playerIndex] = (globalMousePositionY[playerIndex] + screenCoordAdjustY) / localToGlobal;
         }
     }

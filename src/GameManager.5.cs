@@ -644,7 +644,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             mapSpeedX = moveX / frametime;
                             mapSpeedDecelerationX = mapSpeedX * MAP_SHOULDER_DECELERATION_RATIO;
 
-                            mapScreenXOffset += (globalMousePositionX[controllingPlayerIndex] - mapOffSetStartX);
+                            mapScreenXOffset += moveX;
                         }
 
                         // The selected level follows the scrolled view, but only onto unlocked
@@ -1215,9 +1215,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                     case ITEM_TYPE_POWERUP_COL:
                                                                         if (players[playerIndex].items[swipedItem].type == ITEM_TYPE_POWERUP_COL || players[playerIndex].items[swipedItem].type == ITEM_TYPE_POWERUP_ROW)
                                                                         {
-                                                                            // Swapping a type 3 with a type 4 leaves the swiped
-                                                                            // item as type 4, and two of the same type leave it
-                                                                            // as type 3. Both items are then queued for removal.
+                                                                            // The swiped item takes the line type the current item
+                                                                            // does not have, so the pair clears a row and a column.
+                                                                            // Both items are then queued for removal.
                                                                             players[playerIndex].items[swipedItem].type = ITEM_TYPE_POWERUP_COL;
                                                                             if (players[playerIndex].items[swipedItem].type == players[playerIndex].items[currentItem].type)
                                                                             {

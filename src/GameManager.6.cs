@@ -332,7 +332,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     break;
                 case 12:
                     if (parameters.Length > 1)
-                        timeToClearLevel = float.Parse(parameters[1], NumberStyles.Any);
+                        timeToClearLevel = float.Parse(parameters[1], NumberStyles.Any, CultureInfo.InvariantCulture);
                     break;
                 case 13:
                     if (parameters.Length > 3)
@@ -378,15 +378,15 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         int pNum = byte.Parse(parameters[1], NumberStyles.Any);
                         if (pNum < 2)
                         {
-                            players[pNum].boardStartingX = float.Parse(parameters[numActivePlayers * 2], NumberStyles.Any);
-                            players[pNum].boardStartingY = float.Parse(parameters[1 + numActivePlayers * 2], NumberStyles.Any);
+                            players[pNum].boardStartingX = float.Parse(parameters[numActivePlayers * 2], NumberStyles.Any, CultureInfo.InvariantCulture);
+                            players[pNum].boardStartingY = float.Parse(parameters[1 + numActivePlayers * 2], NumberStyles.Any, CultureInfo.InvariantCulture);
                             players[pNum].screenBottom = (ushort)(players[pNum].boardStartingY + boardSpaceAdjustY + 9.0f * itemSpacing);
                         }
                     }
                     break;
                 case 20:
                     if (parameters.Length > numActivePlayers)
-                        Set_Board_Scale(float.Parse(parameters[numActivePlayers], NumberStyles.Any));
+                        Set_Board_Scale(float.Parse(parameters[numActivePlayers], NumberStyles.Any, CultureInfo.InvariantCulture));
                     break;
             }
         }	// End for k

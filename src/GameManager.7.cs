@@ -249,14 +249,14 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
             addX = boardScale * tapeTextureHalfWidthHeight;
             for ( activeBoardIndex = 0; activeBoardIndex < numActivePlayers; activeBoardIndex++ )
             {
-                scrollX = players [ activeBoardIndex ].moveOffsetX;
-                scrollY = players [ activeBoardIndex ].moveOffsetY;
-                // Applies the shake to the move offsets. scrollX and scrollY were read just before
-                // it.
+                // Applies the shake to the move offsets before scrollX and scrollY are read, so the
+                // tiles move with the pieces drawn below.
                 if ( players [ activeBoardIndex ].attackBoardMoveTimer > 0 ) // Board shake?
                 {
                     Process_Player_Board_Move_Attack ( activeBoardIndex );
                 }
+                scrollX = players [ activeBoardIndex ].moveOffsetX;
+                scrollY = players [ activeBoardIndex ].moveOffsetY;
                 adjust.x = players [ activeBoardIndex ].boardStartingX + boardSpaceAdjustX;
                 // loop0 is the column and moves right. loop1 is the row and starts at row 8 at the
                 // top, moving down, so row 0 is drawn lowest.

@@ -477,6 +477,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
 		}
         
 		gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+		gameSprites[UNITY_curSprite].color = drawColor;
         gameSprites[UNITY_curSprite].gameObject.SetActive(true);
 		// Game Y points down and world Y points up, so Y is negated. Z comes from the running
 		// depth, so each later draw gets a smaller z than the one before.
@@ -499,6 +500,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         }
         UnityEngine.Vector2 pos; pos.x = x; pos.y = y;
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+        gameSprites[UNITY_curSprite].color = drawColor;
         gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(pos.x, -pos.y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
@@ -521,6 +523,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         float ratioY = (float)pos.Height / (float)_GameObjects[textureID].texture.height;
 
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+        gameSprites[UNITY_curSprite].color = drawColor;
 		gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(pos.X, -pos.Y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = new Vector3(ratioX, ratioY, 1.0f);
@@ -539,6 +542,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         }
 
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+        gameSprites[UNITY_curSprite].color = drawColor;
 		gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(x, -y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = new Vector3(scaleX, scaleY, 1.0f);
@@ -557,6 +561,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         }
 
 		gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+		gameSprites[UNITY_curSprite].color = drawColor;
 		gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(pos.x, -pos.y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = scale;
@@ -577,6 +582,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         UnityEngine.Vector2 pos; pos.x = x; pos.y = y;
 
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+        gameSprites[UNITY_curSprite].color = drawColor;
         gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(pos.x, -pos.y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = scale;
@@ -597,6 +603,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         UnityEngine.Vector2 pos; pos.x = x; pos.y = y;
 
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
+        gameSprites[UNITY_curSprite].color = drawColor;
         gameSprites[UNITY_curSprite].gameObject.SetActive(true);
         gameSprites[UNITY_curSprite].gameObject.transform.position = new Vector3(pos.x, -pos.y, UNITY_curSpriteDepth);
         gameSprites[UNITY_curSprite].gameObject.transform.localScale = new Vector2(scaleX, scaleY);

@@ -146,6 +146,10 @@ partial class GameManager
           {
             particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[column, att].posX, -players[attackedPlayer].boardSpaces[column, att].posY, ATTACK_PARTICLE_Z);
           }
+          else
+          {
+            particlePool[i].gameObject.transform.position = new Vector3(players[attackedPlayer].boardSpaces[attackedBoardSpaceX, attackedBoardSpaceY].posX, -players[attackedPlayer].boardSpaces[attackedBoardSpaceX, attackedBoardSpaceY].posY, ATTACK_PARTICLE_Z);
+          }
           particlePool[i].gameObject.SetActive(true);
           particlePool[i].itemToAttack = attackedItemIndex;
           particlePool[i].playerToAttackId = attackedPlayer;

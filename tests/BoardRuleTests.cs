@@ -181,4 +181,14 @@ public class BoardRuleTests : GameTest
 		Assert.True(GameManager.players[0].inReshuffleMode);
 		Assert.True(GameManager.messageBoxes[GameManager.MESSAGE_BOX_RESHUFFLE].active);
 	}
+
+	[Fact]
+	public void A_forced_move_gathers_its_colour_into_the_first_run_even_from_one_column()
+	{
+		GameManager game = StartGame();
+		Lay_Board(game, 0, (4, 2), (4, 4), (4, 6));
+
+		Assert.True(game.Make_Move_Available(0));
+		Assert.Equal(new byte[] { 0, 0, 0 }, new[] { Item(0, 0).value, Item(1, 0).value, Item(2, 0).value });
+	}
 }

@@ -80,6 +80,26 @@ public class LevelDataTests : GameTest
 	}
 
 	[Fact]
+	public void A_level_files_decimals_read_the_same_where_the_comma_is_the_decimal_mark()
+	{
+		GameManager game = StartGame();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			GameManager.configFileContents = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.streamingAssetsPath, "Game_Specific_Board_Config_2.txt"))
+				+ "\nTimeToClearLevel 90.5\nBoardStartPosition 0 793.5 9 120 130\nBoardScale 0.8\n";
+			game.Game_Load_Board_Config();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		Assert.Equal((90.5f, 793.5f, 0.8f), (GameManager.timeToClearLevel, GameManager.players[0].boardStartingX, GameManager.boardScale));
+	}
+
+	[Fact]
 	public void Every_level_file_loads_a_complete_board_with_the_goal_of_its_type()
 	{
 		GameManager game = StartGame();

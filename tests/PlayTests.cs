@@ -97,6 +97,9 @@ public class PlayTests : GameTest
 		Assert.Equal(3, screen.Split('\n').Count(line => line.StartsWith("sprite Text_Points_70")));
 		Assert.Contains("sound CrateBreak", screen);
 		Assert.Equal(3, host.game.particlePool.Count(p => p.id == 1 && p.gameObject.activeSelf));
+		// The points text fades in from nothing over its first 0.1 s.
+		Assert.Contains("sprite Text_Points_70 at 894,-935 alpha 0\n", screen);
+		Assert.Contains("sprite Text_Points_70 at 894,-930.8 alpha 0.5\n", Run("frames 3"));
 		screen = Run("frames 60");
 		Assert.Equal(81, Crates(screen));
 		Assert.Equal(0, GameManager.players[0].boardInMotion);

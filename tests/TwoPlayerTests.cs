@@ -187,15 +187,17 @@ public class TwoPlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Freeze_attack_locks_a_crate_under_a_frozen_particle_until_the_crate_is_removed()
+	public void Freeze_attack_locks_a_power_up_under_a_frozen_particle_until_it_is_removed()
 	{
 		Play();
+		Lay(1, (6, 2, 3, GameManager.ITEM_TYPE_POWERUP_COL));
 		Attack(GameManager.ATTACK_FREEZE_ITEMS);
 		string screen = Run("frames 300");
 		var frozen = Find(1, (space, item) => item.locked);
 		GameManager.PoolParticle ice = host.game.particlePool.First(p => p.id == GameManager.PARTICLE_FROZEN && p.gameObject.activeSelf);
 
 		Assert.Equal(2, Count(screen, "sprite board_frame"));
+		Assert.Equal((6, 2), (frozen.x, frozen.y));
 		Assert.Equal(GameManager.players[1].boardSpaces[frozen.x, frozen.y].curItem, ice.itemToAttack);
 		Assert.Equal(GameManager.players[1].boardSpaces[frozen.x, frozen.y].posX, ice.gameObject.transform.position.x);
 		host.game.Item_Removed(1, frozen.x, frozen.y, false);

@@ -101,6 +101,7 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
     }
 
     public class BoxCollider : Component
