@@ -12,7 +12,7 @@ public static class Scene
 	// Sprite size when the code does not read it.
 	const int PLAIN_SIZE = 64;
 
-	// Sprite names in the order Platform_Load_Textures looks them up (GameManager.8.cs:123-341).
+	// Sprite names in the order Platform_Load_Textures looks them up (GameManager_Sprites.cs).
 	// The loops there add more names; see SpriteNames().
 	static readonly string[] fixedSpriteNames =
 	{
@@ -26,7 +26,7 @@ public static class Scene
 		"UI_Sound_On_Outline", "UI_Sound_Off_Outline", "UI_Music_On_Outline", "UI_Music_Off_Outline", "UI_Exit_Outline",
 		"MessageBox_Username",
 		"Map_Star_Outline",
-		// Looked up by name, then replaced by the controller button images (GameManager.8.cs:165-202).
+		// Looked up by name, then replaced by the controller button images (GameManager_Sprites.cs).
 		"UI_Button_Controller_X_Ouya", "UI_Button_Controller_O_Ouya", "UI_Button_Controller_Square_Ouya",
 		"UI_Button_Controller_Triangle_Ouya", "UI_Button_Controller_System_Ouya",
 		"Button_Frame_MainMenu",
@@ -50,24 +50,24 @@ public static class Scene
 		"Box_Template_TL", "Box_Template_Spacer_L", "Box_Template_BL", "Box_Template_Spacer_B",
 		"Box_Template_Spacer_T", "Box_Template_TR", "Box_Template_Spacer_R", "Box_Template_BR",
 		"Box_Template_Back", "Box_Template_Button_X",
-		// Named by the level files' Board, BackgroundH and BackgroundV lines (GameManager.6.cs:263-270).
+		// Named by the level files' Board, BackgroundH and BackgroundV lines (GameManager_Platform.cs).
 		"BoardSpace", "Background_H", "Background_V",
 	};
 
-	// Languages: textLineSpacing and textLineStartY have two entries (GameManager.2.cs:205-206),
-	// and two UI_Options_Language_ sprites are loaded (GameManager.8.cs:131).
+	// Languages: textLineSpacing and textLineStartY have two entries (GameManager_Globals.cs),
+	// and two UI_Options_Language_ sprites are loaded (GameManager_Sprites.cs).
 	const int NUM_LANGUAGES = 2;
 
-	// animations[i].numFrames for i = 0..4 (GameManager.3.cs, "init animation lookups").
+	// animations[i].numFrames for i = 0..4 (GameManager_Start.cs, "init animation lookups").
 	static readonly int[] animationFrames = { 7, 6, 8, 8, 7 };
 
-	// toys[i].numPieces for i = 0..24 (GameManager.3.cs, the toy table).
+	// toys[i].numPieces for i = 0..24 (GameManager_Start.cs, the toy table).
 	static readonly int[] toyPieces = { 3, 4, 3, 2, 3, 2, 3, 2, 3, 2, 2, 3, 3, 4, 2, 2, 4, 3, 2, 3, 3, 3, 3, 2, 4 };
 
 	// Sizes the code reads from the art; every other sprite is PLAIN_SIZE square.
-	// Tape: half its width places the tape within its board square (GameManager.8.cs:262-263,
-	// GameManager.7.cs:249), so it is one square, ITEM_SPACING = 118.
-	// Conveyor belt top: its width is the belt's wrap length, 552 before loading (GameManager.2.cs:152,185).
+	// Tape: half its width places the tape within its board square (GameManager_Sprites.cs,
+	// GameManager_Render.cs), so it is one square, ITEM_SPACING = 118.
+	// Conveyor belt top: its width is the belt's wrap length, 552 before loading (GameManager_Globals.cs).
 	static readonly Dictionary<string, int[]> spriteSizes = new Dictionary<string, int[]>
 	{
 		{ "BoardSpace_Tape0", new[] { 118, 118 } },
@@ -76,7 +76,7 @@ public static class Scene
 	};
 
 	// Every name passed to Get_Sound_Index, in the order of the sounds[] table in Start
-	// (GameManager.3.cs: sounds[0] to sounds[20]).
+	// (GameManager_Start.cs: sounds[0] to sounds[20]).
 	static readonly string[] soundNames =
 	{
 		"CrateBreak",
@@ -105,7 +105,7 @@ public static class Scene
 		"MapNav1", "MapNav2",
 	};
 
-	// gameMusic[curMusicTrack]: tracks 0-3 are chosen by gameLevel % 4 (GameManager.6.cs:495),
+	// gameMusic[curMusicTrack]: tracks 0-3 are chosen by gameLevel % 4 (GameManager_Platform.cs),
 	// track 4 by the main menu (GameManager.12.cs:99).
 	static readonly string[] musicNames = { "Music_Level_0", "Music_Level_1", "Music_Level_2", "Music_Level_3", "Music_Main_Menu" };
 
@@ -128,7 +128,7 @@ public static class Scene
 		"Particle_Explosion_Tool",         // 13
 	};
 
-	// Particles whose root carries an EffectSettings: the line particle (GameManager.6.cs:782-789)
+	// Particles whose root carries an EffectSettings: the line particle (GameManager_Platform.cs)
 	// and the attack particles (GameManager_Shared.cs:24,69-104).
 	static readonly byte[] effectParticles = { 2, 3, 6, 7, 8, 10 };
 
@@ -164,11 +164,11 @@ public static class Scene
 		}
 		game._GameObjects = sprites.ToArray();
 
-		// Large enough for the 136x136 crop at (24,24) (GameManager.8.cs:202).
+		// Large enough for the 136x136 crop at (24,24) (GameManager_Sprites.cs).
 		game._mRazerBackButton = new Texture2D(184, 184);
 		game._mRazerBackButton.name = "Razer_Back_Button";
 
-		// Cloned into the sprite pool; the game hides each clone itself (GameManager.8.cs:447-456).
+		// Cloned into the sprite pool; the game hides each clone itself (GameManager_Sprites.cs).
 		GameObject spritePrefab = Prefab("Sprite");
 		spritePrefab.AddComponent<SpriteRenderer>();
 		game._PrefabSprite = spritePrefab;
@@ -182,7 +182,7 @@ public static class Scene
 		}
 
 		// Kept active: Platform_Create_Particle reads the ParticleSystem of the fresh clone
-		// (GameManager.6.cs:673), which Unity finds only on active objects, and then hides it itself.
+		// (GameManager_Platform.cs), which Unity finds only on active objects, and then hides it itself.
 		game.gameParticles = new GameObject[particleNames.Length];
 		for (byte id = 0; id < particleNames.Length; id++)
 		{
@@ -202,7 +202,7 @@ public static class Scene
 			game.gameParticles[id] = particle;
 		}
 
-		// Cloned MAX_NUM_ENERGY_BARS times each (GameManager.8.cs:625-639).
+		// Cloned MAX_NUM_ENERGY_BARS times each (GameManager_Sprites.cs).
 		game.energyBarAnchor = Prefab("EnergyBarAnchor");
 		game.energyBarPrefab = Prefab("EnergyBar");
 		game.energyBarPrefab.AddComponent<EnergyBar>();
