@@ -561,7 +561,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					// Vertical layout uses the opposite sign and measures relative to the scaled
 					// aspect adjustment.
-					mapAutoScrollDistance = gameMaps[i].buttons[curButtonMapLevel - gameMaps[i].firstLevel].posY_h - boardAspectAdjustment * (float)localToGlobal;
+					mapAutoScrollDistance = gameMaps[i].buttons[curButtonMapLevel - gameMaps[i].firstLevel].posY_h - boardAspectAdjustment * localToGlobal;
 				}
 								
 				if(mapAutoScrollDistance < minMapOffset)
@@ -596,7 +596,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 				else
 				{
-					currDist = Mathf.Abs(mapOffset - (gameMaps[i].buttons[k].posY_h - boardAspectAdjustment * (float)localToGlobal));
+					currDist = Mathf.Abs(mapOffset - (gameMaps[i].buttons[k].posY_h - boardAspectAdjustment * localToGlobal));
 				}
 				if(currDist < smallestDist)
 				{
@@ -628,7 +628,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 				else
 				{
-					mapOffset = gameMaps[i].buttons[curButtonMapLevel - gameMaps[i].firstLevel].posY_h - boardAspectAdjustment * (float)localToGlobal;
+					mapOffset = gameMaps[i].buttons[curButtonMapLevel - gameMaps[i].firstLevel].posY_h - boardAspectAdjustment * localToGlobal;
 				}
 				
 				if(mapOffset < minMapOffset)
@@ -660,7 +660,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		if(curMapTop >= NUM_MAPS)
 			curMapTop = NUM_MAPS - 1;
 		
-		curMapRenderingOffset = 1920.0f * (float)curMap;
+		curMapRenderingOffset = 1920.0f * curMap;
 	}
 	public ushort Get_Map_From_Level(ushort level)
 	{
@@ -1025,7 +1025,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			Set_Num_Available_Tools(playerID, (byte)(i), numAvailable);
 			// When regenPoints is 0, this division gives NaN or infinity in floating point, with
 			// no exception.
-			Platform_Update_Energy_Bar(playerID, (byte)(i), (float)players[playerID].playerTools[i].currentPoints / (float)players[playerID].playerTools[i].regenPoints);
+			Platform_Update_Energy_Bar(playerID, (byte)(i), players[playerID].playerTools[i].currentPoints / (float)players[playerID].playerTools[i].regenPoints);
 		}
 	}
 	public void Set_Current_Tool(byte playerID)

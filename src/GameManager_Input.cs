@@ -584,7 +584,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         }
                         else if (secondaryPlayerIndex > -1)
                         {
-                            controllingPlayerIndex = (sbyte)secondaryPlayerIndex;
+                            controllingPlayerIndex = secondaryPlayerIndex;
                         }
                         else
                         {
@@ -652,7 +652,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         ushort newMapLevel = this.Get_Closest_Map_Button();
                         if (newMapLevel != curButtonMapLevel && newMapLevel < 55 && gameLevels[newMapLevel].unlocked)
                         {
-                            curButtonMapLevel = (ushort)newMapLevel;
+                            curButtonMapLevel = newMapLevel;
                         }
                         needToSetMaps = true;
                     }
@@ -1298,8 +1298,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                 players[playerIndex].items[curItem].acceleration = 0.0f;
                                                                 players[playerIndex].items[curItem].goalX = players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posX;
                                                                 players[playerIndex].items[curItem].goalY = players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posY;
-                                                                players[playerIndex].items[curItem].vecX = (float)Sign(players[playerIndex].items[curItem].goalX - players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posX);
-                                                                players[playerIndex].items[curItem].vecY = (float)Sign(players[playerIndex].items[curItem].goalY - players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posY);
+                                                                players[playerIndex].items[curItem].vecX = Sign(players[playerIndex].items[curItem].goalX - players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posX);
+                                                                players[playerIndex].items[curItem].vecY = Sign(players[playerIndex].items[curItem].goalY - players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posY);
                                                                 players[playerIndex].items[curItem].inMotion = true;
 
                                                                 // Two ITEM_2 pieces with the same toyID move only
@@ -1313,8 +1313,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                                                     players[playerIndex].items[curSwipeItem].acceleration = 0.0f;
                                                                     players[playerIndex].items[curSwipeItem].goalX = players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posX;
                                                                     players[playerIndex].items[curSwipeItem].goalY = players[playerIndex].boardSpaces[players[playerIndex].curItemX, players[playerIndex].curItemY].posY;
-                                                                    players[playerIndex].items[curSwipeItem].vecX = (float)Sign(players[playerIndex].items[curSwipeItem].goalX - players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posX);
-                                                                    players[playerIndex].items[curSwipeItem].vecY = (float)Sign(players[playerIndex].items[curSwipeItem].goalY - players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posY);
+                                                                    players[playerIndex].items[curSwipeItem].vecX = Sign(players[playerIndex].items[curSwipeItem].goalX - players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posX);
+                                                                    players[playerIndex].items[curSwipeItem].vecY = Sign(players[playerIndex].items[curSwipeItem].goalY - players[playerIndex].boardSpaces[players[playerIndex].curSwipeX, players[playerIndex].curSwipeY].posY);
                                                                     players[playerIndex].items[curSwipeItem].inMotion = true;
                                                                 }
 

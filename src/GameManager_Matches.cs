@@ -12,9 +12,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		c = -1;
 		d = -1;
 		dir = 0;
-		for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+		for (ushort x = 0; x < 9; x++)
 		{
-			for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+			for (ushort y = 0; y < 9; y++)
 			{
 				// Spaces of type 2, 5 or 4 can never be part of a forced run. Every board scan in
 				// this file skips them the same way.
@@ -222,12 +222,12 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	/// </summary>
 	public sbyte Find_Color_For_Forced_Move(byte playerID)
 	{
-		for (sbyte s = 0; s < 6; s = (sbyte)(s + 1))
+		for (sbyte s = 0; s < 6; s++)
 		{
 			byte b = 0;
-			for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+			for (ushort x = 0; x < 9; x++)
 			{
-				for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+				for (ushort y = 0; y < 9; y++)
 				{
 					if (players[playerID].boardSpaces[x, y].type == 2 || players[playerID].boardSpaces[x, y].type == 5 || players[playerID].boardSpaces[x, y].type == 4)
 					{
@@ -263,18 +263,18 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	/// </summary>
 	public void Check_For_Collisions(byte playerID)
 	{
-		for (ushort num = 0; num < numBoardItems; num = (ushort)(num + 1))
+		for (ushort num = 0; num < numBoardItems; num++)
 		{
 			players[playerID].items[num].justBecamePowerUp = false;
 		}
-		for (ushort num = 0; num < 9; num = (ushort)(num + 1))
+		for (ushort num = 0; num < 9; num++)
 		{
-			for (ushort num2 = 0; num2 < 9; num2 = (ushort)(num2 + 1))
+			for (ushort num2 = 0; num2 < 9; num2++)
 			{
 				Game_Item_Collision(playerID, num, num2, -1, -1);
 			}
 		}
-		for (ushort num = 0; num < numBoardItems; num = (ushort)(num + 1))
+		for (ushort num = 0; num < numBoardItems; num++)
 		{
 			players[playerID].items[num].justBecamePowerUp = false;
 		}
@@ -288,9 +288,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	{
 		players[playerID].itemsCountingDownToBeRemoved = false;
 		players[playerID].numTapeReamaing = 0;
-		for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+		for (ushort x = 0; x < 9; x++)
 		{
-			for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+			for (ushort y = 0; y < 9; y++)
 			{
 				if (players[playerID].boardSpaces[x, y].type != 2)
 				{
@@ -316,7 +316,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				// breakStatus right, so it reaches 0 after enough hits.
 				if (players[playerID].boardSpaces[x, y].isTape && players[playerID].boardSpaces[x, y].breakStatus != 0)
 				{
-					players[playerID].numTapeReamaing = (byte)(players[playerID].numTapeReamaing + 1);
+					players[playerID].numTapeReamaing++;
 				}
 			}
 		}
@@ -349,9 +349,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		// A plain box removes every box-like item of the same value at once. It draws a line
 		// particle from the source to each one.
 		case 1:
-			for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+			for (ushort x = 0; x < 9; x++)
 			{
-				for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+				for (ushort y = 0; y < 9; y++)
 				{
 					if (players[playerID].boardSpaces[x, y].type == 2)
 					{
@@ -375,9 +375,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		case 4:
 			players[playerID].itemsCountingDownToBeRemoved = true;
 			float num = 0.75f;
-			for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+			for (ushort x = 0; x < 9; x++)
 			{
-				for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+				for (ushort y = 0; y < 9; y++)
 				{
 					if (players[playerID].boardSpaces[x, y].type != 2 && players[playerID].boardSpaces[x, y].type != 4)
 					{
@@ -401,9 +401,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			return true;
 		// Completes every toy piece on the board by giving it its toy's full mask.
 		case 2:
-			for (ushort x = 0; x < 9; x = (ushort)(x + 1))
+			for (ushort x = 0; x < 9; x++)
 			{
-				for (ushort y = 0; y < 9; y = (ushort)(y + 1))
+				for (ushort y = 0; y < 9; y++)
 				{
 					if (players[playerID].boardSpaces[x, y].type != 2)
 					{

@@ -627,7 +627,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	/// </summary>
 	public ushort Random_Ushort(ushort start, ushort end)
 	{
-		ushort num = (ushort)((ushort)start + (ushort)Mathf.Floor(Platform_RandomNumber() * ((end - start) + 1)));
+		ushort num = (ushort)(start + (ushort)Mathf.Floor(Platform_RandomNumber() * ((end - start) + 1)));
 
 		//We want to clamp the max value at end
 		if (num > end)

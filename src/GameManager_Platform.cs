@@ -538,8 +538,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         PlayerPrefs.SetInt("showTutorial", (showTutorial ? 1 : 0));
         PlayerPrefs.SetFloat("soundVolume", soundVolume);
         PlayerPrefs.SetFloat("musicVolume", musicVolume);
-        PlayerPrefs.SetInt("maxUnlockedLevel", (int)maxUnlockedLevel);
-        PlayerPrefs.SetInt("hintToShow", (int)hintToShow);
+        PlayerPrefs.SetInt("maxUnlockedLevel", maxUnlockedLevel);
+        PlayerPrefs.SetInt("hintToShow", hintToShow);
         PlayerPrefs.SetInt("shownHints", (int)shownHints);
         
         byte i;
@@ -572,8 +572,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         showTutorial = PlayerPrefs.GetInt("showTutorial", 1) == 1 ? true : false;
         soundVolume = PlayerPrefs.GetFloat("soundVolume", soundVolume);
         musicVolume = PlayerPrefs.GetFloat("musicVolume", musicVolume);
-        maxUnlockedLevel = (ushort)PlayerPrefs.GetInt("maxUnlockedLevel", (int)maxUnlockedLevel);
-        hintToShow = (byte)PlayerPrefs.GetInt("hintToShow", (int)hintToShow);
+        maxUnlockedLevel = (ushort)PlayerPrefs.GetInt("maxUnlockedLevel", maxUnlockedLevel);
+        hintToShow = (byte)PlayerPrefs.GetInt("hintToShow", hintToShow);
         shownHints = (uint)PlayerPrefs.GetInt("shownHints", (int)shownHints);
 
         byte i;
@@ -581,7 +581,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             for (byte j = 0; j < 2; j++)
             {
-                players[j].playerTools[i].numAvailableSP = (byte)PlayerPrefs.GetInt("toolSP" + i.ToString(), (int)players[j].playerTools[i].numAvailableSP);
+                players[j].playerTools[i].numAvailableSP = (byte)PlayerPrefs.GetInt("toolSP" + i.ToString(), players[j].playerTools[i].numAvailableSP);
                 players[j].playerTools[i].currentPoints = PlayerPrefs.GetInt("toolPoints" + i.ToString(), players[j].playerTools[i].currentPoints);
                 players[j].playerTools[i].currentRegenTime = PlayerPrefs.GetFloat("tool" + i.ToString(), players[j].playerTools[i].currentRegenTime);
             }

@@ -478,7 +478,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     Platform_Sprite_Draw ( texUIH_H, adjust, Color.white );
                     // Language art is indexed by the numeric value of currentLanguage. Every
                     // language needs an entry.
-                    Platform_Sprite_Draw ( texUI_Options_Language [ ( byte ) currentLanguage ], adjust.x + 194, adjust.y + 137, Color.white );
+                    Platform_Sprite_Draw ( texUI_Options_Language [ currentLanguage ], adjust.x + 194, adjust.y + 137, Color.white );
                     break;
                 default :
                     Platform_Sprite_Draw ( texUIH_V, adjust, Color.white );
@@ -604,8 +604,8 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     // The icon comes from the carried icon's tool. The cursor offset comes from
                     // currentTool.
                     curButtonSpriteTexture = players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].curIconTextureID ].tex1;
-                    adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetX;
-                    adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetY;
+                    adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX;
+                    adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;
 
                     switch ( players [ activeBoardIndex ].currentTool )
                     {
@@ -648,8 +648,8 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                         Platform_Sprite_Draw_Scaled_Rotated ( texFrame, adjust.x, adjust.y, Color.white, renderingRotation * PI_TIMES_2, scrollY, scrollY );
                         // The brush cursor is drawn LINE_PARTICLE_START_SIZE × boardScale further
                         // right than the base tool offset.
-                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
-                        adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
+                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
+                        adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
                         Platform_Sprite_Draw ( curButtonSpriteTexture, adjust, Color.white ); //draw cursor
                         break;
                     case 1 : // hand
@@ -762,8 +762,8 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                         }
 
                         curButtonSpriteTexture = players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].curIconTextureID ].tex1;
-                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetX;
-                        adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetY;
+                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX;
+                        adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;
                         switch ( players [ activeBoardIndex ].currentTool )
                         {
                         case 0 : // paint brush
@@ -800,8 +800,8 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                             adjust.y += 90;
                             scrollY = boardScale * mapExitButtonScale;
                             Platform_Sprite_Draw_Scaled_Rotated ( texFrame, adjust.x, adjust.y, Color.white, renderingRotation * PI_TIMES_2, scrollY, scrollY );
-                            adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
-                            adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ ( int ) players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
+                            adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
+                            adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
                             Platform_Sprite_Draw ( curButtonSpriteTexture, adjust, Color.white ); //draw cursor
                             break;
                         case 1 : // hand

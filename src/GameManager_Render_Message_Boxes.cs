@@ -24,16 +24,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		float remainAlpha;
 		float purchaseAlpha;
 		float scoreLocationX;
-		float messageBoxY = messageBoxes [(int)messageBoxID].y - screenCoordAdjustY;
+		float messageBoxY = messageBoxes [messageBoxID].y - screenCoordAdjustY;
 
-		playerIndex = messageBoxes [(int)messageBoxID].playerIndex;
+		playerIndex = messageBoxes [messageBoxID].playerIndex;
 
 		playerPairIDA = Get_Player_ID (playerIndex, 0);
 
 		// In these two game states every box uses its own stored x. Otherwise the horizontal
 		// position depends on which box it is and whose board it belongs to.
 		if (toyFactoryGameState == 7 || toyFactoryGameState == 6) {
-			adjustX = messageBoxes [(int)messageBoxID].x - screenCoordAdjustX;
+			adjustX = messageBoxes [messageBoxID].x - screenCoordAdjustX;
 		} else {
 			switch (messageBoxID) {
 			case 11:    
@@ -44,13 +44,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					// Centres the box over the owning player's board, using half the board width
 					// minus half the scaled box width.
-					adjustX = players [Get_Player_ID (messageBoxes [(int)messageBoxID].playerIndex, 0)].boardStartingX + boardHalfWidth - dimensions [messageBoxes [(int)messageBoxID].dimensionsID].halfWidth * messageBoxes [(int)messageBoxID].renderScale;
+					adjustX = players [Get_Player_ID (messageBoxes [messageBoxID].playerIndex, 0)].boardStartingX + boardHalfWidth - dimensions [messageBoxes [messageBoxID].dimensionsID].halfWidth * messageBoxes [messageBoxID].renderScale;
 				}
 				break;
 
 			case 8:
 				{
-					adjustX = 960f - dimensions [messageBoxes [(int)messageBoxID].dimensionsID].halfWidth * messageBoxes [(int)messageBoxID].renderScale;
+					adjustX = 960f - dimensions [messageBoxes [messageBoxID].dimensionsID].halfWidth * messageBoxes [messageBoxID].renderScale;
 					k = 0;
 					numP = 0;
 
@@ -59,13 +59,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					// x = 960.
 					while (k < 2) {
 						if (players [k].levelComplete) {
-							adjustX = players [k].boardStartingX + boardHalfWidth - dimensions [messageBoxes [(int)messageBoxID].dimensionsID].halfWidth * messageBoxes [(int)messageBoxID].renderScale;
+							adjustX = players [k].boardStartingX + boardHalfWidth - dimensions [messageBoxes [messageBoxID].dimensionsID].halfWidth * messageBoxes [messageBoxID].renderScale;
 							numP++;
 						}
 					    k++;
 					}
 					if (numP > 1) {
-						adjustX = 960f - dimensions [messageBoxes [(int)messageBoxID].dimensionsID].halfWidth * messageBoxes [(int)messageBoxID].renderScale;
+						adjustX = 960f - dimensions [messageBoxes [messageBoxID].dimensionsID].halfWidth * messageBoxes [messageBoxID].renderScale;
 					}
 				}
 				break;
@@ -75,23 +75,23 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			case 1:
 
 				// These boxes are placed by spacingWidth instead of by half their scaled width.
-				adjustX = 960f - messageBoxes [(int)messageBoxID].spacingWidth;
+				adjustX = 960f - messageBoxes [messageBoxID].spacingWidth;
 				break;
 
 			default:
 
-				adjustX = 960f - dimensions [messageBoxes [(int)messageBoxID].dimensionsID].halfWidth * messageBoxes [(int)messageBoxID].renderScale;
+				adjustX = 960f - dimensions [messageBoxes [messageBoxID].dimensionsID].halfWidth * messageBoxes [messageBoxID].renderScale;
 				break;
 			}
 		}
 
 		Vector2 pos = new Vector2 ();
 
-		switch (messageBoxes [(int)messageBoxID].renderType) {
+		switch (messageBoxes [messageBoxID].renderType) {
 		case 0:	//Simple, one-piece.
 
-			Render_Box_Frame (messageBoxes [(int)messageBoxID].dimensionsID, 
-				messageBoxes [(int)messageBoxID].renderScale, 
+			Render_Box_Frame (messageBoxes [messageBoxID].dimensionsID, 
+				messageBoxes [messageBoxID].renderScale, 
 				adjustX, 
 				messageBoxY);
 
@@ -101,7 +101,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// Floor(v + 0.5) so the pieces land on whole pixels and leave no seams.
 		case 1:	//New, modular.
 			{
-				byte id = messageBoxes [(int)messageBoxID].dimensionsID;
+				byte id = messageBoxes [messageBoxID].dimensionsID;
 
 				pos.x = adjustX;
 				pos.y = messageBoxY;
@@ -112,8 +112,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				rectangle.Y = (int)Mathf.Floor (pos.y + dimensions [id].backY + 0.5f);
 				// The extra +1 on width and height makes the background overlap the borders by a
 				// pixel, so no gap shows along the edges.
-				rectangle.Width = dimensions [id].backW + messageBoxes [(int)messageBoxID].width + 1;
-				rectangle.Height = dimensions [id].backH + messageBoxes [(int)messageBoxID].height + 1;
+				rectangle.Width = dimensions [id].backW + messageBoxes [messageBoxID].width + 1;
+				rectangle.Height = dimensions [id].backH + messageBoxes [messageBoxID].height + 1;
 
 				Platform_Sprite_Draw_Scaled (
 					messageBoxTextures [8], 
@@ -130,14 +130,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				rectangle.X = (int)Mathf.Floor (pos.x + 0.5f);
 				rectangle.Y = (int)Mathf.Floor (pos.y + 0.5f);
 				rectangle.Width = dimensions [id].spacerL;
-				rectangle.Height = messageBoxes [(int)messageBoxID].height;
+				rectangle.Height = messageBoxes [messageBoxID].height;
 
 				Platform_Sprite_Draw_Scaled (
 					messageBoxTextures [1], 
 					rectangle,
 					Color.white);
 
-				pos.y += messageBoxes [(int)messageBoxID].height;
+				pos.y += messageBoxes [messageBoxID].height;
 
 				Platform_Sprite_Draw (
 					messageBoxTextures [2], 
@@ -148,7 +148,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 				rectangle.X = (int)Mathf.Floor (pos.x + 0.5f);
 				rectangle.Y = (int)Mathf.Floor (pos.y + 0.5f);
-				rectangle.Width = messageBoxes [(int)messageBoxID].width;
+				rectangle.Width = messageBoxes [messageBoxID].width;
 				rectangle.Height = dimensions [id].spacerB;
 
 				Platform_Sprite_Draw_Scaled (
@@ -167,7 +167,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					rectangle,
 					Color.white);
 
-				pos.x += messageBoxes [(int)messageBoxID].width;
+				pos.x += messageBoxes [messageBoxID].width;
 
 				Platform_Sprite_Draw (
 					messageBoxTextures [5], 
@@ -176,7 +176,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 				// The X button is drawn relative to the top-right corner, and the offset is undone
 				// afterwards so the right edge is still placed from that corner.
-				if (messageBoxes [(int)messageBoxID].showButtonX) {
+				if (messageBoxes [messageBoxID].showButtonX) {
 					pos.x += dimensions [id].buttonXPosX;
 
 					Platform_Sprite_Draw (
@@ -192,14 +192,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				rectangle.X = (int)Mathf.Floor (pos.x + 0.5f);
 				rectangle.Y = (int)Mathf.Floor (pos.y + 0.5f);
 				rectangle.Width = dimensions [id].spacerR;
-				rectangle.Height = messageBoxes [(int)messageBoxID].height;
+				rectangle.Height = messageBoxes [messageBoxID].height;
 
 				Platform_Sprite_Draw_Scaled (
 					messageBoxTextures [6], 
 					rectangle,
 					Color.white);
 
-				pos.y += messageBoxes [(int)messageBoxID].height;
+				pos.y += messageBoxes [messageBoxID].height;
 
 				Platform_Sprite_Draw (
 					messageBoxTextures [7], 
@@ -369,7 +369,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			// Only the selected option gets the pulsing scale mapExitButtonScale; the other stays
 			// at 1. The last argument to the string call differs between the two buttons (0 or
 			// 0.30) depending on which one is selected.
-			if (messageBoxes [(int)messageBoxID].curButton == 1) {
+			if (messageBoxes [messageBoxID].curButton == 1) {
 
 				str1Scale = 0.0f;
 				str2Scale = 0.30f;
@@ -507,7 +507,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			switch (curHelpScreen) {
 			case 0:
-				Platform_Sprite_Draw (texUI_Help_Screens [(int)curHelpScreen], 
+				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
 					uiStrings [38], 
@@ -519,7 +519,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 				break;
 			case 1:
-				Platform_Sprite_Draw (texUI_Help_Screens [(int)curHelpScreen], 
+				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
 					uiStrings [39], 
@@ -532,7 +532,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 			case 2:
 				pos.y -= 37;
-				Platform_Sprite_Draw (texUI_Help_Screens [(int)curHelpScreen], 
+				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
 					uiStrings [20], 
@@ -576,7 +576,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		case 7:     //Level Exit
 
-			if (messageBoxes [(int)messageBoxID].curButton == 1) {
+			if (messageBoxes [messageBoxID].curButton == 1) {
 				str1Scale = 0.0f;
 				str2Scale = 0.30f;
 				remainAlpha = 1.0f;
@@ -1083,7 +1083,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			switch (hintToShow) {
 			case 0:
 				Game_Render_String (
-					gameHints [(int)hintToShow].hintText, 
+					gameHints [hintToShow].hintText, 
 					pos.x, 
 					pos.y, 
 					0.381f,
@@ -1107,7 +1107,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			case 1:
 				Game_Render_String (
-					gameHints [(int)hintToShow].hintText, 
+					gameHints [hintToShow].hintText, 
 					pos.x, 
 					pos.y, 
 					0.381f,
@@ -1126,7 +1126,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			case 2:
 				Game_Render_String (
-					gameHints [(int)hintToShow].hintText, 
+					gameHints [hintToShow].hintText, 
 					pos.x, 
 					pos.y, 
 					0.381f,
@@ -1145,7 +1145,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			case 3:
 				Game_Render_String (
-					gameHints [(int)hintToShow].hintText, 
+					gameHints [hintToShow].hintText, 
 					pos.x, 
 					pos.y, 
 					0.381f,
@@ -1233,7 +1233,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			// A negative playerIndex means the box has no owner, so nothing is drawn. The index is
 			// also used directly to read the score arrays below.
 			if (playerIndex > -1) {
-				if (messageBoxes [(int)messageBoxID].curButton == 1) {
+				if (messageBoxes [messageBoxID].curButton == 1) {
 					str1Scale = 1.0f;
 					nudgeBtn = mapExitButtonScale;
 				} else {
@@ -1253,7 +1253,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					0);
 
 				Game_Render_String (
-					players [playerPairIDA].playerTools [(ushort)messageBoxes [(int)messageBoxID].var1].cost.ToString () + " points", 
+					players [playerPairIDA].playerTools [(ushort)messageBoxes [messageBoxID].var1].cost.ToString () + " points", 
 					pos.x, 
 					pos.y + 80 * boardScale, 
 					boardScale, 
@@ -1280,13 +1280,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 				pos.x = adjustX + 600 * boardScale;
 
-				Platform_Sprite_Draw (players [playerPairIDA].playerTools [(ushort)messageBoxes [(int)messageBoxID].var1].tex1, 
+				Platform_Sprite_Draw (players [playerPairIDA].playerTools [(ushort)messageBoxes [messageBoxID].var1].tex1, 
 					pos,
 					Color.white);
 
 				// The purchase button is shown only when var2 equals 1. The Done button is always
 				// shown.
-				if (messageBoxes [(int)messageBoxID].var2 == 1f) {
+				if (messageBoxes [messageBoxID].var2 == 1f) {
 					pos.x = adjustX + gameButtons [38].posX_v + 15;
 					pos.y = messageBoxY + gameButtons [38].posY_v + 15;
 
@@ -1319,7 +1319,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		case 15:    //Out of purchases
 
-			if (messageBoxes [(int)messageBoxID].curButton == 1) {
+			if (messageBoxes [messageBoxID].curButton == 1) {
 
 				str1Scale = 0.0f;
 				str2Scale = 0.30f;

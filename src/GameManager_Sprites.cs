@@ -20,7 +20,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
                 // While any text is active this stays at 0.5, so after the last text ends it stays
                 // non-negative for about half a second of frametime.
                 onscreenTextTimer = 0.5f;
-				byte definitionID = (byte)screenText[i].definitionID;
+				byte definitionID = screenText[i].definitionID;
 
 				UnityEngine.Vector2 pos; pos.x = screenText[i].x; pos.y = screenText[i].y;
 				
@@ -78,7 +78,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
         // Wrapping is turned off first so an earlier wrapped call doesn't leak into this one. Only
         // a positive maxLength turns it back on.
         textMesh.enableWordWrapping = false;
-        textMesh.lineSpacing = textLineSpacing[(byte)currentLanguage] * scale;
+        textMesh.lineSpacing = textLineSpacing[currentLanguage] * scale;
         textMesh.outlineWidth = outlineWidth;
 
         if (maxLength > 0)
@@ -105,7 +105,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
 
         textMesh.fontSize = textMeshFontSize * scale;
         textMesh.enableWordWrapping = false;
-        textMesh.lineSpacing = textLineSpacing[(byte)currentLanguage] * scale;
+        textMesh.lineSpacing = textLineSpacing[currentLanguage] * scale;
         textMesh.outlineWidth = outlineWidth;
 
         if (maxLength > 0)
@@ -293,7 +293,7 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
 				Platform_Load_Texture_Instance(ref animations[i].textureIDs[k], "Animation_" + i + "_" + k);
 				// This is reassigned for every frame, so the animation's originY ends up as half
 				// the height of its last frame.
-				animations[i].originY = ((Texture2D)_GameObjects[animations[i].textureIDs[k]].texture).height / 2.0f;
+				animations[i].originY = _GameObjects[animations[i].textureIDs[k]].texture.height / 2.0f;
 			}
 		}
 
@@ -519,8 +519,8 @@ public partial class GameManager : OuyaSDK.IRequestPurchaseListener, OuyaSDK.IRe
 
         // The scale is the target size over the texture size. For example, a 128-wide rectangle
         // over a 64-wide texture gives ratioX 2.
-        float ratioX = (float)pos.Width / (float)_GameObjects[textureID].texture.width;
-        float ratioY = (float)pos.Height / (float)_GameObjects[textureID].texture.height;
+        float ratioX = pos.Width / (float)_GameObjects[textureID].texture.width;
+        float ratioY = pos.Height / (float)_GameObjects[textureID].texture.height;
 
         gameSprites[UNITY_curSprite].sprite = _GameObjects[textureID];
         gameSprites[UNITY_curSprite].color = drawColor;
