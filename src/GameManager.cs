@@ -5,8 +5,6 @@ using InControl;
 
 using static OuyaSDK;
 
-//Allows us to use Lists.
-//Allows us to use Lists.
 
 
 public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IRequestReceiptsListener
@@ -440,13 +438,12 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
     public const byte BUTTON_MB_HELP_DONE = 0x08;
     public const byte BUTTON_MB_HELP_ENTIRE_WINDOW = 0x09;
     /// <summary>
-    /// The 2 x 2 main menu (mainMenuButtons): 0x0A Play, 0x0B Options, 0x0C About, 0x0D Help.
-    /// The names do not say which box each opens.
+    /// The 2 x 2 main menu (mainMenuButtons): Play, Options, About, Help.
     /// </summary>
     public const byte BUTTON_0_SINGLE_PLAYER = 0x0A;
-    public const byte BUTTON_0_ACHIEVEMENTS = 0x0B;
-    public const byte BUTTON_0_PURCHASE_MENU = 0x0C;
-    public const byte BUTTON_0_SETTINGS = 0x0D;
+    public const byte BUTTON_0_OPTIONS = 0x0B;
+    public const byte BUTTON_0_ABOUT = 0x0C;
+    public const byte BUTTON_0_HELP = 0x0D;
     public const byte BUTTON_MB_ABOUT_CLOSE = 0x0E;
     public const byte BUTTON_MB_SETTINGS_CLOSE = 0x0F;
     public const byte BUTTON_MB_EXIT_GAME_YES = 0x10;

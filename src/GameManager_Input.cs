@@ -465,15 +465,15 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         this.Switch_To_Map_Screen();
                                         break;
 
-                                    case BUTTON_0_ACHIEVEMENTS:
+                                    case BUTTON_0_OPTIONS:
                                         Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_OPTIONS, true);
                                         break;
 
-                                    case BUTTON_0_PURCHASE_MENU:
+                                    case BUTTON_0_ABOUT:
                                         Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_ABOUT, true);
                                         break;
 
-                                    case BUTTON_0_SETTINGS:
+                                    case BUTTON_0_HELP:
                                         Set_Options_Tray_Closed(true, false);
                                         Set_Button_Status(BUTTON_0_SINGLE_PLAYER, MAX_NUM_ENERGY_BARS, false);
                                         Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_HELP, true);
