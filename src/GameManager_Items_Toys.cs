@@ -251,16 +251,16 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	public void Mark_Boxes_As_Not_Eligible_To_Become_Powerups( byte playerID, int x, int y, bool directionRow )
 	{
 		int i;
-		byte item1, item;
+		byte itemIndex, itemValue;
 		
 		//Get the item at the given position
-		if ( ( item1 = players[playerID].boardSpaces[x,y].curItem ) >= numBoardItems )
+		if ( ( itemIndex = players[playerID].boardSpaces[x,y].curItem ) >= numBoardItems )
 		{
 			return;
 		}
 		
-		item = players[playerID].items[item1].value;
-		ushort collisionMask = players[playerID].items[item1].collisionMask;
+		itemValue = players[playerID].items[itemIndex].value;
+		ushort collisionMask = players[playerID].items[itemIndex].collisionMask;
 
 
 		if ( directionRow )
@@ -271,11 +271,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				// carried across one.
 				if ( players[playerID].boardSpaces[i,y].type != 2 )
 				{
-					item1 = players[playerID].boardSpaces[i,y].curItem;
+					itemIndex = players[playerID].boardSpaces[i,y].curItem;
 					
-					if ( ( item1 < numBoardItems ) && ( players[playerID].items[item1].value == item ) && ( ( players[playerID].items[item1].collisionMask & collisionMask ) != 0 ) )
+					if ( ( itemIndex < numBoardItems ) && ( players[playerID].items[itemIndex].value == itemValue ) && ( ( players[playerID].items[itemIndex].collisionMask & collisionMask ) != 0 ) )
 					{
-						players[playerID].items[item1].canBecomePowerUp = false;
+						players[playerID].items[itemIndex].canBecomePowerUp = false;
 					}
 					else
 					{
@@ -292,11 +292,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			{
 				if ( players[playerID].boardSpaces[i,y].type != 2 )
 				{
-					item1 = players[playerID].boardSpaces[i,y].curItem;
+					itemIndex = players[playerID].boardSpaces[i,y].curItem;
 					
-					if ( ( item1 < numBoardItems ) && ( players[playerID].items[item1].value == item ) && ( ( players[playerID].items[item1].collisionMask & collisionMask ) != 0 ) )
+					if ( ( itemIndex < numBoardItems ) && ( players[playerID].items[itemIndex].value == itemValue ) && ( ( players[playerID].items[itemIndex].collisionMask & collisionMask ) != 0 ) )
 					{
-						players[playerID].items[item1].canBecomePowerUp = false;
+						players[playerID].items[itemIndex].canBecomePowerUp = false;
 					}
 					else
 					{
@@ -315,11 +315,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			{
 				if ( players[playerID].boardSpaces[x,i].type != 2 )
 				{
-					item1 = players[playerID].boardSpaces[x,i].curItem;
+					itemIndex = players[playerID].boardSpaces[x,i].curItem;
 					
-					if ( ( item1 < numBoardItems ) && ( players[playerID].items[item1].value == item ) && ( ( players[playerID].items[item1].collisionMask & collisionMask ) != 0 ) )
+					if ( ( itemIndex < numBoardItems ) && ( players[playerID].items[itemIndex].value == itemValue ) && ( ( players[playerID].items[itemIndex].collisionMask & collisionMask ) != 0 ) )
 					{
-						players[playerID].items[item1].canBecomePowerUp = false;
+						players[playerID].items[itemIndex].canBecomePowerUp = false;
 					}
 					else
 					{
@@ -336,11 +336,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			{
 				if ( players[playerID].boardSpaces[x,i].type != 2 )
 				{
-					item1 = players[playerID].boardSpaces[x,i].curItem;
+					itemIndex = players[playerID].boardSpaces[x,i].curItem;
 					
-					if ( ( item1 < numBoardItems ) && ( players[playerID].items[item1].value == item ) && ( ( players[playerID].items[item1].collisionMask & collisionMask ) != 0 ) )
+					if ( ( itemIndex < numBoardItems ) && ( players[playerID].items[itemIndex].value == itemValue ) && ( ( players[playerID].items[itemIndex].collisionMask & collisionMask ) != 0 ) )
 					{
-						players[playerID].items[item1].canBecomePowerUp = false;
+						players[playerID].items[itemIndex].canBecomePowerUp = false;
 					}
 					else
 					{

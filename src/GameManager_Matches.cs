@@ -12,13 +12,13 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		c = -1;
 		d = -1;
 		dir = 0;
-		for (ushort x = 0; x < 9; x++)
+		for (ushort x = 0; x < BOARD_WIDTH; x++)
 		{
-			for (ushort y = 0; y < 9; y++)
+			for (ushort y = 0; y < BOARD_HEIGHT; y++)
 			{
 				// Spaces of type 2, 5 or 4 can never be part of a forced run. Every board scan in
 				// this file skips them the same way.
-				if (players[playerID].boardSpaces[x, y].type == 2 || players[playerID].boardSpaces[x, y].type == 5 || players[playerID].boardSpaces[x, y].type == 4)
+				if (players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_NULL || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_BARRICADE || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_PALLET)
 				{
 					continue;
 				}
@@ -27,21 +27,21 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				{
 					continue;
 				}
-				int num = -1;
+				int next = -1;
 				// The check x < 7 keeps x + 2 inside the 9-wide board, so the run always fits. The
 				// same holds for y < 7 below.
 				if (x < 7)
 				{
-					num = x + 1;
-					if (players[playerID].boardSpaces[num, y].type != 2 && players[playerID].boardSpaces[num, y].type != 5 && players[playerID].boardSpaces[num, y].type != 4)
+					next = x + 1;
+					if (players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_PALLET)
 					{
-						byte itemIndex2 = players[playerID].boardSpaces[num, y].curItem;
+						byte itemIndex2 = players[playerID].boardSpaces[next, y].curItem;
 						if (itemIndex2 < numBoardItems)
 						{
-							num++;
-							if (players[playerID].boardSpaces[num, y].type != 2 && players[playerID].boardSpaces[num, y].type != 5 && players[playerID].boardSpaces[num, y].type != 4)
+							next++;
+							if (players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[next, y].type != BOARD_SPACE_TYPE_PALLET)
 							{
-								itemIndex2 = players[playerID].boardSpaces[num, y].curItem;
+								itemIndex2 = players[playerID].boardSpaces[next, y].curItem;
 								if (itemIndex2 < numBoardItems)
 								{
 									dir = 1;
@@ -55,16 +55,16 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				}
 				if (y < 7)
 				{
-					num = y + 1;
-					if (players[playerID].boardSpaces[x, num].type != 2 && players[playerID].boardSpaces[x, num].type != 5 && players[playerID].boardSpaces[x, num].type != 4)
+					next = y + 1;
+					if (players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_PALLET)
 					{
-						byte itemIndex2 = players[playerID].boardSpaces[x, num].curItem;
+						byte itemIndex2 = players[playerID].boardSpaces[x, next].curItem;
 						if (itemIndex2 < numBoardItems)
 						{
-							num++;
-							if (players[playerID].boardSpaces[x, num].type != 2 && players[playerID].boardSpaces[x, num].type != 5 && players[playerID].boardSpaces[x, num].type != 4)
+							next++;
+							if (players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[x, next].type != BOARD_SPACE_TYPE_PALLET)
 							{
-								itemIndex2 = players[playerID].boardSpaces[x, num].curItem;
+								itemIndex2 = players[playerID].boardSpaces[x, next].curItem;
 								if (itemIndex2 < numBoardItems)
 								{
 									dir = 2;
@@ -121,9 +121,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				if (players[playerID].items[itemIndex].value != forcedColor)
 				{
 					success = false;
-					while (x < 9 && !success)
+					while (x < BOARD_WIDTH && !success)
 					{
-						while (y < 9)
+						while (y < BOARD_HEIGHT)
 						{
 							// Never take a source item from the run itself. Doing so would undo a
 							// swap that was already made into it.
@@ -132,7 +132,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 								y++;
 								continue;
 							}
-							if (players[playerID].boardSpaces[x, y].type == 2 || players[playerID].boardSpaces[x, y].type == 5 || players[playerID].boardSpaces[x, y].type == 4)
+							if (players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_NULL || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_BARRICADE || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_PALLET)
 							{
 								y++;
 								continue;
@@ -174,16 +174,16 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				if (players[playerID].items[itemIndex].value != forcedColor)
 				{
 					success = false;
-					while (x < 9 && !success)
+					while (x < BOARD_WIDTH && !success)
 					{
-						while (y < 9)
+						while (y < BOARD_HEIGHT)
 						{
 							if (x == rootX && y >= rootY && y <= rootY + 2)
 							{
 								y++;
 								continue;
 							}
-							if (players[playerID].boardSpaces[x, y].type == 2 || players[playerID].boardSpaces[x, y].type == 5 || players[playerID].boardSpaces[x, y].type == 4)
+							if (players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_NULL || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_BARRICADE || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_PALLET)
 							{
 								y++;
 								continue;
@@ -225,11 +225,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		for (sbyte s = 0; s < 6; s++)
 		{
 			byte b = 0;
-			for (ushort x = 0; x < 9; x++)
+			for (ushort x = 0; x < BOARD_WIDTH; x++)
 			{
-				for (ushort y = 0; y < 9; y++)
+				for (ushort y = 0; y < BOARD_HEIGHT; y++)
 				{
-					if (players[playerID].boardSpaces[x, y].type == 2 || players[playerID].boardSpaces[x, y].type == 5 || players[playerID].boardSpaces[x, y].type == 4)
+					if (players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_NULL || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_BARRICADE || players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_PALLET)
 					{
 						continue;
 					}
@@ -263,20 +263,20 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	/// </summary>
 	public void Check_For_Collisions(byte playerID)
 	{
-		for (ushort num = 0; num < numBoardItems; num++)
+		for (ushort i = 0; i < numBoardItems; i++)
 		{
-			players[playerID].items[num].justBecamePowerUp = false;
+			players[playerID].items[i].justBecamePowerUp = false;
 		}
-		for (ushort num = 0; num < 9; num++)
+		for (ushort x = 0; x < BOARD_WIDTH; x++)
 		{
-			for (ushort num2 = 0; num2 < 9; num2++)
+			for (ushort y = 0; y < BOARD_HEIGHT; y++)
 			{
-				Game_Item_Collision(playerID, num, num2, -1, -1);
+				Game_Item_Collision(playerID, x, y, -1, -1);
 			}
 		}
-		for (ushort num = 0; num < numBoardItems; num++)
+		for (ushort i = 0; i < numBoardItems; i++)
 		{
-			players[playerID].items[num].justBecamePowerUp = false;
+			players[playerID].items[i].justBecamePowerUp = false;
 		}
 	}
 
@@ -288,11 +288,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	{
 		players[playerID].itemsCountingDownToBeRemoved = false;
 		players[playerID].numTapeReamaing = 0;
-		for (ushort x = 0; x < 9; x++)
+		for (ushort x = 0; x < BOARD_WIDTH; x++)
 		{
-			for (ushort y = 0; y < 9; y++)
+			for (ushort y = 0; y < BOARD_HEIGHT; y++)
 			{
-				if (players[playerID].boardSpaces[x, y].type != 2)
+				if (players[playerID].boardSpaces[x, y].type != BOARD_SPACE_TYPE_NULL)
 				{
 					byte itemIndex = players[playerID].boardSpaces[x, y].curItem;
 					// Only items with a running timer are touched. A timer of 0 means the item is
@@ -330,8 +330,8 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 	public bool Level_5_PowerUp(byte playerID, int a, int b)
 	{
 		byte itemIndex2 = 0;
-		ushort num3 = 0;
-		if (players[playerID].boardSpaces[a, b].type == 2)
+		ushort toggle = 0;
+		if (players[playerID].boardSpaces[a, b].type == BOARD_SPACE_TYPE_NULL)
 		{
 			return false;
 		}
@@ -343,27 +343,27 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		byte value = players[playerID].items[itemIndex].value;
 		players[playerID].attackSquareX = (ushort)a;
 		players[playerID].attackSquareY = (ushort)b;
-		Attack_Player(playerID, 5);
+		Attack_Player(playerID, ATTACK_BREAK_TOY);
 		switch (players[playerID].items[itemIndex].type)
 		{
 		// A plain box removes every box-like item of the same value at once. It draws a line
 		// particle from the source to each one.
-		case 1:
-			for (ushort x = 0; x < 9; x++)
+		case ITEM_TYPE_BOX:
+			for (ushort x = 0; x < BOARD_WIDTH; x++)
 			{
-				for (ushort y = 0; y < 9; y++)
+				for (ushort y = 0; y < BOARD_HEIGHT; y++)
 				{
-					if (players[playerID].boardSpaces[x, y].type == 2)
+					if (players[playerID].boardSpaces[x, y].type == BOARD_SPACE_TYPE_NULL)
 					{
 						continue;
 					}
 					itemIndex2 = players[playerID].boardSpaces[x, y].curItem;
-					if (itemIndex2 < numBoardItems && (players[playerID].items[itemIndex2].type == 1 || players[playerID].items[itemIndex2].type == 4 || players[playerID].items[itemIndex2].type == 3 || players[playerID].items[itemIndex2].type == 6) && players[playerID].items[itemIndex2].value == value)
+					if (itemIndex2 < numBoardItems && (players[playerID].items[itemIndex2].type == ITEM_TYPE_BOX || players[playerID].items[itemIndex2].type == ITEM_TYPE_POWERUP_COL || players[playerID].items[itemIndex2].type == ITEM_TYPE_POWERUP_ROW || players[playerID].items[itemIndex2].type == ITEM_TYPE_PALLET) && players[playerID].items[itemIndex2].value == value)
 					{
 						players[playerID].items[itemIndex2].awaitingRemoval = true;
 						players[playerID].items[itemIndex2].awaitingRemovalPrimary = false;
 						players[playerID].needToRemoveItems = true;
-						Platform_Play_Line_Particle(2, players[playerID].items[itemIndex].posX + itemSpacingHalf, 0f - players[playerID].items[itemIndex].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[x, y].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, y].posY - itemSpacingHalf, 0);
+						Platform_Play_Line_Particle(PARTICLE_LINE_BREAK, players[playerID].items[itemIndex].posX + itemSpacingHalf, 0f - players[playerID].items[itemIndex].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[x, y].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, y].posY - itemSpacingHalf, 0);
 					}
 				}
 			}
@@ -371,44 +371,44 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		// A line power-up turns every same-value box-like item into a line power-up. Types
 		// alternate 4, 3, 4, 3 in scan order. Timers are staggered 0.04 apart, for example 0.75,
 		// 0.79, 0.83, so the lines go off in sequence.
-		case 3:
-		case 4:
+		case ITEM_TYPE_POWERUP_ROW:
+		case ITEM_TYPE_POWERUP_COL:
 			players[playerID].itemsCountingDownToBeRemoved = true;
-			float num = 0.75f;
-			for (ushort x = 0; x < 9; x++)
+			float timer = 0.75f;
+			for (ushort x = 0; x < BOARD_WIDTH; x++)
 			{
-				for (ushort y = 0; y < 9; y++)
+				for (ushort y = 0; y < BOARD_HEIGHT; y++)
 				{
-					if (players[playerID].boardSpaces[x, y].type != 2 && players[playerID].boardSpaces[x, y].type != 4)
+					if (players[playerID].boardSpaces[x, y].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[x, y].type != BOARD_SPACE_TYPE_PALLET)
 					{
 						itemIndex2 = players[playerID].boardSpaces[x, y].curItem;
-						if (itemIndex2 < numBoardItems && (players[playerID].items[itemIndex2].type == 1 || players[playerID].items[itemIndex2].type == 4 || players[playerID].items[itemIndex2].type == 3 || players[playerID].items[itemIndex2].type == 6) && players[playerID].items[itemIndex2].value == value)
+						if (itemIndex2 < numBoardItems && (players[playerID].items[itemIndex2].type == ITEM_TYPE_BOX || players[playerID].items[itemIndex2].type == ITEM_TYPE_POWERUP_COL || players[playerID].items[itemIndex2].type == ITEM_TYPE_POWERUP_ROW || players[playerID].items[itemIndex2].type == ITEM_TYPE_PALLET) && players[playerID].items[itemIndex2].value == value)
 						{
-							players[playerID].items[itemIndex2].type = 3;
-							if (num3 == 0)
+							players[playerID].items[itemIndex2].type = ITEM_TYPE_POWERUP_ROW;
+							if (toggle == 0)
 							{
-								players[playerID].items[itemIndex2].type = 4;
+								players[playerID].items[itemIndex2].type = ITEM_TYPE_POWERUP_COL;
 							}
-							// num3 toggles between 0 and 1 to alternate the types.
-							num3 = (byte)((num3 + 1) % 2);
-							players[playerID].items[itemIndex2].removeTimer = num;
+							// toggle flips between 0 and 1 to alternate the types.
+							toggle = (byte)((toggle + 1) % 2);
+							players[playerID].items[itemIndex2].removeTimer = timer;
 							Start_Animation(players[playerID].items[itemIndex2].posX, players[playerID].items[itemIndex2].posY, 5f, 5f, 0, boxBreakAnimations[curBoxBreakAnimation]);
-							num += 0.04f;
+							timer += 0.04f;
 						}
 					}
 				}
 			}
 			return true;
 		// Completes every toy piece on the board by giving it its toy's full mask.
-		case 2:
-			for (ushort x = 0; x < 9; x++)
+		case ITEM_TYPE_TOY_PART:
+			for (ushort x = 0; x < BOARD_WIDTH; x++)
 			{
-				for (ushort y = 0; y < 9; y++)
+				for (ushort y = 0; y < BOARD_HEIGHT; y++)
 				{
-					if (players[playerID].boardSpaces[x, y].type != 2)
+					if (players[playerID].boardSpaces[x, y].type != BOARD_SPACE_TYPE_NULL)
 					{
 						itemIndex2 = players[playerID].boardSpaces[x, y].curItem;
-						if (itemIndex2 < numBoardItems && players[playerID].items[itemIndex2].type == 2)
+						if (itemIndex2 < numBoardItems && players[playerID].items[itemIndex2].type == ITEM_TYPE_TOY_PART)
 						{
 							players[playerID].items[itemIndex2].mask = toys[players[playerID].items[itemIndex2].toyID].completeMask;
 							Start_Animation(players[playerID].items[itemIndex2].posX, players[playerID].items[itemIndex2].posY, 5f, 5f, 0, boxBreakAnimations[curBoxBreakAnimation]);
@@ -436,9 +436,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		ushort type = players[playerID].items[itemIndex].type;
 		switch (type)
 		{
-		case 1:
-		case 3:
-		case 4:
+		case ITEM_TYPE_BOX:
+		case ITEM_TYPE_POWERUP_ROW:
+		case ITEM_TYPE_POWERUP_COL:
 		{
 			int value = players[playerID].items[itemIndex].value;
 			ushort collisionMask = players[playerID].items[itemIndex].collisionMask;
@@ -448,13 +448,13 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			{
 				break;
 			}
-			int num8;
+			int pos;
 			if (countX > 1)
 			{
-				num8 = x - 1;
-				while (num8 >= 0)
+				pos = x - 1;
+				while (pos >= 0)
 				{
-					byte itemIndex3 = players[playerID].boardSpaces[num8, y].curItem;
+					byte itemIndex3 = players[playerID].boardSpaces[pos, y].curItem;
 					// A walk stops at the first empty space, different value, or item whose
 					// collisionMask shares no bit with the source's. Items that are already marked
 					// or were just promoted are passed over but do not stop the walk.
@@ -468,11 +468,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 						players[playerID].items[itemIndex3].awaitingRemovalPrimary = false;
 						players[playerID].needToRemoveItems = true;
 					}
-					num8--;
+					pos--;
 				}
-				for (num8 = x + 1; num8 < 9; num8++)
+				for (pos = x + 1; pos < BOARD_WIDTH; pos++)
 				{
-					byte itemIndex3 = players[playerID].boardSpaces[num8, y].curItem;
+					byte itemIndex3 = players[playerID].boardSpaces[pos, y].curItem;
 					if (itemIndex3 >= numBoardItems || players[playerID].items[itemIndex3].value != value || (players[playerID].items[itemIndex3].collisionMask & collisionMask) == 0)
 					{
 						break;
@@ -487,10 +487,10 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			}
 			if (countY > 1)
 			{
-				num8 = y - 1;
-				while (num8 >= 0)
+				pos = y - 1;
+				while (pos >= 0)
 				{
-					byte itemIndex3 = players[playerID].boardSpaces[x, num8].curItem;
+					byte itemIndex3 = players[playerID].boardSpaces[x, pos].curItem;
 					if (itemIndex3 >= numBoardItems || players[playerID].items[itemIndex3].value != value || (players[playerID].items[itemIndex3].collisionMask & collisionMask) == 0)
 					{
 						break;
@@ -501,11 +501,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 						players[playerID].items[itemIndex3].awaitingRemovalPrimary = false;
 						players[playerID].needToRemoveItems = true;
 					}
-					num8--;
+					pos--;
 				}
-				for (num8 = y + 1; num8 < 9; num8++)
+				for (pos = y + 1; pos < BOARD_HEIGHT; pos++)
 				{
-					byte itemIndex3 = players[playerID].boardSpaces[x, num8].curItem;
+					byte itemIndex3 = players[playerID].boardSpaces[x, pos].curItem;
 					if (itemIndex3 >= numBoardItems || players[playerID].items[itemIndex3].value != value || (players[playerID].items[itemIndex3].collisionMask & collisionMask) == 0)
 					{
 						break;
@@ -527,19 +527,19 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 					// A line power-up inside a long match fires its own line now. Item_Removed
 					// clears the slot and sets value to 255, so curItem and value are saved first
 					// and restored afterwards. That keeps the item on the board for the next step.
-					if (type == 4 || type == 3)
+					if (type == ITEM_TYPE_POWERUP_COL || type == ITEM_TYPE_POWERUP_ROW)
 					{
 						if (countX >= 4 || countY >= 4)
 						{
 							// Type 3 is forced so Item_Removed fires the line along x.
 							// Item_Becomes_PowerUp then reads that type 3 and upgrades the item to
 							// type 5.
-							players[playerID].items[itemIndex].type = 3;
-							byte b = players[playerID].boardSpaces[x, y].curItem;
-							byte value2 = players[playerID].items[itemIndex].value;
+							players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_ROW;
+							byte savedItem = players[playerID].boardSpaces[x, y].curItem;
+							byte savedValue = players[playerID].items[itemIndex].value;
 							Item_Removed(playerID, x, y, false);
-							players[playerID].boardSpaces[x, y].curItem = b;
-							players[playerID].items[itemIndex].value = value2;
+							players[playerID].boardSpaces[x, y].curItem = savedItem;
+							players[playerID].items[itemIndex].value = savedValue;
 							Item_Becomes_PowerUp(playerID, x, y, type, countX, countY);
 						}
 						else
@@ -547,17 +547,17 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 							// With a count of 3 the type is flipped between 4 and 3, so the line
 							// fires across the match, not along it. The original type is restored
 							// after the call and the item is left marked for removal.
-							players[playerID].items[itemIndex].type = 4;
-							if (type == 4)
+							players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_COL;
+							if (type == ITEM_TYPE_POWERUP_COL)
 							{
-								players[playerID].items[itemIndex].type = 3;
+								players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_ROW;
 							}
-							byte b = players[playerID].boardSpaces[x, y].curItem;
-							byte value2 = players[playerID].items[itemIndex].value;
+							byte savedItem = players[playerID].boardSpaces[x, y].curItem;
+							byte savedValue = players[playerID].items[itemIndex].value;
 							Item_Removed(playerID, x, y, false);
 							players[playerID].items[itemIndex].type = (byte)type;
-							players[playerID].boardSpaces[x, y].curItem = b;
-							players[playerID].items[itemIndex].value = value2;
+							players[playerID].boardSpaces[x, y].curItem = savedItem;
+							players[playerID].items[itemIndex].value = savedValue;
 							players[playerID].items[itemIndex].awaitingRemoval = true;
 							players[playerID].needToRemoveItems = true;
 						}
@@ -580,7 +580,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		// Toy parts merge only when their masks are disjoint, the toy and type match, and the
 		// target exists. The source part is then removed. Each merge earns moves, and completing
 		// the mask plays the toy's create sound.
-		case 2:
+		case ITEM_TYPE_TOY_PART:
 		{
 			if (x2 < 0 || y2 < 0)
 			{
@@ -614,10 +614,10 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		{
 			return;
 		}
-		int num2 = x;
-		int num3 = x;
+		int lowEnd = x;
+		int highEnd = x;
 		byte itemIndex;
-		float num;
+		float timer;
 		players[playerID].items[b].awaitingRemoval = false;
 		players[playerID].items[b].awaitingRemovalPrimary = false;
 		players[playerID].items[b].inMotion = false;
@@ -625,12 +625,12 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		{
 			players[playerID].items[b].locked = false;
 			Platform_Clear_Frozen_Particle(playerID, b);
-			Platform_Play_Explosion_Particle(5, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+			Platform_Play_Explosion_Particle(PARTICLE_FROZEN_BREAK, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 		}
 		switch (players[playerID].items[b].type)
 		{
-		case 1:
-			players[playerID].items[b].value = 255;
+		case ITEM_TYPE_BOX:
+			players[playerID].items[b].value = ITEM_NULL_VALUE;
 			// A primary removal of a box, when toys may be created and the space is not in row 0,
 			// drops a toy part instead of leaving the space empty.
 			if (players[playerID].okToCreateToy && primary && y > 0)
@@ -642,7 +642,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				players[playerID].boardSpaces[x, y].curItem = numBoardItems;
 			}
 			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - EXPLOSION_PARTICLE_START_SIZE);
-			if (++curBoxBreakAnimation >= 3)
+			if (++curBoxBreakAnimation >= NUM_BOX_BREAK_ANIMATIONS)
 			{
 				curBoxBreakAnimation = 0;
 			}
@@ -651,181 +651,181 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			if (players[playerID].boardSpaces[x, y].isTape && players[playerID].boardSpaces[x, y].breakStatus == 1)
 			{
 				Play_Sound_By_Index(17, 1);
-				Platform_Play_Explosion_Particle(11, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+				Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_TAPE, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 			}
 			players[playerID].boardSpaces[x, y].breakStatus >>= 1;
 			Break_Barricade(playerID, x, y);
-			Platform_Play_Explosion_Particle(1, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+			Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_BOX, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 			break;
 		// A horizontal line power-up. It starts timers outward along x, 1/32 s per step. For
 		// example, the neighbour fires at 0.03125 and the item three away at 0.09375. Items that
 		// already have a timer keep it.
-		case 3:
+		case ITEM_TYPE_POWERUP_ROW:
 		{
 			players[playerID].attackSquareX = (ushort)x;
 			players[playerID].attackSquareY = (ushort)y;
 			Attack_Player_Random_Attack(playerID);
-			num = 0.03125f;
+			timer = 0.03125f;
 			players[playerID].itemsCountingDownToBeRemoved = true;
 			for (int i = x - 1; i > -1; i--)
 			{
 				itemIndex = players[playerID].boardSpaces[i, y].curItem;
-				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != 255)
+				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != ITEM_NULL_VALUE)
 				{
 					switch (players[playerID].items[itemIndex].type)
 					{
-					case 1:
-					case 3:
-					case 4:
-					case 5:
-					case 6:
+					case ITEM_TYPE_BOX:
+					case ITEM_TYPE_POWERUP_ROW:
+					case ITEM_TYPE_POWERUP_COL:
+					case ITEM_TYPE_POWERUP_LVL_5:
+					case ITEM_TYPE_PALLET:
 						if (players[playerID].items[itemIndex].removeTimer <= 0f)
 						{
-							players[playerID].items[itemIndex].removeTimer = num;
+							players[playerID].items[itemIndex].removeTimer = timer;
 						}
 						break;
 					}
 				}
-				// num2 and num3 end up as the farthest non-type-2 space on each side. They are the
+				// lowEnd and highEnd end up as the farthest non-type-2 space on each side. They are the
 				// particle endpoints and default to x.
-				if (players[playerID].boardSpaces[i, y].type != 2)
+				if (players[playerID].boardSpaces[i, y].type != BOARD_SPACE_TYPE_NULL)
 				{
-					num2 = i;
+					lowEnd = i;
 				}
-				num += 0.03125f;
+				timer += 0.03125f;
 			}
-			num = 0.03125f;
-			for (int i = x + 1; i < 9; i++)
+			timer = 0.03125f;
+			for (int i = x + 1; i < BOARD_WIDTH; i++)
 			{
 				itemIndex = players[playerID].boardSpaces[i, y].curItem;
-				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != 255)
+				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != ITEM_NULL_VALUE)
 				{
 					switch (players[playerID].items[itemIndex].type)
 					{
-					case 1:
-					case 3:
-					case 4:
-					case 5:
-					case 6:
+					case ITEM_TYPE_BOX:
+					case ITEM_TYPE_POWERUP_ROW:
+					case ITEM_TYPE_POWERUP_COL:
+					case ITEM_TYPE_POWERUP_LVL_5:
+					case ITEM_TYPE_PALLET:
 						if (players[playerID].items[itemIndex].removeTimer <= 0f)
 						{
-							players[playerID].items[itemIndex].removeTimer = num;
+							players[playerID].items[itemIndex].removeTimer = timer;
 						}
 						break;
 					}
 				}
-				if (players[playerID].boardSpaces[i, y].type != 2)
+				if (players[playerID].boardSpaces[i, y].type != BOARD_SPACE_TYPE_NULL)
 				{
-					num3 = i;
+					highEnd = i;
 				}
-				num += 0.03125f;
+				timer += 0.03125f;
 			}
 			players[playerID].boardSpaces[x, y].curItem = numBoardItems;
-			players[playerID].items[b].value = 255;
+			players[playerID].items[b].value = ITEM_NULL_VALUE;
 			Game_Game_Play_Sound(13);
 			Play_Sound_By_Index(17, 0);
 			if (players[playerID].boardSpaces[x, y].isTape && players[playerID].boardSpaces[x, y].breakStatus == 1)
 			{
 				Play_Sound_By_Index(17, 1);
-				Platform_Play_Explosion_Particle(11, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+				Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_TAPE, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 			}
 			players[playerID].boardSpaces[x, y].breakStatus >>= 1;
 			Break_Barricade(playerID, x, y);
-			Platform_Play_Line_Particle(2, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[num3, y].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 1);
-			Platform_Play_Line_Particle(2, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[num2, y].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 0);
+			Platform_Play_Line_Particle(PARTICLE_LINE_BREAK, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[highEnd, y].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 1);
+			Platform_Play_Line_Particle(PARTICLE_LINE_BREAK, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].boardSpaces[lowEnd, y].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 0);
 			break;
 		}
-		// A vertical line power-up. It works like type 3 but along y, and num2 and num3 are y
+		// A vertical line power-up. It works like type 3 but along y, and lowEnd and highEnd are y
 		// coordinates here, so they default to y.
-		case 4:
+		case ITEM_TYPE_POWERUP_COL:
 		{
-			num2 = y;
-			num3 = y;
+			lowEnd = y;
+			highEnd = y;
 			players[playerID].attackSquareX = (ushort)x;
 			players[playerID].attackSquareY = (ushort)y;
 			Attack_Player_Random_Attack(playerID);
-			num = 0.03125f;
+			timer = 0.03125f;
 			players[playerID].itemsCountingDownToBeRemoved = true;
 			for (int j = y - 1; j >= 0; j--)
 			{
 				itemIndex = players[playerID].boardSpaces[x, j].curItem;
-				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != 255)
+				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != ITEM_NULL_VALUE)
 				{
 					switch (players[playerID].items[itemIndex].type)
 					{
-					case 1:
-					case 3:
-					case 4:
-					case 5:
-					case 6:
+					case ITEM_TYPE_BOX:
+					case ITEM_TYPE_POWERUP_ROW:
+					case ITEM_TYPE_POWERUP_COL:
+					case ITEM_TYPE_POWERUP_LVL_5:
+					case ITEM_TYPE_PALLET:
 						if (players[playerID].items[itemIndex].removeTimer <= 0f)
 						{
-							players[playerID].items[itemIndex].removeTimer = num;
+							players[playerID].items[itemIndex].removeTimer = timer;
 						}
 						break;
 					}
 				}
-				if (players[playerID].boardSpaces[x, j].type != 2)
+				if (players[playerID].boardSpaces[x, j].type != BOARD_SPACE_TYPE_NULL)
 				{
-					num2 = j;
+					lowEnd = j;
 				}
-				num += 0.03125f;
+				timer += 0.03125f;
 			}
-			num = 0.03125f;
-			for (int j = y + 1; j < 9; j++)
+			timer = 0.03125f;
+			for (int j = y + 1; j < BOARD_HEIGHT; j++)
 			{
 				itemIndex = players[playerID].boardSpaces[x, j].curItem;
-				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != 255)
+				if (itemIndex < numBoardItems && players[playerID].items[itemIndex].value != ITEM_NULL_VALUE)
 				{
 					switch (players[playerID].items[itemIndex].type)
 					{
-					case 1:
-					case 3:
-					case 4:
-					case 5:
-					case 6:
+					case ITEM_TYPE_BOX:
+					case ITEM_TYPE_POWERUP_ROW:
+					case ITEM_TYPE_POWERUP_COL:
+					case ITEM_TYPE_POWERUP_LVL_5:
+					case ITEM_TYPE_PALLET:
 						if (players[playerID].items[itemIndex].removeTimer <= 0f)
 						{
-							players[playerID].items[itemIndex].removeTimer = num;
+							players[playerID].items[itemIndex].removeTimer = timer;
 						}
 						break;
 					}
 				}
-				if (players[playerID].boardSpaces[x, j].type != 2)
+				if (players[playerID].boardSpaces[x, j].type != BOARD_SPACE_TYPE_NULL)
 				{
-					num3 = j;
+					highEnd = j;
 				}
-				num += 0.03125f;
+				timer += 0.03125f;
 			}
 			players[playerID].boardSpaces[x, y].curItem = numBoardItems;
-			players[playerID].items[b].value = 255;
+			players[playerID].items[b].value = ITEM_NULL_VALUE;
 			Game_Game_Play_Sound(13);
 			Play_Sound_By_Index(17, 0);
 			if (players[playerID].boardSpaces[x, y].isTape && players[playerID].boardSpaces[x, y].breakStatus == 1)
 			{
 				Play_Sound_By_Index(17, 1);
-				Platform_Play_Explosion_Particle(11, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+				Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_TAPE, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 			}
 			players[playerID].boardSpaces[x, y].breakStatus >>= 1;
 			Break_Barricade(playerID, x, y);
-			Platform_Play_Line_Particle(2, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, num3].posY - itemSpacingHalf, 1);
-			Platform_Play_Line_Particle(2, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, num2].posY - itemSpacingHalf, 0);
+			Platform_Play_Line_Particle(PARTICLE_LINE_BREAK, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, highEnd].posY - itemSpacingHalf, 1);
+			Platform_Play_Line_Particle(PARTICLE_LINE_BREAK, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 101f, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].boardSpaces[x, lowEnd].posY - itemSpacingHalf, 0);
 			break;
 		}
-		case 5:
+		case ITEM_TYPE_POWERUP_LVL_5:
 			players[playerID].boardSpaces[x, y].curItem = numBoardItems;
-			players[playerID].items[b].value = 255;
+			players[playerID].items[b].value = ITEM_NULL_VALUE;
 			Game_Game_Play_Sound(3);
 			players[playerID].boardSpaces[x, y].breakStatus >>= 1;
 			break;
 		// A finished toy goes into the first free conveyor slot, marked by value 255, out of 6. If
 		// all slots are full it is not placed, but Toy_Made still runs.
-		case 2:
+		case ITEM_TYPE_TOY_PART:
 			if (players[playerID].items[b].mask == toys[players[playerID].items[b].toyID].completeMask)
 			{
-				for (int k = 0; k < 6; k++)
+				for (int k = 0; k < NUM_CONVEYOR_BELT_ITEMS; k++)
 				{
-					if (players[playerID].conveyorBeltItems[k].value == 255)
+					if (players[playerID].conveyorBeltItems[k].value == ITEM_NULL_VALUE)
 					{
 						players[playerID].conveyorBeltItems[k].value = players[playerID].items[b].value;
 						players[playerID].conveyorBeltItems[k].toyID = players[playerID].items[b].toyID;
@@ -839,22 +839,22 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				Toy_Made(playerID, players[playerID].items[b].toyID);
 			}
 			players[playerID].boardSpaces[x, y].curItem = numBoardItems;
-			players[playerID].items[b].value = 255;
+			players[playerID].items[b].value = ITEM_NULL_VALUE;
 			break;
 		// Type 6 is not cleared. It becomes a plain box on a type-0 space, and checkForCollisions
 		// is set so the new box can match.
-		case 6:
+		case ITEM_TYPE_PALLET:
 			players[playerID].checkForCollisions = true;
 			Play_Sound_By_Index(17, 3);
-			players[playerID].boardSpaces[x, y].type = 0;
-			players[playerID].items[b].type = 1;
+			players[playerID].boardSpaces[x, y].type = BOARD_SPACE_TYPE_NORMAL;
+			players[playerID].items[b].type = ITEM_TYPE_BOX;
 			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - EXPLOSION_PARTICLE_START_SIZE);
 			Start_Animation(players[playerID].items[b].posX, players[playerID].items[b].posY, 1f, 1f, 0, boxBreakAnimations[curBoxBreakAnimation]);
-			if (++curBoxBreakAnimation >= 3)
+			if (++curBoxBreakAnimation >= NUM_BOX_BREAK_ANIMATIONS)
 			{
 				curBoxBreakAnimation = 0;
 			}
-			Platform_Play_Explosion_Particle(9, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
+			Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_PALLET, players[playerID].items[b].posX + itemSpacingHalf, 0f - players[playerID].items[b].posY - itemSpacingHalf, 100f);
 			break;
 		}
 	}
@@ -876,23 +876,23 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 		{
 		default:
 			return;
-		case 1:
-		case 6:
+		case ITEM_TYPE_BOX:
+		case ITEM_TYPE_PALLET:
 			if (countX == 3 && countY < 2)
 			{
-				players[playerID].items[itemIndex].type = 4;
+				players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_COL;
 				players[playerID].items[itemIndex].collisionMask = 5;
 				Mark_Boxes_As_Not_Eligible_To_Become_Powerups(playerID, x, y, true);
 			}
 			else if (countY == 3 && countX < 2)
 			{
-				players[playerID].items[itemIndex].type = 3;
+				players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_ROW;
 				players[playerID].items[itemIndex].collisionMask = 5;
 				Mark_Boxes_As_Not_Eligible_To_Become_Powerups(playerID, x, y, false);
 			}
 			else if (countX == 4 || countY == 4)
 			{
-				players[playerID].items[itemIndex].type = 5;
+				players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_LVL_5;
 				players[playerID].items[itemIndex].collisionMask = 8;
 				Mark_Boxes_As_Not_Eligible_To_Become_Powerups(playerID, x, y, countX == 4);
 			}
@@ -902,11 +902,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			break;
 		// An existing line power-up can only be upgraded to type 5. Otherwise it keeps its type
 		// and is only shielded for this pass.
-		case 3:
-		case 4:
+		case ITEM_TYPE_POWERUP_ROW:
+		case ITEM_TYPE_POWERUP_COL:
 			if (countX == 4 || countY == 4)
 			{
-				players[playerID].items[itemIndex].type = 5;
+				players[playerID].items[itemIndex].type = ITEM_TYPE_POWERUP_LVL_5;
 				players[playerID].items[itemIndex].collisionMask = 8;
 				Mark_Boxes_As_Not_Eligible_To_Become_Powerups(playerID, x, y, countX == 4);
 			}

@@ -627,12 +627,12 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	/// </summary>
 	public ushort Random_Ushort(ushort start, ushort end)
 	{
-		ushort num = (ushort)(start + (ushort)Mathf.Floor(Platform_RandomNumber() * ((end - start) + 1)));
+		ushort result = (ushort)(start + (ushort)Mathf.Floor(Platform_RandomNumber() * ((end - start) + 1)));
 
 		//We want to clamp the max value at end
-		if (num > end)
-			num--;
-		return num;
+		if (result > end)
+			result--;
+		return result;
 	}
 
 	/// <summary>
