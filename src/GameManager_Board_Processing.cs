@@ -191,7 +191,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     if (roundCurrentTime > 0 && pointsForRemainingSeconds > 0) {
                         // When there is time left, this interval replaces the 0.15s move interval,
                         // and the multiplier below replaces the move batch size.
-                        pointsCountingTime = SCREEN_CHANGE_WAIT_TIME;
+                        pointsCountingTime = 0.1f;
                         if ((roundCurrentTime / 10f) > 13) {
                             // This applies only when more than 130 seconds remain. For example,
                             // 200s gives ceil(200/13) = 16, so one tick takes 160s. The remaining

@@ -414,7 +414,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 				
 			case 32:	// Purchase Swap tool message-box
-				setMessage(MAX_NUM_ENERGY_BARS);
+				setMessage(MESSAGE_PURCHASE_TOOL_CRANE);
 				break;
 				
 			case 23:	// Out of moves scare tactic
@@ -453,7 +453,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			case 37:	// Got not enough points - Ok
 				Set_Button_Status(37, 37, false);
-				Close_Message_Box(MAX_NUM_ENERGY_BARS);
+				Close_Message_Box(MESSAGE_BOX_HINT);
 				break;
 				
 			case 40: 	// Non-Purchase Map 2-4 | YES
@@ -977,7 +977,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						switch(i)
 						{
 							case 0:
-								effectPos.x = uiToolOffsetX + EXPLOSION_PARTICLE_START_SIZE;
+								effectPos.x = uiToolOffsetX + 25.0f;
 								break;
 							case 1:
 								effectPos.x = uiToolOffsetX + (itemSpacing + itemSpacingHalf + 5.0f);

@@ -401,7 +401,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             }
                             else
                             {
-                                Set_Button_Status(BUTTON_0_SINGLE_PLAYER, MAX_NUM_ENERGY_BARS, false);
+                                Set_Button_Status(BUTTON_0_SINGLE_PLAYER, BUTTON_0_ABOUT, false);
                                 Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_HELP, true);
                             }
                         }
@@ -475,7 +475,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                                     case BUTTON_0_HELP:
                                         Set_Options_Tray_Closed(true, false);
-                                        Set_Button_Status(BUTTON_0_SINGLE_PLAYER, MAX_NUM_ENERGY_BARS, false);
+                                        Set_Button_Status(BUTTON_0_SINGLE_PLAYER, BUTTON_0_ABOUT, false);
                                         Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_HELP, true);
                                         break;
                                 }                        

@@ -888,7 +888,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					players[playerID].boardSpaces[x-1,y].type = 0;
 					players[playerID].boardSpaces[x-1,y].curItem = numBoardItems;
 					
-					Platform_Play_Explosion_Particle( MAX_NUM_ENERGY_BARS,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
+					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
 				}
 			}
 		}
@@ -906,7 +906,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					players[playerID].boardSpaces[x+1,y].type = 0;
 					players[playerID].boardSpaces[x+1,y].curItem = numBoardItems;
 
-					Platform_Play_Explosion_Particle( MAX_NUM_ENERGY_BARS,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
+					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
 				}
 			}
 		}
@@ -924,7 +924,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					players[playerID].boardSpaces[x,y-1].type = 0;
 					players[playerID].boardSpaces[x,y-1].curItem = numBoardItems;
 
-					Platform_Play_Explosion_Particle( MAX_NUM_ENERGY_BARS,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
+					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
 				}
 			}
 		}
@@ -945,7 +945,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					// This branch negates the sum posY+itemSpacingHalf, while the other three
 					// subtract itemSpacingHalf from -posY, so its particle lands one full item
 					// spacing away from theirs.
-					Platform_Play_Explosion_Particle( MAX_NUM_ENERGY_BARS,players[playerID].items[item].posX+itemSpacingHalf, -(players[playerID].items[item].posY+itemSpacingHalf), 100f );
+					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -(players[playerID].items[item].posY+itemSpacingHalf), 100f );
 				}
 			}
 		}

@@ -594,7 +594,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				{
 					Play_Sound_By_Index(toys[players[playerID].items[itemIndex2].toyID].soundCreate, toys[players[playerID].items[itemIndex2].toyID].soundIndex);
 				}
-				Moves_Earned(playerID, players[playerID].items[itemIndex2].posX - 15f, players[playerID].items[itemIndex2].posY - EXPLOSION_PARTICLE_START_SIZE, gameLevels[gameLevel].numMovesPerToyPiece);
+				Moves_Earned(playerID, players[playerID].items[itemIndex2].posX - 15f, players[playerID].items[itemIndex2].posY - 25f, gameLevels[gameLevel].numMovesPerToyPiece);
 				Item_Removed(playerID, x, y, false);
 			}
 			break;
@@ -641,7 +641,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			{
 				players[playerID].boardSpaces[x, y].curItem = numBoardItems;
 			}
-			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - EXPLOSION_PARTICLE_START_SIZE);
+			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - 25f);
 			if (++curBoxBreakAnimation >= NUM_BOX_BREAK_ANIMATIONS)
 			{
 				curBoxBreakAnimation = 0;
@@ -848,7 +848,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 			Play_Sound_By_Index(17, 3);
 			players[playerID].boardSpaces[x, y].type = BOARD_SPACE_TYPE_NORMAL;
 			players[playerID].items[b].type = ITEM_TYPE_BOX;
-			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - EXPLOSION_PARTICLE_START_SIZE);
+			Points_Earned(playerID, players[playerID].items[b].posX - 15f, players[playerID].items[b].posY - 25f);
 			Start_Animation(players[playerID].items[b].posX, players[playerID].items[b].posY, 1f, 1f, 0, boxBreakAnimations[curBoxBreakAnimation]);
 			if (++curBoxBreakAnimation >= NUM_BOX_BREAK_ANIMATIONS)
 			{

@@ -575,10 +575,10 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 					else if((gameButtonPress[playerIndex] == BUTTON_BIT_DPAD_RIGHT) || stickRightPressed[playerIndex]){
 						switch(uiOptionsCurItem){
 						case 0:
-							Move_Slider(0, SCREEN_CHANGE_WAIT_TIME);
+							Move_Slider(0, .1f);
 							break;
 						case 1:
-							Move_Slider(1, SCREEN_CHANGE_WAIT_TIME);
+							Move_Slider(1, .1f);
 							break;
 						}
 					}
@@ -726,7 +726,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			case 15: //reset message box
 				switch(messageBoxes[15].curButton){
 					case 0: //yes button
-						Handle_Button_Press(playerIndex, TEXT_POOL_MAX_SIZE);
+						Handle_Button_Press(playerIndex, BUTTON_PURCHASE_GAME_YES);
 						break;
 					case 1: //no button
 						Handle_Button_Press(playerIndex, 41);
@@ -874,7 +874,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			case 6: //help menu
 				// State 6 is the one set by Switch_To_Main_Menu.
 				if(toyFactoryGameState==6){
-					Set_Button_Status(10, MAX_NUM_ENERGY_BARS, true);
+					Set_Button_Status(10, BUTTON_0_ABOUT, true);
 				}
 				else{
 					Set_Purchase_Tool_Buttons_Status();
@@ -904,7 +904,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 					
 					if((modal & shownHints)==0){
 						shownHints |= modal;
-						Show_Message_Box(messageBoxes[mbID].playerIndex, MAX_NUM_ENERGY_BARS, true);
+						Show_Message_Box(messageBoxes[mbID].playerIndex, MESSAGE_BOX_HINT, true);
 					}
 				}
 				

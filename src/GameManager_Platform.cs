@@ -176,7 +176,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 players[k].playerTools[1].regenPoints = 11500;
                 players[k].playerTools[2].regenPoints = 17250;
             }
-            else if (gameLevel < TEXT_POOL_MAX_SIZE)
+            else if (gameLevel < 40)
             {
                 players[k].playerTools[0].regenPoints = 7800;
                 players[k].playerTools[1].regenPoints = 13000;

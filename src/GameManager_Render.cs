@@ -96,7 +96,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                             // lines up with the button. The shift is undone below so the level
                             // number still lands on the button position.
                             adjust.x -= 90 - unlockLevelEffectHalfWidth;
-                            adjust.y -= LINE_PARTICLE_START_SIZE - unlockLevelEffectHalfHeight;
+                            adjust.y -= 50f - unlockLevelEffectHalfHeight;
                             Platform_Sprite_Draw_Scaled_Rotated ( unlockLevelEffect, adjust, Color.white, PI_TIMES_2 * mapScreenUnlockLevelRotation, new Vector2 ( unlockLevelEffectHalfWidth, unlockLevelEffectHalfHeight ), new Vector2 ( mapScreenUnlockLevelScale, mapScreenUnlockLevelScale ) );
                             // Rotation advances 0.15 turns per unit of frametime and wraps at one
                             // turn.
@@ -122,7 +122,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                             // Undoes the shift above. Keep these two adjustments identical or the
                             // level number moves off its button.
                             adjust.x += 90 - unlockLevelEffectHalfWidth;
-                            adjust.y += LINE_PARTICLE_START_SIZE - unlockLevelEffectHalfHeight;
+                            adjust.y += 50f - unlockLevelEffectHalfHeight;
                         }
                         Platform_Sprite_Draw ( texMapLevelNumbers [ loop2 ], adjust, Color.white );
                         // Outline is drawn 11 pixels up and left of the number so it frames the
@@ -431,10 +431,9 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 {
                     if ( trayX != trayClosedX )
                     {
-                        // The tray moves LIFE_REJUVENATION_TIME_SHORT × frametime per frame toward
-                        // its target. When the sign test shows it has passed the target, it snaps
-                        // onto it exactly.
-                        trayX -= trayOpenDirX * LIFE_REJUVENATION_TIME_SHORT * frametime;
+                        // The tray moves 900 × frametime per frame toward its target. When the
+                        // sign test shows it has passed the target, it snaps onto it exactly.
+                        trayX -= trayOpenDirX * 900f * frametime;
                         if ( Sign ( trayX - trayClosedX ) != trayOpenDirX )
                         {
                             trayX = trayClosedX;
@@ -442,7 +441,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     }
                     if ( trayY != trayClosedY )
                     {
-                        trayY -= trayOpenDirY * LIFE_REJUVENATION_TIME_SHORT * frametime;
+                        trayY -= trayOpenDirY * 900f * frametime;
                         if ( Sign ( trayY - trayClosedY ) != trayOpenDirY )
                         {
                             trayY = trayClosedY;
@@ -455,7 +454,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     // passes the open position.
                     if ( trayX != trayOpenX )
                     {
-                        trayX += trayOpenDirX * LIFE_REJUVENATION_TIME_SHORT * frametime;
+                        trayX += trayOpenDirX * 900f * frametime;
                         if ( Sign ( trayOpenX - trayX ) != trayOpenDirX )
                         {
                             trayX = trayOpenX;
@@ -463,7 +462,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     }
                     if ( trayY != trayOpenY )
                     {
-                        trayY += trayOpenDirY * LIFE_REJUVENATION_TIME_SHORT * frametime;
+                        trayY += trayOpenDirY * 900f * frametime;
                         if ( Sign ( trayOpenY - trayY ) != trayOpenDirY )
                         {
                             trayY = trayOpenY;
@@ -488,7 +487,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 Game_Render_String_Centered ( uiStrings [ 37 ], uiScoreX - 79, uiScoreY - 36, 0.4f, -1, 0 );
                 // Shows only the points gained since the level started: current score minus
                 // starting score.
-                Game_Render_Number ( playerScoreSP [ controllingPlayerIndex ] - playerStartingScoreSP [ controllingPlayerIndex ], uiScoreX + EXPLOSION_PARTICLE_START_SIZE, uiScoreY - 32, 0.4f );
+                Game_Render_Number ( playerScoreSP [ controllingPlayerIndex ] - playerStartingScoreSP [ controllingPlayerIndex ], uiScoreX + 25f, uiScoreY - 32, 0.4f );
                 //other ui
                 switch ( levelType )
                 {
@@ -646,9 +645,9 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                         adjust.y += 90;
                         scrollY = boardScale * mapExitButtonScale;
                         Platform_Sprite_Draw_Scaled_Rotated ( texFrame, adjust.x, adjust.y, Color.white, renderingRotation * PI_TIMES_2, scrollY, scrollY );
-                        // The brush cursor is drawn LINE_PARTICLE_START_SIZE × boardScale further
-                        // right than the base tool offset.
-                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
+                        // The brush cursor is drawn 50 × boardScale further right than the base
+                        // tool offset.
+                        adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + 50f * boardScale; // adjust to taste
                         adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
                         Platform_Sprite_Draw ( curButtonSpriteTexture, adjust, Color.white ); //draw cursor
                         break;
@@ -800,7 +799,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                             adjust.y += 90;
                             scrollY = boardScale * mapExitButtonScale;
                             Platform_Sprite_Draw_Scaled_Rotated ( texFrame, adjust.x, adjust.y, Color.white, renderingRotation * PI_TIMES_2, scrollY, scrollY );
-                            adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + LINE_PARTICLE_START_SIZE * boardScale; // adjust to taste
+                            adjust.x = globalMousePositionX [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetX + 50f * boardScale; // adjust to taste
                             adjust.y = globalMousePositionY [ controllingPlayerIndex ] + players [ activeBoardIndex ].playerTools [ players [ activeBoardIndex ].currentTool ].offSetY;   // adjust to taste
                             Platform_Sprite_Draw ( curButtonSpriteTexture, adjust, Color.white ); //draw cursor
                             break;

@@ -1087,7 +1087,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					pos.x, 
 					pos.y, 
 					0.381f,
-					LIFE_REJUVENATION_TIME_SHORT,
+					900.0f,
 					0.0f);
 
 				// Hint 0 shows all three tools for both players. The other hints show a single
@@ -1111,7 +1111,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					pos.x, 
 					pos.y, 
 					0.381f,
-					LIFE_REJUVENATION_TIME_SHORT,
+					900.0f,
 					0.0f);
 
 				pos.x = adjustX - 151 + players[playerPairIDA].playerTools[0].renderX;
@@ -1130,7 +1130,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					pos.x, 
 					pos.y, 
 					0.381f,
-					LIFE_REJUVENATION_TIME_SHORT,
+					900.0f,
 					0.0f);
 
 				pos.x = adjustX - 151 + players [playerPairIDA].playerTools [1].renderX;
@@ -1149,7 +1149,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					pos.x, 
 					pos.y, 
 					0.381f,
-					LIFE_REJUVENATION_TIME_SHORT,
+					900.0f,
 					0.0f);
 
 				pos.x = adjustX - 151 + players [playerPairIDA].playerTools [2].renderX;

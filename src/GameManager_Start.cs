@@ -140,10 +140,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		mapScreenXOffset = -200.0f;
 		
 		gameHints[0].hintText = uiStrings[11];
-		// The hint text index here is the constant MAX_NUM_ENERGY_BARS rather than a literal.
-		// Changing that constant moves which string this hint shows. The same applies to every
-		// other place below that uses it as an index.
-		gameHints[1].hintText = uiStrings[MAX_NUM_ENERGY_BARS];
+		gameHints[1].hintText = uiStrings[STRING_HINT2];
 		gameHints[2].hintText = uiStrings[13];
 		gameHints[3].hintText = uiStrings[14];
 		
@@ -184,9 +181,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		screenTextDefinitions[0].velX = screenTextDefinitions[0].goalX / screenTextDefinitions[0].length;
 		screenTextDefinitions[0].velY = screenTextDefinitions[0].goalY / screenTextDefinitions[0].length;
 		
-		screenTextDefinitions[1].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[1].fadeIn = 0.1f;
 		screenTextDefinitions[1].fadeOut = 0.2f;
-		screenTextDefinitions[1].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[1].fadeOutLength = 0.1f;
 		screenTextDefinitions[1].goalX = 0.0f;
 		screenTextDefinitions[1].goalY = -25.0f;
 		screenTextDefinitions[1].length = 0.3f;
@@ -194,54 +191,54 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		screenTextDefinitions[1].velX = screenTextDefinitions[1].goalX / screenTextDefinitions[1].length;
 		screenTextDefinitions[1].velY = screenTextDefinitions[1].goalY / screenTextDefinitions[1].length;
 		
-		screenTextDefinitions[2].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[2].fadeIn = 0.1f;
 		screenTextDefinitions[2].fadeOut = 0.2f;
-		screenTextDefinitions[2].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[2].fadeOutLength = 0.1f;
 		screenTextDefinitions[2].goalX = 0.0f;
 		screenTextDefinitions[2].goalY = -25.0f;
 		screenTextDefinitions[2].length = 0.3f;
 		screenTextDefinitions[2].velX = screenTextDefinitions[2].goalX / screenTextDefinitions[2].length;
 		screenTextDefinitions[2].velY = screenTextDefinitions[2].goalY / screenTextDefinitions[2].length;
 		
-		screenTextDefinitions[3].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[3].fadeIn = 0.1f;
 		screenTextDefinitions[3].fadeOut = 0.2f;
-		screenTextDefinitions[3].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[3].fadeOutLength = 0.1f;
 		screenTextDefinitions[3].goalX = 0.0f;
 		screenTextDefinitions[3].goalY = -25.0f;
 		screenTextDefinitions[3].length = 0.3f;
 		screenTextDefinitions[3].velX = screenTextDefinitions[3].goalX / screenTextDefinitions[3].length;
 		screenTextDefinitions[3].velY = screenTextDefinitions[3].goalY / screenTextDefinitions[3].length;
 		
-		screenTextDefinitions[4].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[4].fadeIn = 0.1f;
 		screenTextDefinitions[4].fadeOut = 0.2f;
-		screenTextDefinitions[4].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[4].fadeOutLength = 0.1f;
 		screenTextDefinitions[4].goalX = 0.0f;
 		screenTextDefinitions[4].goalY = -25.0f;
 		screenTextDefinitions[4].length = 0.3f;
 		screenTextDefinitions[4].velX = screenTextDefinitions[4].goalX / screenTextDefinitions[4].length;
 		screenTextDefinitions[4].velY = screenTextDefinitions[4].goalY / screenTextDefinitions[4].length;
 		
-		screenTextDefinitions[5].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[5].fadeIn = 0.1f;
 		screenTextDefinitions[5].fadeOut = 0.2f;
-		screenTextDefinitions[5].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[5].fadeOutLength = 0.1f;
 		screenTextDefinitions[5].goalX = 0.0f;
 		screenTextDefinitions[5].goalY = -25.0f;
 		screenTextDefinitions[5].length = 0.3f;
 		screenTextDefinitions[5].velX = screenTextDefinitions[5].goalX / screenTextDefinitions[5].length;
 		screenTextDefinitions[5].velY = screenTextDefinitions[5].goalY / screenTextDefinitions[5].length;
 		
-		screenTextDefinitions[6].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[6].fadeIn = 0.1f;
 		screenTextDefinitions[6].fadeOut = 0.2f;
-		screenTextDefinitions[6].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[6].fadeOutLength = 0.1f;
 		screenTextDefinitions[6].goalX = 0.0f;
 		screenTextDefinitions[6].goalY = -25.0f;
 		screenTextDefinitions[6].length = 0.3f;
 		screenTextDefinitions[6].velX = screenTextDefinitions[6].goalX / screenTextDefinitions[6].length;
 		screenTextDefinitions[6].velY = screenTextDefinitions[6].goalY / screenTextDefinitions[6].length;
 		
-		screenTextDefinitions[7].fadeIn = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[7].fadeIn = 0.1f;
 		screenTextDefinitions[7].fadeOut = 0.2f;
-		screenTextDefinitions[7].fadeOutLength = SCREEN_CHANGE_WAIT_TIME;
+		screenTextDefinitions[7].fadeOutLength = 0.1f;
 		screenTextDefinitions[7].goalX = 0.0f;
 		screenTextDefinitions[7].goalY = -25.0f;
 		screenTextDefinitions[7].length = 0.3f;
@@ -384,10 +381,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		messageBoxes[1].height = 520;
 		messageBoxes[1].x = 1000.0f;
 		messageBoxes[1].y = 180.0f;
-		// The horizontal position comes from a named timing constant, and box 13 and box 14 do the
-		// same. Changing that constant moves these boxes too.
-		messageBoxes[1].xHoriz = LIFE_REJUVENATION_TIME_SHORT;
-		messageBoxes[1].yHoriz = LINE_PARTICLE_START_SIZE;
+		messageBoxes[1].xHoriz = 900.0f;
+		messageBoxes[1].yHoriz = 50.0f;
 		messageBoxes[1].xVert = 110.0f;
 		messageBoxes[1].yVert = 805.0f;
 		messageBoxes[1].buttonID = 15;
@@ -600,24 +595,24 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		messageBoxes[11].waitTimer = 0.0f;
 		messageBoxes[11].playerMB = false;
 
-		messageBoxes[MAX_NUM_ENERGY_BARS].dimensionsID = 2;
-		messageBoxes[MAX_NUM_ENERGY_BARS].active = false;
-		messageBoxes[MAX_NUM_ENERGY_BARS].modal = 1;
-		messageBoxes[MAX_NUM_ENERGY_BARS].showButtonX = true;
-		messageBoxes[MAX_NUM_ENERGY_BARS].width = 660;
-		messageBoxes[MAX_NUM_ENERGY_BARS].height = 90;
-		messageBoxes[MAX_NUM_ENERGY_BARS].x = 810.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].y = 310.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].xHoriz = 810.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].yHoriz = 310.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].xVert = 30.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].yVert = 545.0f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].buttonID = 42;
-		messageBoxes[MAX_NUM_ENERGY_BARS].renderType = 0;
-		messageBoxes[MAX_NUM_ENERGY_BARS].renderScale = 0.5f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].boundToUser = false;
-		messageBoxes[MAX_NUM_ENERGY_BARS].waitTimer = 0.25f;
-		messageBoxes[MAX_NUM_ENERGY_BARS].playerMB = false;
+		messageBoxes[MESSAGE_BOX_HINT].dimensionsID = 2;
+		messageBoxes[MESSAGE_BOX_HINT].active = false;
+		messageBoxes[MESSAGE_BOX_HINT].modal = 1;
+		messageBoxes[MESSAGE_BOX_HINT].showButtonX = true;
+		messageBoxes[MESSAGE_BOX_HINT].width = 660;
+		messageBoxes[MESSAGE_BOX_HINT].height = 90;
+		messageBoxes[MESSAGE_BOX_HINT].x = 810.0f;
+		messageBoxes[MESSAGE_BOX_HINT].y = 310.0f;
+		messageBoxes[MESSAGE_BOX_HINT].xHoriz = 810.0f;
+		messageBoxes[MESSAGE_BOX_HINT].yHoriz = 310.0f;
+		messageBoxes[MESSAGE_BOX_HINT].xVert = 30.0f;
+		messageBoxes[MESSAGE_BOX_HINT].yVert = 545.0f;
+		messageBoxes[MESSAGE_BOX_HINT].buttonID = 42;
+		messageBoxes[MESSAGE_BOX_HINT].renderType = 0;
+		messageBoxes[MESSAGE_BOX_HINT].renderScale = 0.5f;
+		messageBoxes[MESSAGE_BOX_HINT].boundToUser = false;
+		messageBoxes[MESSAGE_BOX_HINT].waitTimer = 0.25f;
+		messageBoxes[MESSAGE_BOX_HINT].playerMB = false;
 		
 		messageBoxes[13].dimensionsID = 0;
 		messageBoxes[13].active = false;
@@ -627,8 +622,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		messageBoxes[13].height = 520;
 		messageBoxes[13].x = 1000.0f;
 		messageBoxes[13].y = 180.0f;
-		messageBoxes[13].xHoriz = LIFE_REJUVENATION_TIME_SHORT;
-		messageBoxes[13].yHoriz = LINE_PARTICLE_START_SIZE;
+		messageBoxes[13].xHoriz = 900.0f;
+		messageBoxes[13].yHoriz = 50.0f;
 		messageBoxes[13].xVert = 110.0f;
 		messageBoxes[13].yVert = 805.0f;
 		messageBoxes[13].buttonID = 15;
@@ -646,7 +641,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		messageBoxes[14].height = 520;
 		messageBoxes[14].x = 1000.0f;
 		messageBoxes[14].y = 500.0f;
-		messageBoxes[14].xHoriz = LIFE_REJUVENATION_TIME_SHORT;
+		messageBoxes[14].xHoriz = 900.0f;
 		messageBoxes[14].yHoriz = 500.0f;
 		messageBoxes[14].xVert = 110.0f;
 		messageBoxes[14].yVert = 500.0f;
@@ -727,7 +722,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		gameMaps[3].numLevels = 15;
 		// With numLevels 15 and lastLevel 54, this first level must work out to 40 to keep the
 		// ranges contiguous.
-		gameMaps[3].firstLevel = TEXT_POOL_MAX_SIZE;
+		gameMaps[3].firstLevel = 40;
 		gameMaps[3].lastLevel = 54;
 		gameMaps[3].purchased = true;
 		
@@ -736,7 +731,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Map_Button_Position(0,0,769,1526, 769,1526, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(0,1,648,1236, 648,1236, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(0,2,465,1021, 465,1021, mapButtonWidth, mapButtonWidth);
-		Set_Map_Button_Position(0,3,701,LIFE_REJUVENATION_TIME_SHORT, 701,LIFE_REJUVENATION_TIME_SHORT, mapButtonWidth, mapButtonWidth);
+		Set_Map_Button_Position(0,3,701,900, 701,900, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(0,4,1017,753, 1017,753, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(0,5,755,673, 755,673, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(0,6,471,615, 471,615, mapButtonWidth, mapButtonWidth);
@@ -756,7 +751,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Map_Button_Position(1,9,545,-1240, 545,-1240, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(1,10,834,-1298, 834,-1298, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(1,11,1151,-1326, 1151,-1326, mapButtonWidth, mapButtonWidth);
-		Set_Map_Button_Position(1,MAX_NUM_ENERGY_BARS,1315,-1513, 1315,-1513, mapButtonWidth, mapButtonWidth);
+		Set_Map_Button_Position(1,12,1315,-1513, 1315,-1513, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(1,13,1069,-1677, 1069,-1677, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(1,14,958,-1890, 958,-1890, mapButtonWidth, mapButtonWidth);
 		
@@ -772,7 +767,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Map_Button_Position(2,9,693,-3110, 693,-3110, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(2,10,987,-3120, 987,-3120, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(2,11,1284,-3155, 1284,-3155, mapButtonWidth, mapButtonWidth);
-		Set_Map_Button_Position(2,MAX_NUM_ENERGY_BARS,1412,-3432, 1412,-3432, mapButtonWidth, mapButtonWidth);
+		Set_Map_Button_Position(2,12,1412,-3432, 1412,-3432, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(2,13,1078,-3578, 1078,-3578, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(2,14,937,-3799, 937,-3799, mapButtonWidth, mapButtonWidth);
 		
@@ -788,7 +783,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Map_Button_Position(3,9,355,-4913, 355,-4913, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(3,10,314,-5267, 314,-5267, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(3,11,964,-5312, 964,-5312, mapButtonWidth, mapButtonWidth);
-		Set_Map_Button_Position(3,MAX_NUM_ENERGY_BARS,1321,-5322, 1321,-5322, mapButtonWidth, mapButtonWidth);
+		Set_Map_Button_Position(3,12,1321,-5322, 1321,-5322, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(3,13,1271,-5563, 1271,-5563, mapButtonWidth, mapButtonWidth);
 		Set_Map_Button_Position(3,14,938,-5728, 938,-5728, mapButtonWidth, mapButtonWidth);
 		
@@ -875,7 +870,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		sounds[7].soundName[9] = Get_Sound_Index("Toy_Kite");
 		sounds[7].soundName[10] = Get_Sound_Index("Toy_FireTruck");
 		sounds[7].soundName[11] = Get_Sound_Index("Toy_Helicopter");
-		sounds[7].soundName[MAX_NUM_ENERGY_BARS] = Get_Sound_Index("Toy_JackInTheBox");
+		sounds[7].soundName[12] = Get_Sound_Index("Toy_JackInTheBox");
 		sounds[7].soundName[13] = Get_Sound_Index("Toy_Locomotive");
 		sounds[7].soundName[14] = Get_Sound_Index("Toy_PirateShip");
 		sounds[7].soundName[15] = Get_Sound_Index("Toy_RingToss");
@@ -925,13 +920,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		sounds[11].soundName[3] = Get_Sound_Index("ParticleFire");
 		sounds[11].soundName[4] = Get_Sound_Index("ParticleIce");
 		
-		sounds[MAX_NUM_ENERGY_BARS].priority = 0;
-		sounds[MAX_NUM_ENERGY_BARS].category = 1;
-		sounds[MAX_NUM_ENERGY_BARS].numSounds = 1;
-		sounds[MAX_NUM_ENERGY_BARS].repeatTime = 2.0f;
-		sounds[MAX_NUM_ENERGY_BARS].randomFactor = 0.0f;
-		sounds[MAX_NUM_ENERGY_BARS].soundName = new byte[sounds[MAX_NUM_ENERGY_BARS].numSounds];
-		sounds[MAX_NUM_ENERGY_BARS].soundName[0] = Get_Sound_Index("Toylicious");
+		sounds[12].priority = 0;
+		sounds[12].category = 1;
+		sounds[12].numSounds = 1;
+		sounds[12].repeatTime = 2.0f;
+		sounds[12].randomFactor = 0.0f;
+		sounds[12].soundName = new byte[sounds[12].numSounds];
+		sounds[12].soundName[0] = Get_Sound_Index("Toylicious");
 		
 		sounds[13].priority = 0;
 		sounds[13].category = 1;
@@ -985,7 +980,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		sounds[18].priority = 0;
 		sounds[18].category = 1;
 		sounds[18].numSounds = 4;
-		sounds[18].repeatTime = SCREEN_CHANGE_WAIT_TIME;
+		sounds[18].repeatTime = 0.1f;
 		sounds[18].randomFactor = 0.0f;
 		sounds[18].soundName = new byte[sounds[18].numSounds];
 		sounds[18].soundName[0] = Get_Sound_Index("Message_Box_Close");
@@ -1028,7 +1023,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		
 		mainMenuButtons[0] = 10;
 		mainMenuButtons[1] = 11;
-		mainMenuButtons[2] = MAX_NUM_ENERGY_BARS;
+		mainMenuButtons[2] = BUTTON_0_ABOUT;
 		mainMenuButtons[3] = 13;
 
 		exitGameButtons[0] = 16;
@@ -1053,7 +1048,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		// The positions are given as horizontal x and y, then vertical x and y, then width and
 		// height.
-		Set_Button_Position(0, 190,120,865,LIFE_REJUVENATION_TIME, 225,124);
+		Set_Button_Position(0, 190,120,865,1500, 225,124);
 		
 		Set_Button_Position(1, 687,247.5f,250,1390,125,125);
 		Set_Button_Position(2, 687,366,410,1390,125,125);
@@ -1072,11 +1067,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Button_Position(10, 950,640,950,640, 450,135);
 		Set_Button_Position(11, 950,780,950,780, 450,135);
 		
-		Set_Button_Position(MAX_NUM_ENERGY_BARS, 1420,640,1420,640, 450,135);
+		Set_Button_Position(BUTTON_0_ABOUT, 1420,640,1420,640, 450,135);
 		Set_Button_Position(13, 1420,780,1420,780, 450,135);
 		
 		Set_Button_Position(14, 810,-15,810,-15, 120,120);
-		Set_Button_Position(15, FALLING_PIECE_ACCELERATION,-15,FALLING_PIECE_ACCELERATION,-15, 120,120);
+		Set_Button_Position(15, 750,-15,750,-15, 120,120);
 		
 		Set_Button_Position(16,120,170,120,170, 170,110);
 		Set_Button_Position(17,330,170,330,170, 170,110);
@@ -1110,7 +1105,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		Set_Button_Position(33,0,0, 0,0, 110,100);
 		Set_Button_Position(38,110,205, 110,205, 490,385);
 		Set_Button_Position(39,385,205, 385,205, 490,385);
-		Set_Button_Position(TEXT_POOL_MAX_SIZE,110,205, 110,205, 490,385);
+		Set_Button_Position(BUTTON_PURCHASE_GAME_YES,110,205, 110,205, 490,385);
 		Set_Button_Position(41,385,205, 385,205, 490,385);
 
 		// This call and the identical one after the settings load both leave the same group of
@@ -1129,7 +1124,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		animations[0].type = 0;
 		animations[0].numFrames = 7;
 		animations[0].baseLength = 0.5f;
-		animations[0].randomLength = SCREEN_CHANGE_WAIT_TIME;
+		animations[0].randomLength = 0.1f;
 		animations[0].offsetX = 16;
 		animations[0].offsetY = 23;
 		
@@ -1144,14 +1139,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		animations[2].type = 0;
 		animations[2].numFrames = 8;
 		animations[2].baseLength = 0.5f;
-		animations[2].randomLength = SCREEN_CHANGE_WAIT_TIME;
+		animations[2].randomLength = 0.1f;
 		animations[2].offsetX = 16;
 		animations[2].offsetY = 23;
 		
 		animations[3].type = 0;
 		animations[3].numFrames = 8;
 		animations[3].baseLength = 0.5f;
-		animations[3].randomLength = SCREEN_CHANGE_WAIT_TIME;
+		animations[3].randomLength = 0.1f;
 		animations[3].offsetX = 16;
 		animations[3].offsetY = 23;
 		
@@ -1278,14 +1273,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		toys[11].soundCreate = 7;
 		toys[11].soundIndex = 11;
 
-		toys[MAX_NUM_ENERGY_BARS].numPieces = 3;
-		toys[MAX_NUM_ENERGY_BARS].currentToy = 0;
-		toys[MAX_NUM_ENERGY_BARS].currentPiece = 0;
-		toys[MAX_NUM_ENERGY_BARS].numToysPerLevel = 1;
-		toys[MAX_NUM_ENERGY_BARS].completeMask = 0x07;
-		toys[MAX_NUM_ENERGY_BARS].points = 150;
-		toys[MAX_NUM_ENERGY_BARS].soundCreate = 7;
-		toys[MAX_NUM_ENERGY_BARS].soundIndex = MAX_NUM_ENERGY_BARS;
+		toys[12].numPieces = 3;
+		toys[12].currentToy = 0;
+		toys[12].currentPiece = 0;
+		toys[12].numToysPerLevel = 1;
+		toys[12].completeMask = 0x07;
+		toys[12].points = 150;
+		toys[12].soundCreate = 7;
+		toys[12].soundIndex = 12;
 		
 		toys[13].numPieces = 4;
 		toys[13].currentToy = 0;
@@ -1555,7 +1550,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// frozenParticleStartIndex counts every particle created in these first groups. Particles
 		// of types 4, 5 and 13 are created afterwards without moving it, so they land past that
 		// index. Keep this order when adding groups.
-		for(ushort i=0; i<TEXT_POOL_MAX_SIZE; ++i)
+		for(ushort i=0; i<40; ++i)
 		{
 			Platform_Create_Particle(1, 0,0,0,false);
 			frozenParticleStartIndex++;
@@ -1603,7 +1598,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(MAX_NUM_ENERGY_BARS, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_EXPLOSION_BARRICADE, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 
@@ -1617,9 +1612,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			Platform_Create_Particle(5, 0,0,0,false);
 		}
 
-		// The number of type 13 particles follows MAX_NUM_ENERGY_BARS, and energy bars are set up
-		// just after they exist.
-		for(ushort i=0; i<MAX_NUM_ENERGY_BARS; ++i)
+		// Twelve type 13 particles are created, and the energy bars are set up just after them.
+		for(ushort i=0; i<12; ++i)
 		{
 			Platform_Create_Particle(13, 0,0,0,false);
 		}
