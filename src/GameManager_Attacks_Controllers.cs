@@ -36,7 +36,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
     public void Render_Board_Piece(byte playerID, int itemX, int itemY, float posX, float posY)
     {
         byte cur;
-        if (players[playerID].boardSpaces[itemX, itemY].type == 2) { return; }
+        if (players[playerID].boardSpaces[itemX, itemY].type == BOARD_SPACE_TYPE_NULL) { return; }
 
         cur = players[playerID].boardSpaces[itemX, itemY].curItem;
         if (cur >= numBoardItems) { return; }
@@ -589,7 +589,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             case ATTACK_MAKE_BARRICADE:
                 {
                     ushort curItem = players[playerID].boardSpaces[boardSpaceX, boardSpaceY].curItem;
-                    players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = 5;
+                    players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = BOARD_SPACE_TYPE_BARRICADE;
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].breakStatus = 3;
                     players[playerID].items[curItem].type = ITEM_TYPE_BARRICADE;
                     players[playerID].items[curItem].value = 255;

@@ -28,7 +28,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // The latest stage is tested first, and each stage is guarded by its flag, so
                     // each one fires only once even though the timer keeps growing.
                     if (players[playerID].reshuffleTimer > 2.0f && players[playerID].hasReshuffled) {
-                        Close_Message_Box(11);
+                        Close_Message_Box(MESSAGE_BOX_RESHUFFLE);
 
                         players[playerID].inReshuffleMode = false;
                     }
@@ -44,7 +44,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                 // A curItem at or above numBoardItems marks an empty space, so
                                 // every item lookup is guarded by this test.
                                 if (itemIndex < numBoardItems) {
-                                    if (players[playerID].items[itemIndex].type != 2) {
+                                    if (players[playerID].items[itemIndex].type != ITEM_TYPE_TOY_PART) {
                                         Start_Animation(players[playerID].items[itemIndex].posX, players[playerID].items[itemIndex].posY, 1.0f, 1.0f, 0, boxBreakAnimations[curBoxBreakAnimation]);
                                     }
                                 }
@@ -111,7 +111,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                             for (i = 0; i < 9; i++) {
                                 for (j = 0; j < 9; j++) {
-                                    if (players[playerID].boardSpaces[i, j].type != 2) {
+                                    if (players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_NULL) {
                                         itemIndex = players[playerID].boardSpaces[i, j].curItem;
 
                                         if (itemIndex < numBoardItems) {
@@ -139,15 +139,15 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                         if (players[playerID].levelComplete) {
                             changeGameState = true;
-                            toyFactoryNewGameState = 1;
+                            toyFactoryNewGameState = GAME_STATE_LEVEL_COMPLETE_CLEARING_BOARD;
 
                             Game_Game_Play_Sound(12);
                             Add_Onscreen_Text(players[playerID].boardStartingX + 55.0f + boardSpaceAdjustX, players[playerID].boardStartingY + 323.0f + boardSpaceAdjustY, (byte)Add_Onscreen_Text_Index.TEXT_CEREBRITOYS_COMPLETE);
-                            Close_Message_Box(11);
+                            Close_Message_Box(MESSAGE_BOX_RESHUFFLE);
                         }
                         else if (gameMode == (byte)Game_Mode.SINGLE_PLAYER && levelOver) {
                             changeGameState = true;
-                            toyFactoryNewGameState = 4;
+                            toyFactoryNewGameState = GAME_STATE_SHOW_LEVEL_OVER;
                         }
                     }
                 }
@@ -172,7 +172,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 // Wait until on-screen text goes away
                 if (onscreenTextTimer < 0) {
                     changeGameState = true;
-                    toyFactoryNewGameState = 2;
+                    toyFactoryNewGameState = GAME_STATE_LEVEL_COMPLETE_COUNTING_SCORE;
 
                     // Points for amount of moves left on board
                     players[playerID].pointsCountingMultiplier = 1;
@@ -203,7 +203,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 break;
             case 2: // Continue if time and moves remain
                 Set_Controlling_Player(playerID);
-                Show_Message_Box(controllingPlayerIndex, 8, false);
+                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_LEVEL_COMPLETE, false);
 
                 // Counting down moves remaining on the board
                 if (gameMode == (byte)Game_Mode.SINGLE_PLAYER && players[playerID].numMoves > 0 && pointsForRemainingMove > 0) {
@@ -278,7 +278,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     // skips bonus counting.
                     needToSaveGameData = true;  // save once at end of game
                     changeGameState = true;
-                    toyFactoryNewGameState = 3;
+                    toyFactoryNewGameState = GAME_STATE_LEVEL_COMPLETE_SHOW_SCORE;
                 }
                 break;
             case 3: // Level Summary
@@ -287,14 +287,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 break;
             case 4: // No More Moves, End Game
                 Set_Controlling_Player(playerID);
-                Close_Message_Box(11);
+                Close_Message_Box(MESSAGE_BOX_RESHUFFLE);
 
                 // The extra 0.4s keeps the end-of-game box up a little longer than a normal screen
                 // change.
                 screenChangeWaitTimer = SCREEN_CHANGE_WAIT_TIME + 0.4f;
-                Show_Message_Box(controllingPlayerIndex, 7, false);
+                Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_RETRY_LEVEL, false);
                 changeGameState = true;
-                toyFactoryNewGameState = 5;
+                toyFactoryNewGameState = GAME_STATE_LEVEL_OVER;
                 break;
             case 5: // Make Multiplayer Decision
                 break;
@@ -306,10 +306,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 // This is the same timed sequence as the in-game reshuffle, but when it finishes
                 // it returns to state 0 instead of clearing a flag.
                 if (players[playerID].reshuffleTimer > 2.0f && players[playerID].hasReshuffled) {
-                    Close_Message_Box(11);
+                    Close_Message_Box(MESSAGE_BOX_RESHUFFLE);
 
                     changeGameState = true;
-                    toyFactoryNewGameState = 0;
+                    toyFactoryNewGameState = GAME_STATE_NORMAL_PLAY;
                 }
                 else if (players[playerID].reshuffleTimer > 1.0f && !players[playerID].hasReshuffled) {
                     ReShuffle_Board(playerID);
@@ -321,7 +321,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             itemIndex = players[playerID].boardSpaces[i, j].curItem;
 
                             if (itemIndex < numBoardItems) {
-                                if (players[playerID].items[itemIndex].type != 2) {
+                                if (players[playerID].items[itemIndex].type != ITEM_TYPE_TOY_PART) {
                                     Start_Animation(players[playerID].items[itemIndex].posX, players[playerID].items[itemIndex].posY, 1.0f, 1.0f, 0, boxBreakAnimations[curBoxBreakAnimation]);
                                 }
                             }
@@ -358,9 +358,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         for (i = 0; i < 9; i++) {
             for (j = 0; j < 9; j++) {
-                if (players[playerID].boardSpaces[i,j].type == 1) {
+                if (players[playerID].boardSpaces[i,j].type == BOARD_SPACE_TYPE_EXIT) {
                     itemIndex = players[playerID].boardSpaces[i, j].curItem;
-                    if (itemIndex < numBoardItems && players[playerID].items[itemIndex].type == 2) {
+                    if (itemIndex < numBoardItems && players[playerID].items[itemIndex].type == ITEM_TYPE_TOY_PART) {
                         // A value of 255 marks an empty item or belt slot.
                         if (players[playerID].items[itemIndex].value != 255) {
                             // Only pieces not already moving are started, so the exit path is set
@@ -648,17 +648,17 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                     // Spaces of types 2, 4 and 5 are skipped both as the source and as the
                     // neighbour.
-                    if (players[playerID].boardSpaces[i, j].type != 2 && players[playerID].boardSpaces[i, j].type != 5 && players[playerID].boardSpaces[i, j].type != 4) {
+                    if (players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_PALLET) {
                         if ((itemA = players[playerID].boardSpaces[i, j].curItem) < numBoardItems) {
                             // CHECK RIGHT
                             int dx;
                             if (i < 8) {
                                 dx = i + 1;
-                                if (players[playerID].boardSpaces[dx, j].type != 2 && players[playerID].boardSpaces[dx, j].type != 5 && players[playerID].boardSpaces[dx, j].type != 4) {
+                                if (players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_PALLET) {
                                     if ((itemB = players[playerID].boardSpaces[dx, j].curItem) < numBoardItems) {
                                         // Two parts that can combine, or a type 5 item next to
                                         // anything, count as a move without a trial swap.
-                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == 5 || players[playerID].items[itemB].type == 5) {
+                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == ITEM_TYPE_POWERUP_LVL_5 || players[playerID].items[itemB].type == ITEM_TYPE_POWERUP_LVL_5) {
                                             preventAutoShuffle = false;
                                             // Setting i to 9 and breaking ends both loops.
                                             i = 9;
@@ -687,9 +687,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             // CHECK DOWN
                             if (j < 8) {
                                 dx = j + 1;
-                                if (players[playerID].boardSpaces[i, dx].type != 2 && players[playerID].boardSpaces[i, dx].type != 5 && players[playerID].boardSpaces[i, dx].type != 4) {
+                                if (players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_PALLET) {
                                     if ((itemB = players[playerID].boardSpaces[i, dx].curItem) < numBoardItems) {
-                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == 5 || players[playerID].items[itemB].type == 5) {
+                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == ITEM_TYPE_POWERUP_LVL_5 || players[playerID].items[itemB].type == ITEM_TYPE_POWERUP_LVL_5) {
                                             preventAutoShuffle = false;
                                             i = 9;
                                             break;
@@ -730,14 +730,14 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
             for (ushort i = 0; i < 9; i++) {
                 for (ushort j = 0; j < 9; j++) {
-                    if (players[playerID].boardSpaces[i, j].type != 2 && players[playerID].boardSpaces[i, j].type != 5 && players[playerID].boardSpaces[i, j].type != 4) {
+                    if (players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_PALLET) {
                         if ((itemA = players[playerID].boardSpaces[i, j].curItem) < numBoardItems) {
                             int dx;
                             if (i < 8) {
                                 dx = i + 1;
-                                if (players[playerID].boardSpaces[dx, j].type != 2 && players[playerID].boardSpaces[dx, j].type != 5 && players[playerID].boardSpaces[dx, j].type != 4) {
+                                if (players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[dx, j].type != BOARD_SPACE_TYPE_PALLET) {
                                     if ((itemB = players[playerID].boardSpaces[dx, j].curItem) < numBoardItems) {
-                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == 5 || players[playerID].items[itemB].type == 5) {
+                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == ITEM_TYPE_POWERUP_LVL_5 || players[playerID].items[itemB].type == ITEM_TYPE_POWERUP_LVL_5) {
                                             return true;
                                         }
 
@@ -756,9 +756,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
                             if (j < 8) {
                                 dx = j + 1;
-                                if (players[playerID].boardSpaces[i, dx].type != 2 && players[playerID].boardSpaces[i, dx].type != 5 && players[playerID].boardSpaces[i, dx].type != 4) {
+                                if (players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[i, dx].type != BOARD_SPACE_TYPE_PALLET) {
                                     if ((itemB = players[playerID].boardSpaces[i, dx].curItem) < numBoardItems) {
-                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == 5 || players[playerID].items[itemB].type == 5) {
+                                        if (Toy_Parts_Can_Combine(playerID, itemA, itemB) || players[playerID].items[itemA].type == ITEM_TYPE_POWERUP_LVL_5 || players[playerID].items[itemB].type == ITEM_TYPE_POWERUP_LVL_5) {
                                             return true;
                                         }
 

@@ -76,7 +76,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
         byte i, j;
 
         //break out of this function is the current space is not a normal tile
-        if (players[playerID].boardSpaces[x, y].type != 3)
+        if (players[playerID].boardSpaces[x, y].type != BOARD_SPACE_TYPE_ENTRANCE)
             return;
         // A curItem of numBoardItems or more means the space is empty, which is the value
         // Game_Reset_Board writes; an occupied space is left alone.
@@ -88,7 +88,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
         //will fall down and back up
         for (j = 0; j < numBoardItems; j++)
         {
-            if (players[playerID].items[j].value == 255 && players[playerID].items[j].type != 7)
+            if (players[playerID].items[j].value == 255 && players[playerID].items[j].type != ITEM_TYPE_BARRICADE)
                 break;
         }
         // With no free slot the space stays empty and nothing falls.
@@ -100,7 +100,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
         if (i == 6)
             i = 5;
         players[playerID].items[j].value = i;
-        players[playerID].items[j].type = 1;
+        players[playerID].items[j].type = ITEM_TYPE_BOX;
         players[playerID].items[j].mask = 0;
         players[playerID].items[j].collisionMask = 1;
         players[playerID].items[j].awaitingRemoval = false;
@@ -265,7 +265,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                 if (!showTutorial || !players[playerID].items[itemIndex].setManually)
                 {
                     players[playerID].items[itemIndex].value = 255;
-                    players[playerID].items[itemIndex].type = 1;
+                    players[playerID].items[itemIndex].type = ITEM_TYPE_BOX;
                     players[playerID].items[itemIndex].collisionMask = 1;
                     players[playerID].items[itemIndex].mask = 0;
                 }
@@ -337,7 +337,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                             // Barricade spaces get a type 7 item with value 255, which
                             // Game_Fill_Board will not take as a free slot.
                             case BoardType.Barricade:
-                                players[playerID].items[startItem].type = 7;
+                                players[playerID].items[startItem].type = ITEM_TYPE_BARRICADE;
                                 players[playerID].items[startItem].value = 255;
                                 break;
                             case BoardType.Tape:
@@ -399,11 +399,11 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
             }
         }
         //MPP
-        Show_Message_Box(controllingPlayerIndex, 9, true);
+        Show_Message_Box(controllingPlayerIndex, MESSAGE_BOX_LEVEL_OBJECTIVES, true);
         // Message box 9 is shown for a new level, and closed again at once when the same level is
         // replayed.
         if(lastPlayedLevel == gameLevel)
-            Close_Message_Box(9);
+            Close_Message_Box(MESSAGE_BOX_LEVEL_OBJECTIVES);
         lastPlayedLevel = gameLevel;
     }
 
@@ -477,7 +477,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                     {
                         // Items of type 2 stay where they are and are never chosen as a swap
                         // target.
-                        if (players[playerID].items[itemID2].type != 2)
+                        if (players[playerID].items[itemID2].type != ITEM_TYPE_TOY_PART)
                         {
                             // Up to ten random spaces are tried; if none is usable this item keeps
                             // its place.
@@ -495,7 +495,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                                     randomSpace = itemID;
                                     if (itemID < numBoardItems) //make sure this destination space has an item
                                     {
-                                        if (players[playerID].items[randomSpace].type != 2)
+                                        if (players[playerID].items[randomSpace].type != ITEM_TYPE_TOY_PART)
                                         {
                                             // A space is swapped with a random usable space, so an
                                             // item can move more than once in a pass.

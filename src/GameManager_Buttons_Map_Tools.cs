@@ -212,11 +212,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		switch(buttonID)
 		{
 			case 0:		// Options button
-				Set_Button_Group_Status(1, false);			
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);			
 				// The toggle is computed from the current state, so optionsClosed must be read
 				// again after this call. The next line depends on the updated value.
 				Set_Options_Tray_Closed(!optionsClosed, true);
-				Set_Button_Group_Status(2, !optionsClosed);
+				Set_Button_Group_Status(BUTTON_GROUP_OPTIONS_TRAY, !optionsClosed);
 				if(optionsClosed == false)
 				{
 					Set_Purchase_Tool_Buttons_Status();
@@ -247,23 +247,23 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	
 			case 3:		// Show Exit confirm message box
 				Set_Options_Tray_Closed(true, false);
-				Set_Button_Group_Status(2, false);
-				Set_Button_Group_Status(1, false);
-				Show_Message_Box(playerIndex, 6, true);
+				Set_Button_Group_Status(BUTTON_GROUP_OPTIONS_TRAY, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);
+				Show_Message_Box(playerIndex, MESSAGE_BOX_HELP, true);
 				break;
 	
 			case 4:		// Show help screen
 				Set_Options_Tray_Closed(true, false);
-				Set_Button_Group_Status(2, false);
-				Show_Message_Box(playerIndex, 2, false);
+				Set_Button_Group_Status(BUTTON_GROUP_OPTIONS_TRAY, false);
+				Show_Message_Box(playerIndex, MESSAGE_BOX_QUIT_TO_MAP_SCREEN, false);
 				break;
 				
 			case 14:
-				Close_Message_Box(10);
+				Close_Message_Box(MESSAGE_BOX_ABOUT);
 				break;
 			
 			case 15:
-				Close_Message_Box(1);
+				Close_Message_Box(MESSAGE_BOX_OPTIONS);
 				break;
 				
 			case 16:	// Get More Moves? (NO)
@@ -287,13 +287,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 				
 			case 39:	// Want To purchase tool? NO
-				Close_Message_Box(14);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_TOOLS);
 				break;
 				
 			case 17:	// Purchase Tools
 				Set_Purchase_Tool_Buttons_Status();
 				Set_Button_Status(0, 0, true);
-				Close_Message_Box(2);
+				Close_Message_Box(MESSAGE_BOX_QUIT_TO_MAP_SCREEN);
 				break;
 					
 			case 7:		// Next help screen button pressed
@@ -311,7 +311,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			case 6:
 			case 8:
-				Close_Message_Box(6);
+				Close_Message_Box(MESSAGE_BOX_HELP);
 				break;
 
 			case 25:	// Retry Level button pressed
@@ -333,28 +333,28 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 				
 			case 26:	// Retry No -> Close message box
-				Close_Message_Box(5);
-				Show_Message_Box(playerIndex, 7, false);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_MOVES);
+				Show_Message_Box(playerIndex, MESSAGE_BOX_RETRY_LEVEL, false);
 				break;
 				
 			case 27:	// Retry Yes
-				Close_Message_Box(7);
+				Close_Message_Box(MESSAGE_BOX_RETRY_LEVEL);
 				Switch_To_Game_Screen();
 				Game_Start_New_Round();
 				break;
 			
 			case 28:	// Out of Moves No
-				Close_Message_Box(7);
+				Close_Message_Box(MESSAGE_BOX_RETRY_LEVEL);
 				Switch_To_Map_Screen();
 				break;
 				
 			case 29:	// Out of Moves Yes
-				Close_Message_Box(8);
+				Close_Message_Box(MESSAGE_BOX_LEVEL_COMPLETE);
 				Switch_To_Map_Screen();
 				break;
 				
 			case 5:		// No, don't grant extra moves
-				Close_Message_Box(9);
+				Close_Message_Box(MESSAGE_BOX_LEVEL_OBJECTIVES);
 				break;
 
 			case 20:
@@ -402,7 +402,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 			
 			case 22:	// Cancel out of purchase map
-				Close_Message_Box(4);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_LIVES);
 				break;
 				
 			case 30:	// Purchase Shuffle Item message-box
@@ -448,7 +448,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 				
 			case 24:	// Cancel from map purchase screen
-				Close_Message_Box(3);
+				Close_Message_Box(MESSAGE_BOX_MAP_PURCHASE_LEVEL);
 				break;
 
 			case 37:	// Got not enough points - Ok
@@ -458,11 +458,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				
 			case 40: 	// Non-Purchase Map 2-4 | YES
 				OuyaSDK.requestPurchase(new OuyaSDK.Purchasable() { productId = "TinasToyFactory" });
-				Close_Message_Box(15);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_GAME);
 				break;
 				
 			case 41: 	// Non-Purchase Map 2-4 | NO
-				Close_Message_Box(15);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_GAME);
 				break;
 		}
 		// Every handled button ID is below NUM_BUTTONS, so the click sound plays even for
@@ -494,22 +494,22 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 
 			case 2:
-				Set_Button_Group_Status(2, true);
-				Close_Message_Box(2);
+				Set_Button_Group_Status(BUTTON_GROUP_OPTIONS_TRAY, true);
+				Close_Message_Box(MESSAGE_BOX_QUIT_TO_MAP_SCREEN);
 				break;
 				
 			case 5:
-				Close_Message_Box(5);
-				Show_Message_Box(playerIndex, 7, false);
+				Close_Message_Box(MESSAGE_BOX_PURCHASE_MOVES);
+				Show_Message_Box(playerIndex, MESSAGE_BOX_RETRY_LEVEL, false);
 				break;
 				
 			case 7:
-				Close_Message_Box(7);
+				Close_Message_Box(MESSAGE_BOX_RETRY_LEVEL);
 				Switch_To_Map_Screen();
 				break;
 				
 			case 8:
-				Close_Message_Box(8);
+				Close_Message_Box(MESSAGE_BOX_LEVEL_COMPLETE);
 				Switch_To_Map_Screen();
 				break;
 		}
@@ -695,7 +695,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						{
 							// Shard only affects item types 1 and 6. A missed or disallowed target
 							// still ends the tool without spending a charge.
-							if(players[playerID].items[curRemove].type == 1 || players[playerID].items[curRemove].type == 6)
+							if(players[playerID].items[curRemove].type == ITEM_TYPE_BOX || players[playerID].items[curRemove].type == ITEM_TYPE_PALLET)
 							{
 								Game_Game_Play_Sound(SOUND_SHARD);
 

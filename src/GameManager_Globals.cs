@@ -127,8 +127,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
     /// </summary>
     public static byte numLives = 5;
     public static byte maxLives = 5;
-    public static byte toyFactoryGameState = 0;
-    public static byte toyFactoryNewGameState = 0;
+    public static byte toyFactoryGameState = GAME_STATE_NORMAL_PLAY;
+    public static byte toyFactoryNewGameState = GAME_STATE_NORMAL_PLAY;
     public static byte numToys = 0;
     /// <summary>
     /// The value 17 matches the length of messageBoxes and messageBoxRenderingOrder. It is

@@ -17,7 +17,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			// Empty spaces and items of type 6 or 7 cannot be selected, and clear the selection to
 			// -1.
-			if ( item >= numBoardItems || players[playerID].items[item].type == 7 || players[playerID].items[item].type == 6 )
+			if ( item >= numBoardItems || players[playerID].items[item].type == ITEM_TYPE_BARRICADE || players[playerID].items[item].type == ITEM_TYPE_PALLET )
 			{
 				players[playerID].curItemX = -1;
 				players[playerID].curItemY = -1;
@@ -42,7 +42,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		if ( ( x2 >= 0 ) && ( x2 < 9 ) && ( y2 >= 0 ) && ( y2 < 9 ) )
 		{
 			// Type 2 spaces cannot be selected.
-			if ( players[playerID].boardSpaces[x2,y2].type != 2 )
+			if ( players[playerID].boardSpaces[x2,y2].type != BOARD_SPACE_TYPE_NULL )
 			{
 				return true;
 			}
@@ -173,7 +173,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	{
 		if ( ( mainItem < numBoardItems ) && ( curItem < numBoardItems ) )
 		{
-			if ( ( players[playerID].items[mainItem].type == 2 ) && ( players[playerID].items[curItem].type == 2 ) && ( players[playerID].items[mainItem].toyID == players[playerID].items[curItem].toyID ) )
+			if ( ( players[playerID].items[mainItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[curItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[mainItem].toyID == players[playerID].items[curItem].toyID ) )
 			{
 				// Parts of the same toy can join only when their piece masks do not overlap, so
 				// two copies of the same piece never combine.
@@ -269,7 +269,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			{
 				// The walk stops at a type 2 space as well as at a mismatch, so matches are never
 				// carried across one.
-				if ( players[playerID].boardSpaces[i,y].type != 2 )
+				if ( players[playerID].boardSpaces[i,y].type != BOARD_SPACE_TYPE_NULL )
 				{
 					itemIndex = players[playerID].boardSpaces[i,y].curItem;
 					
@@ -290,7 +290,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			
 			for ( i = x+1; i < 9; i++ )
 			{
-				if ( players[playerID].boardSpaces[i,y].type != 2 )
+				if ( players[playerID].boardSpaces[i,y].type != BOARD_SPACE_TYPE_NULL )
 				{
 					itemIndex = players[playerID].boardSpaces[i,y].curItem;
 					
@@ -313,7 +313,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		{
 			for ( i = y-1; i >= 0; i-- )
 			{
-				if ( players[playerID].boardSpaces[x,i].type != 2 )
+				if ( players[playerID].boardSpaces[x,i].type != BOARD_SPACE_TYPE_NULL )
 				{
 					itemIndex = players[playerID].boardSpaces[x,i].curItem;
 					
@@ -334,7 +334,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			
 			for ( i = y+1; i < 9; i++ )
 			{
-				if ( players[playerID].boardSpaces[x,i].type != 2 )
+				if ( players[playerID].boardSpaces[x,i].type != BOARD_SPACE_TYPE_NULL )
 				{
 					itemIndex = players[playerID].boardSpaces[x,i].curItem;
 					
@@ -415,11 +415,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 								break;
 							}
 							
-							if ( ( x > -1 ) && ( x < 9 ) && ( players[playerID].boardSpaces[x,i2].type != 2 ) )
+							if ( ( x > -1 ) && ( x < 9 ) && ( players[playerID].boardSpaces[x,i2].type != BOARD_SPACE_TYPE_NULL ) )
 							{
 								resultItem = players[playerID].boardSpaces[x,i2].curItem;
 								
-								if ( ( resultItem < numBoardItems ) && ( players[playerID].items[resultItem].type == 2 ) && ( resultToy == players[playerID].items[resultItem].toyID ) && ( players[playerID].items[resultItem].mask != toys[resultToy].completeMask ) )
+								if ( ( resultItem < numBoardItems ) && ( players[playerID].items[resultItem].type == ITEM_TYPE_TOY_PART ) && ( resultToy == players[playerID].items[resultItem].toyID ) && ( players[playerID].items[resultItem].mask != toys[resultToy].completeMask ) )
 								{
 									mask = 1;
 
@@ -521,7 +521,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		resultItem = players[playerID].boardSpaces[x1,y1].curItem;
 		players[playerID].items[resultItem].toyID = resultToy;
 		players[playerID].items[players[playerID].boardSpaces[x1,y1].curItem].value = result;
-		players[playerID].items[resultItem].type = 2;
+		players[playerID].items[resultItem].type = ITEM_TYPE_TOY_PART;
 		// A new part carries just its own piece bit; collisionMask 0 stops it matching in
 		// Count_Matching_Items.
 		players[playerID].items[resultItem].mask = (byte)( 1 << result );
@@ -561,7 +561,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 {
                     for ( r = 0; r < 9; r++ )
                     {
-                        if ( ( players[playerID].boardSpaces[l,r].type != 2 ) && ( ( boardItem = players[playerID].boardSpaces[l,r].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == 2 ) && ( players[playerID].items[boardItem].toyID == j ) )
+                        if ( ( players[playerID].boardSpaces[l,r].type != BOARD_SPACE_TYPE_NULL ) && ( ( boardItem = players[playerID].boardSpaces[l,r].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[boardItem].toyID == j ) )
                         {
                             mask = 1;
                             for ( k = 0; k < toys[j].numPieces; k++ )
@@ -621,7 +621,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 {
                     for ( int j2 = 0; j2 < 9; j2++ )
                     {
-                        if ( ( players[playerID].boardSpaces[i2,j2].type != 2 ) && ( ( boardItem = players[playerID].boardSpaces[i2,j2].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == 2 ) && ( players[playerID].items[boardItem].toyID == j ) )
+                        if ( ( players[playerID].boardSpaces[i2,j2].type != BOARD_SPACE_TYPE_NULL ) && ( ( boardItem = players[playerID].boardSpaces[i2,j2].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[boardItem].toyID == j ) )
                         {
                             // Any part on the board that is not yet complete marks the toy
                             // unavailable, and setting i2 to 9 ends both scan loops.
@@ -768,7 +768,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			{
 				for ( int j = 0; j < 9; j++ )
 				{
-					if ( ( players[playerID].boardSpaces[i,j].type != 2 ) && players[playerID].boardSpaces[i,j].isTape )
+					if ( ( players[playerID].boardSpaces[i,j].type != BOARD_SPACE_TYPE_NULL ) && players[playerID].boardSpaces[i,j].isTape )
 					{
 						// Any tape space with a non-zero breakStatus stops completion; in single
 						// player, running out of moves while tape remains ends the level.
@@ -868,7 +868,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 	{
 		byte item;
 
-		if ( ( x > 0 ) && ( players[playerID].boardSpaces[x-1,y].type == 5 ) && !players[playerID].boardSpaces[x-1,y].barricadeBrokenThisRound )
+		if ( ( x > 0 ) && ( players[playerID].boardSpaces[x-1,y].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x-1,y].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x-1,y].curItem ) < numBoardItems )
 			{
@@ -884,8 +884,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					// The item left on a broken barricade space is set to value 0xFF and type 1,
 					// and the space takes numBoardItems as its empty marker.
 					players[playerID].items[item].value = 0xFF;
-					players[playerID].items[item].type = 1;
-					players[playerID].boardSpaces[x-1,y].type = 0;
+					players[playerID].items[item].type = ITEM_TYPE_BOX;
+					players[playerID].boardSpaces[x-1,y].type = BOARD_SPACE_TYPE_NORMAL;
 					players[playerID].boardSpaces[x-1,y].curItem = numBoardItems;
 					
 					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
@@ -893,7 +893,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 
-		if ( ( x+1 < 9 ) && ( players[playerID].boardSpaces[x+1,y].type == 5 ) && !players[playerID].boardSpaces[x+1,y].barricadeBrokenThisRound )
+		if ( ( x+1 < 9 ) && ( players[playerID].boardSpaces[x+1,y].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x+1,y].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x+1,y].curItem ) < numBoardItems )
 			{
@@ -902,8 +902,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					Play_Sound_By_Index( 17, 2 );
 					players[playerID].items[item].value = 0xFF;
-					players[playerID].items[item].type = 1;
-					players[playerID].boardSpaces[x+1,y].type = 0;
+					players[playerID].items[item].type = ITEM_TYPE_BOX;
+					players[playerID].boardSpaces[x+1,y].type = BOARD_SPACE_TYPE_NORMAL;
 					players[playerID].boardSpaces[x+1,y].curItem = numBoardItems;
 
 					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
@@ -911,7 +911,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 
-		if ( ( y > 0 ) && ( players[playerID].boardSpaces[x,y-1].type == 5 ) && !players[playerID].boardSpaces[x,y-1].barricadeBrokenThisRound )
+		if ( ( y > 0 ) && ( players[playerID].boardSpaces[x,y-1].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x,y-1].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x,y-1].curItem ) < numBoardItems )
 			{
@@ -920,8 +920,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					Play_Sound_By_Index( 17, 2 );
 					players[playerID].items[item].value = 0xFF;
-					players[playerID].items[item].type = 1;
-					players[playerID].boardSpaces[x,y-1].type = 0;
+					players[playerID].items[item].type = ITEM_TYPE_BOX;
+					players[playerID].boardSpaces[x,y-1].type = BOARD_SPACE_TYPE_NORMAL;
 					players[playerID].boardSpaces[x,y-1].curItem = numBoardItems;
 
 					Platform_Play_Explosion_Particle( PARTICLE_EXPLOSION_BARRICADE,players[playerID].items[item].posX+itemSpacingHalf, -players[playerID].items[item].posY-itemSpacingHalf, 100f );
@@ -929,7 +929,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 		
-		if ( ( y+1 < 9 ) && ( players[playerID].boardSpaces[x,y+1].type == 5 ) && !players[playerID].boardSpaces[x,y+1].barricadeBrokenThisRound )
+		if ( ( y+1 < 9 ) && ( players[playerID].boardSpaces[x,y+1].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x,y+1].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x,y+1].curItem ) < numBoardItems )
 			{
@@ -938,8 +938,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				{
 					Play_Sound_By_Index( 17, 2 );
 					players[playerID].items[item].value = 0xFF;
-					players[playerID].items[item].type = 1;
-					players[playerID].boardSpaces[x,y+1].type = 0;
+					players[playerID].items[item].type = ITEM_TYPE_BOX;
+					players[playerID].boardSpaces[x,y+1].type = BOARD_SPACE_TYPE_NORMAL;
 					players[playerID].boardSpaces[x,y+1].curItem = numBoardItems;
 
 					// This branch negates the sum posY+itemSpacingHalf, while the other three

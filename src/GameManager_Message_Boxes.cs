@@ -13,7 +13,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		Set_Button_Status(0, 41, false);
 		Set_Button_Status(34, 34, true);
 		
-		toyFactoryGameState=7;
+		toyFactoryGameState=GAME_STATE_MAP_SCREEN;
 		Set_Options_Tray_Closed(true,false);
 		
 		// Only the first map visit seeds both orientation offsets from minMapOffset; after that
@@ -62,7 +62,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		Set_Button_Status(0, 41, false);
 		
 		Set_Button_Status(5, 5, true);
-		toyFactoryGameState=0;
+		toyFactoryGameState=GAME_STATE_NORMAL_PLAY;
 		Set_Options_Tray_Closed(true,false);
 		trayX=trayClosedX;
 		trayY=trayClosedY;
@@ -104,8 +104,8 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 
 		Set_Button_Status(0, 41, false);
 		
-		Set_Button_Group_Status(0, true);
-		toyFactoryGameState=6;
+		Set_Button_Group_Status(BUTTON_GROUP_MAIN_MENU, true);
+		toyFactoryGameState=GAME_STATE_MAIN_SCREEN;
 		Set_Options_Tray_Closed(true,false);
 		
 		currentMatrixOffset=0;
@@ -646,7 +646,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 				if(messageBoxes[16].curButton == 0){
 					needToQuit = true;
 				}
-				Close_Message_Box(16);
+				Close_Message_Box(MESSAGE_BOX_EXIT_APPLICATION);
 				break;
 			case 14: //confirm reset message box
 				switch(messageBoxes[14].curButton){
@@ -681,20 +681,20 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			case 13: //main menu
 				switch(uiMainMenuCurItem){
 				case 0: //resume
-					Close_Message_Box(13);
+					Close_Message_Box(MESSAGE_BOX_MENU);
 					break;
 				case 1://options
-					Close_Message_Box(13);
-					Show_Message_Box(playerIndex, 1, false);
+					Close_Message_Box(MESSAGE_BOX_MENU);
+					Show_Message_Box(playerIndex, MESSAGE_BOX_OPTIONS, false);
 					break;
 				case 2://help
-					Close_Message_Box(13);
-					Show_Message_Box(playerIndex, 6, false);
+					Close_Message_Box(MESSAGE_BOX_MENU);
+					Show_Message_Box(playerIndex, MESSAGE_BOX_HELP, false);
 					break;
 				case 3://quit
 					// Quit leaves the main menu open, so the pause box records 13 as its
 					// previousMessageBox.
-					Show_Message_Box(playerIndex, 2, false);
+					Show_Message_Box(playerIndex, MESSAGE_BOX_QUIT_TO_MAP_SCREEN, false);
 					break;
 				default:
 					break;
@@ -792,29 +792,29 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 				else{
 					Set_Sliders_Value(1, 0);
 				}
-				Set_Button_Group_Status(5, true);
+				Set_Button_Group_Status(BUTTON_GROUP_MAIN_MENU_OPTIONS, true);
 				break;
 			case 2: //pause menu
-				Set_Button_Group_Status(1, false);
-				Set_Button_Group_Status(4, true);
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);
+				Set_Button_Group_Status(BUTTON_GROUP_EXIT_GAME, true);
 				break;
 			case 4: //onscreen renderablemessage box
 				break;
 			case 5: //unlock prompt
-				Set_Button_Group_Status(1, false);
-				Set_Button_Group_Status(10, true);
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAME_PURCHASE_MOVES, true);
 				break;
 			case 6: //help menu
 				curHelpScreen=0;
-				Set_Button_Group_Status(3, true);
+				Set_Button_Group_Status(BUTTON_GROUP_HELP_SCREEN, true);
 				Set_Button_Status(8, 8, false);
 				break;
 			case 7: //credits menu
-				Set_Button_Group_Status(1, false);
-				Set_Button_Group_Status(11, true);
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAME_RETRY, true);
 				break;
 			case 8:
-				Set_Button_Group_Status(1, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAMEPLAY, false);
 				enableLevelCompleteNextButton = false;
 				break;
 			case 9: //level failed
@@ -858,33 +858,33 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 		
 		switch(mbID){
 			case 1: //options menu
-				Set_Button_Group_Status(5, false);
+				Set_Button_Group_Status(BUTTON_GROUP_MAIN_MENU_OPTIONS, false);
 				Set_Sliders_Status(0, 1, false);
 				Save_User_Settings();
 				Play_Sound_By_Index(18, 0);
 				break;
 			case 2: //pause menu
-				Set_Button_Group_Status(4, false);
+				Set_Button_Group_Status(BUTTON_GROUP_EXIT_GAME, false);
 				break;
 			case 5: //unlock prompt
-				Set_Button_Group_Status(10, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAME_PURCHASE_MOVES, false);
 				Set_Purchase_Tool_Buttons_Status();
 				Set_Button_Status(0, 0, true);
 				break;
 			case 6: //help menu
 				// State 6 is the one set by Switch_To_Main_Menu.
-				if(toyFactoryGameState==6){
+				if(toyFactoryGameState==GAME_STATE_MAIN_SCREEN){
 					Set_Button_Status(10, BUTTON_0_ABOUT, true);
 				}
 				else{
 					Set_Purchase_Tool_Buttons_Status();
 					Set_Button_Status(0, 0, true);
 				}
-				Set_Button_Group_Status(3, false);
+				Set_Button_Group_Status(BUTTON_GROUP_HELP_SCREEN, false);
 				Play_Sound_By_Index(18, 0);
 				break;
 			case 7: //credits menu
-				Set_Button_Group_Status(11, false);
+				Set_Button_Group_Status(BUTTON_GROUP_GAME_RETRY, false);
 				Set_Purchase_Tool_Buttons_Status();
 				Set_Button_Status(0, 0, true);
 				break;
@@ -895,7 +895,7 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 				Set_Button_Status(5, 5, false);
 				
 				if(showTutorial){ //when the user has quit the game mid-level
-					Show_Message_Box(messageBoxes[mbID].playerIndex, 0, false);
+					Show_Message_Box(messageBoxes[mbID].playerIndex, MESSAGE_BOX_TUTORIAL, false);
 				}
 				else if(hintToShow<4){
 					// modal is reused here as a bit mask 1 << hintToShow (hint 2 gives 4), so each

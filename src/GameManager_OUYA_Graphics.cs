@@ -19,7 +19,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			minMapOffset = -840;
 			// State 7 keeps its own saved offset per orientation, so switching orientation on that
 			// screen restores where that orientation was last scrolled to.
-			if (toyFactoryGameState == 7)
+			if (toyFactoryGameState == GAME_STATE_MAP_SCREEN)
 			{
 				mapOffset = currentMatrixOffsetH;
 				currentMatrixOffset = currentMatrixOffsetH;
@@ -89,7 +89,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		else
 		{
 			minMapOffset = 0;
-			if (toyFactoryGameState == 7)
+			if (toyFactoryGameState == GAME_STATE_MAP_SCREEN)
 			{
 				// The portrait offset is clamped to maxMapOffset before use, because landscape may
 				// have left a value outside the portrait range.
@@ -150,7 +150,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			mapScreenExitY = 1920 + boardAspectAdjustment * localToGlobal;
 			mapScreenCursorAspectAdjY = boardAspectAdjustment * localToGlobal;
 
-			if (toyFactoryGameState != 7)
+			if (toyFactoryGameState != GAME_STATE_MAP_SCREEN)
 				Set_Matrix_Offset(0, currentMatrixOffset + boardAspectAdjustment * localToGlobal);
 			else
 				Set_Matrix_Offset(mapScreenXOffset, currentMatrixOffset + boardAspectAdjustment * localToGlobal);
@@ -929,7 +929,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanY = curFrameY; curScanY > -1; curScanY--)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+					if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanY != curFrameY)
 						{
@@ -946,7 +946,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanY = curFrameY; curScanY < BOARD_HEIGHT; curScanY++)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+					if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanY != curFrameY)
 						{
@@ -964,7 +964,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanX = curFrameX; curScanX < BOARD_WIDTH; curScanX++)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+					if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanX != curFrameX)
 						{
@@ -980,7 +980,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanX = curFrameX; curScanX > -1; curScanX--)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+					if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanX != curFrameX)
 						{
@@ -1001,7 +1001,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanY = curFrameY; curScanY > -1; curScanY--)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+					if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanY != curFrameY)
 						{
@@ -1020,7 +1020,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					for (curScanY = (BOARD_HEIGHT - 1); curScanY > curFrameY; curScanY--)
 					{
 						//skip any dead UI spaces
-						if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+						if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							if (curScanY != curFrameY)
 							{
@@ -1041,7 +1041,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanY = curFrameY; curScanY < BOARD_HEIGHT; curScanY++)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+					if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanY != curFrameY)
 						{
@@ -1061,7 +1061,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					for (curScanY = 0; curScanY < curFrameY; curScanY++)
 					{
 						//skip any dead UI spaces
-						if (players[playerID].boardSpaces[curFrameX, curScanY].type != 2)
+						if (players[playerID].boardSpaces[curFrameX, curScanY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							if (curScanY != curFrameY)
 							{
@@ -1080,7 +1080,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanX = curFrameX; curScanX < BOARD_WIDTH; curScanX++)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+					if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanX != curFrameX)
 						{
@@ -1099,7 +1099,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					for (curScanX = 0; curScanX < curFrameX; curScanX++)
 					{
 						//skip any dead UI spaces
-						if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+						if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							if (curScanX != curFrameX)
 							{
@@ -1117,7 +1117,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				for (curScanX = curFrameX; curScanX > -1; curScanX--)
 				{
 					//skip any dead UI spaces
-					if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+					if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 					{
 						if (curScanX != curFrameX)
 						{
@@ -1135,7 +1135,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					for (curScanX = (BOARD_WIDTH - 1); curScanX > curFrameX; curScanX--)
 					{
 						//skip any dead UI spaces
-						if (players[playerID].boardSpaces[curScanX, curFrameY].type != 2)
+						if (players[playerID].boardSpaces[curScanX, curFrameY].type != BOARD_SPACE_TYPE_NULL)
 						{
 							if (curScanX != curFrameX)
 							{
@@ -1182,7 +1182,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			case 2:
 				if ((swipedX == 3) && (players[playerID].curItemX == 4) && (swipedY == 0) && (players[playerID].curItemY == 0))
 				{
-					Close_Message_Box(0);
+					Close_Message_Box(MESSAGE_BOX_TUTORIAL);
 					return (true);
 				}
 				break;

@@ -411,12 +411,12 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     players[k].boardSpaces[i, j].posX = posX;
                     players[k].boardSpaces[i, j].posY = posY;
                     players[k].boardSpaces[i, j].curItem = numBoardItems;
-                    if (players[k].boardSpaces[i, j].type == 1)
+                    if (players[k].boardSpaces[i, j].type == BOARD_SPACE_TYPE_EXIT)
                     {
                         players[k].boardSpaces[i, j].exitX = players[k].boardSpaces[i, j].posX;
                         players[k].boardSpaces[i, j].exitY = players[k].boardSpaces[i, j].posY + itemSpacing;
                     }
-                    else if (players[k].boardSpaces[i, j].type == 3)
+                    else if (players[k].boardSpaces[i, j].type == BOARD_SPACE_TYPE_ENTRANCE)
                     {
                         boardSpaceEntrances[i] = (byte)j;
                     }
@@ -471,7 +471,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         players[k].boardSpaces[i, j].vecRx = tx;
                         players[k].boardSpaces[i, j].vecRy = ty;
                     }
-                    if (players[k].boardSpaces[i, j].type == 1)
+                    if (players[k].boardSpaces[i, j].type == BOARD_SPACE_TYPE_EXIT)
                     {
                         float tx = players[k].boardSpaces[i, j].exitX - players[k].boardSpaces[i, j].posX;
                         float ty = players[k].boardSpaces[i, j].exitY - players[k].boardSpaces[i, j].posY;

@@ -50,15 +50,15 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 adjust.x = 972 + 469 * curButtonMainMenuColumn;
                 adjust.y = 638 + 141 * curButtonMainMenuRow;
                 Platform_Sprite_Draw ( button_Frame_MainMenu, adjust, Color.white );
-                Game_Render_String_Centered ( uiStrings [ 30 ], 1180, 592, 0.5f, -1f, 0 );
-                Game_Render_String_Centered ( uiStrings [ 27 ], 1180, 735, 0.5f, -1f, 0 );
-                Game_Render_String_Centered ( uiStrings [ 0 ], 1648, 592, 0.5f, -1f, 0 );
-                Game_Render_String_Centered ( uiStrings [ 10 ], 1648, 735, 0.5f, -1f, 0 );
+                Game_Render_String_Centered ( uiStrings [ STRING_PLAY ], 1180, 592, 0.5f, -1f, 0 );
+                Game_Render_String_Centered ( uiStrings [ STRING_OPTIONS ], 1180, 735, 0.5f, -1f, 0 );
+                Game_Render_String_Centered ( uiStrings [ STRING_ABOUT ], 1648, 592, 0.5f, -1f, 0 );
+                Game_Render_String_Centered ( uiStrings [ STRING_HELP ], 1648, 735, 0.5f, -1f, 0 );
                 adjust.x = 1573;
                 adjust.y = mapScreenExitY - 205 - screenCoordAdjustY;
                 // Game_Render_String returns the drawn width. Adding it puts the controller button
                 // just past the end of the text, whatever the language.
-                adjust.x += Game_Render_String ( uiStrings [ 5 ], adjust.x, adjust.y, 0.52f, -1f, 0 );
+                adjust.x += Game_Render_String ( uiStrings [ STRING_EXIT ], adjust.x, adjust.y, 0.52f, -1f, 0 );
                 Platform_Sprite_Draw_Scaled_Rotated ( UI_Button_Controller_2, adjust.x + 20, adjust.y + 72, Color.white, 0, new Vector2 ( 1f, 1f ) );
                 break;
             default :
@@ -143,7 +143,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
             if ( primaryPlayerIndex > -1 )
             {
                 Platform_Sprite_Draw_Scaled_Rotated ( MessageBox_Username, adjust.x, adjust.y, Color.white, 0, new Vector2 ( 0.65f, 0.5f ) );
-                addX = Game_Render_String ( gamePadStates [ primaryPlayerIndex ].controllerName + uiStrings [ 41 ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
+                addX = Game_Render_String ( gamePadStates [ primaryPlayerIndex ].controllerName + uiStrings [ STRING_PLAYER_READY ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
                 // The controller button next to a name is only shown when both players are
                 // assigned.
                 if ( secondaryPlayerIndex > -1 )
@@ -155,7 +155,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
             if ( secondaryPlayerIndex > -1 )
             {
                 Platform_Sprite_Draw_Scaled_Rotated ( MessageBox_Username, adjust.x, adjust.y, Color.white, 0, new Vector2 ( 0.65f, 0.5f ) );
-                addX = Game_Render_String ( gamePadStates [ secondaryPlayerIndex ].controllerName + uiStrings [ 41 ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
+                addX = Game_Render_String ( gamePadStates [ secondaryPlayerIndex ].controllerName + uiStrings [ STRING_PLAYER_READY ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
                 if ( primaryPlayerIndex > -1 )
                 {
                     Platform_Sprite_Draw_Scaled_Rotated ( UI_Button_Controller_4, adjust.x + 40 + addX, adjust.y + 19, Color.white, 0, new Vector2 ( 0.65f, 0.65f ) );
@@ -170,7 +170,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 if ( loop0 != primaryPlayerIndex && loop0 != secondaryPlayerIndex )
                 {
                     Platform_Sprite_Draw_Scaled_Rotated ( MessageBox_Username, adjust.x, adjust.y, Color.white, 0, new Vector2 ( 0.65f, 0.5f ) );
-                    addX = Game_Render_String ( gamePadStates [ loop0 ].controllerName + uiStrings [ 42 ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
+                    addX = Game_Render_String ( gamePadStates [ loop0 ].controllerName + uiStrings [ STRING_NOT_PLAYING ], adjust.x + 23f, adjust.y - 15f, 0.3f, -1f, 0 );
                     Platform_Sprite_Draw_Scaled_Rotated ( UI_Button_Controller_4, adjust.x + 40 + addX, adjust.y + 19, Color.white, 0, new Vector2 ( 0.65f, 0.65f ) );
                     adjust.y += 90;
                 }
@@ -179,7 +179,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
             // Exit prompt sits 235 above mapScreenExitY. The button is placed after the text using
             // its returned width.
             adjust.y = mapScreenExitY - 235 - screenCoordAdjustY;
-            adjust.x += Game_Render_String ( uiStrings [ 19 ], adjust.x, adjust.y, 0.52f, -1f, 0 );
+            adjust.x += Game_Render_String ( uiStrings [ STRING_MAIN_MENU ], adjust.x, adjust.y, 0.52f, -1f, 0 );
             Platform_Sprite_Draw_Scaled_Rotated ( UI_Button_Controller_2, adjust.x + 20, adjust.y + 72, Color.white, 0, new Vector2 ( 1f, 1f ) );
             break;
         default :
@@ -267,7 +267,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     {
                         // Spaces of type 2 get no board tile. The same rule is used for pieces
                         // below.
-                        if ( players [ activeBoardIndex ].boardSpaces [ loop0, loop1 ].type != 2 )
+                        if ( players [ activeBoardIndex ].boardSpaces [ loop0, loop1 ].type != BOARD_SPACE_TYPE_NULL )
                         {
                             Platform_Sprite_Draw_Scaled ( texBoard, adjust.x + scrollX, adjust.y + scrollY, boardScale, boardScale, Color.white );
                         }
@@ -351,7 +351,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     {   // display tokens on board
                         // Pieces are drawn at each item's own position rather than its square, so
                         // falling and swapping pieces show mid-move.
-                        if ( players [ activeBoardIndex ].boardSpaces [ loop0, loop1 ].type != 2 )
+                        if ( players [ activeBoardIndex ].boardSpaces [ loop0, loop1 ].type != BOARD_SPACE_TYPE_NULL )
                         {
                             if ( ( loop2 = players [ activeBoardIndex ].boardSpaces [ loop0, loop1 ].curItem ) < numBoardItems )
                             {
@@ -484,7 +484,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     break;
                 }
                 Platform_Sprite_Draw_Scaled_Rotated ( UI_Button_Controller_System, trayX - 172, trayY - 10, Color.white, 0, new Vector2 ( 0.75f, 0.75f ) );
-                Game_Render_String_Centered ( uiStrings [ 37 ], uiScoreX - 79, uiScoreY - 36, 0.4f, -1, 0 );
+                Game_Render_String_Centered ( uiStrings [ STRING_SCOREBOARD ], uiScoreX - 79, uiScoreY - 36, 0.4f, -1, 0 );
                 // Shows only the points gained since the level started: current score minus
                 // starting score.
                 Game_Render_Number ( playerScoreSP [ controllingPlayerIndex ] - playerStartingScoreSP [ controllingPlayerIndex ], uiScoreX + 25f, uiScoreY - 32, 0.4f );
@@ -494,37 +494,37 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 case 0 :
                     adjust.x = uiMovesX;
                     adjust.y = uiMovesY;
-                    Game_Render_String_Centered ( uiStrings [ 21 ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_MOVES ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     adjust.x = uiTimeX;
                     adjust.y = uiTimeY;
-                    Game_Render_String_Centered ( uiStrings [ 9 ] + pointsToClearLevel.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_GOAL ] + pointsToClearLevel.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     break;
                 case 1 :
                     adjust.x = uiMovesX;
                     adjust.y = uiMovesY;
-                    Game_Render_String_Centered ( uiStrings [ 21 ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_MOVES ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     break;
                 case 2 :
                     adjust.x = uiMovesX - 75;
                     adjust.y = uiMovesY;
-                    addX = Game_Render_String_Centered ( uiStrings [ 44 ], adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    addX = Game_Render_String_Centered ( uiStrings [ STRING_TIME ], adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     // Time is placed after the label using the label width returned, plus a
                     // 15-pixel gap scaled by boardScale.
                     Game_Render_Time ( roundCurrentTime, adjust.x + addX + 15f * boardScale, adjust.y );
                     adjust.x = uiTimeX;
                     adjust.y = uiTimeY;
-                    Game_Render_String_Centered ( uiStrings [ 9 ] + pointsToClearLevel.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_GOAL ] + pointsToClearLevel.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     break;
                 case 3 :
                     adjust.x = uiMovesX - 75;
                     adjust.y = uiMovesY;
-                    addX = Game_Render_String_Centered ( uiStrings [ 44 ], adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    addX = Game_Render_String_Centered ( uiStrings [ STRING_TIME ], adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     Game_Render_Time ( roundCurrentTime, adjust.x + addX + 15f * boardScale, adjust.y );
                     break;
                 case 4 :
                     adjust.x = uiMovesX;
                     adjust.y = uiMovesY;
-                    Game_Render_String_Centered ( uiStrings [ 21 ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_MOVES ] + players [ activeBoardIndex ].numMoves.ToString (), adjust.x, adjust.y, 0.44444f * boardScale, -1, 0 );
                     adjust.x = uiToyStartX;
                     adjust.y = uiToyStartY;
                     scrollX = boardScale * tapeTextureHalfWidthHeight;
@@ -701,7 +701,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 {
                     Set_Controlling_Player ( activeBoardIndex );
                     Platform_Sprite_Draw_Scaled_Rotated ( texUI_Objectives_Bar, players [ activeBoardIndex ].boardStartingX, uiScoreY + 15.38f * boardScale, Color.white, 0, boardScale, boardScale );
-                    Game_Render_String_Centered ( uiStrings [ 37 ], players [ activeBoardIndex ].boardStartingX + 129.23f * boardScale, uiScoreY - 21.54f * boardScale, 0.446f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_SCOREBOARD ], players [ activeBoardIndex ].boardStartingX + 129.23f * boardScale, uiScoreY - 21.54f * boardScale, 0.446f * boardScale, -1, 0 );
                     Game_Render_Number ( playerScoreMP [ controllingPlayerIndex ], players [ activeBoardIndex ].boardStartingX + 241 * boardScale, uiScoreY - 7 * boardScale, 0.4f * boardScale );
 
                     if ( levelType == 4 )
@@ -847,7 +847,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     adjust.x = 665;
                     adjust.y = 965;
                     Platform_Sprite_Draw_Scaled_Rotated ( texUI_Objectives_Bar, adjust.x, adjust.y, Color.white, 0, boardScale, boardScale );
-                    Game_Render_String_Centered ( uiStrings [ 9 ] + pointsToClearLevel.ToString (), adjust.x + 230, adjust.y - 24, 0.44444f * boardScale, -1, 0 );
+                    Game_Render_String_Centered ( uiStrings [ STRING_GOAL ] + pointsToClearLevel.ToString (), adjust.x + 230, adjust.y - 24, 0.44444f * boardScale, -1, 0 );
                     break;
                 }
                 // Reset so code after the switch does not see the loop's end value of 2.

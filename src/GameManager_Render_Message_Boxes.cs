@@ -32,7 +32,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		// In these two game states every box uses its own stored x. Otherwise the horizontal
 		// position depends on which box it is and whose board it belongs to.
-		if (toyFactoryGameState == 7 || toyFactoryGameState == 6) {
+		if (toyFactoryGameState == GAME_STATE_MAP_SCREEN || toyFactoryGameState == GAME_STATE_MAIN_SCREEN) {
 			adjustX = messageBoxes [messageBoxID].x - screenCoordAdjustX;
 		} else {
 			switch (messageBoxID) {
@@ -213,13 +213,13 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		switch (messageBoxID) {
 		case 10:    //Credits
 
-			Game_Render_String (uiStrings [45] + "\n" + uiStrings [46] + "\nBluefinch Interactive\n" + uiStrings [7],
+			Game_Render_String (uiStrings [STRING_TTF] + "\n" + uiStrings [STRING_VERSION] + "\nBluefinch Interactive\n" + uiStrings [STRING_FOR_SUPPORT],
 				adjustX + 84,
 				messageBoxY + 24, 
 				0.46f, -1, 0.0f);
 
 			rectVal = Game_Render_String (
-				uiStrings [3],
+				uiStrings [STRING_CLOSE],
 				adjustX + 755, 
 				messageBoxY + 430, 
 				0.52f, 
@@ -242,7 +242,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				messageBoxY, 
 				Color.white);
 
-			Game_Render_String (uiStrings [27], adjustX + 455, messageBoxY, 0.66f, -1, 0);
+			Game_Render_String (uiStrings [STRING_OPTIONS], adjustX + 455, messageBoxY, 0.66f, -1, 0);
 			pos.x = adjustX + 220;
 			pos.y = messageBoxY + 267;
 
@@ -349,7 +349,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.y = pos.y + 145;  
 
 			rectVal = Game_Render_String (
-				uiStrings [3],
+				uiStrings [STRING_CLOSE],
 				pos.x + 445, 
 				pos.y + 190, 
 				0.52f, 
@@ -384,7 +384,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 
 			Game_Render_String_Centered (
-				uiStrings [6], 
+				uiStrings [STRING_EXIT_GAME], 
 				adjustX + 322, 
 				messageBoxY + 2, 
 				0.52f, 
@@ -392,7 +392,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				0.0f);
 
 			Game_Render_String (
-				uiStrings [23], 
+				uiStrings [STRING_NEXT], 
 				adjustX + 150, 
 				messageBoxY + 125, 
 				remainAlpha * 0.52f, 
@@ -400,7 +400,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				str1Scale);
 
 			Game_Render_String (
-				uiStrings [24], 
+				uiStrings [STRING_NO], 
 				adjustX + 387, 
 				messageBoxY + 125, 
 				purchaseAlpha * 0.52f, 
@@ -491,7 +491,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.x += 385;
 
 			Game_Render_String (
-				uiStrings [4], 
+				uiStrings [STRING_END_GAME], 
 				pos.x, 
 				pos.y, 
 				0.46f, 
@@ -510,7 +510,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
-					uiStrings [38], 
+					uiStrings [STRING_SWAP_CRATES], 
 					adjustX + 447,
 					messageBoxY + 33, 
 					0.575f, 
@@ -522,7 +522,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
-					uiStrings [39], 
+					uiStrings [STRING_SWAP_PARTS], 
 					adjustX + 447,
 					messageBoxY + 33, 
 					0.575f, 
@@ -535,7 +535,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				Platform_Sprite_Draw (texUI_Help_Screens [curHelpScreen], 
 					pos, Color.white);
 				Game_Render_String_Centered (
-					uiStrings [20], 
+					uiStrings [STRING_MOVE_COMPLETED], 
 					adjustX + 447,
 					messageBoxY + 33, 
 					0.575f, 
@@ -550,7 +550,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			if (curHelpScreen < 2) {   
 				rectVal = Game_Render_String_Centered (
-					uiStrings [23], 
+					uiStrings [STRING_NEXT], 
 					adjustX + 565, 
 					messageBoxY + 643, 
 					0.575f, 
@@ -558,7 +558,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					0.0f);
 			} else {
 				rectVal = Game_Render_String_Centered (
-					uiStrings [3], 
+					uiStrings [STRING_CLOSE], 
 					adjustX + 565, 
 					messageBoxY + 643, 
 					0.575f, 
@@ -591,7 +591,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			switch (levelType) {
 			case 2:
 			case 3:
-				Game_Render_String (uiStrings [28], adjustX + 161,
+				Game_Render_String (uiStrings [STRING_OUT_OF_TIME], adjustX + 161,
 					messageBoxY, 
 					0.52f, 
 					-1, 
@@ -599,7 +599,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				break;
 
 			default:
-				Game_Render_String (uiStrings [29], 
+				Game_Render_String (uiStrings [STRING_OUT_OF_MOVES], 
 					adjustX + 161,
 					messageBoxY, 
 					0.52f, 
@@ -612,7 +612,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.y = messageBoxY + 185;
 
 			Game_Render_String (
-				uiStrings [23],
+				uiStrings [STRING_NEXT],
 				pos.x, 
 				pos.y, 
 				remainAlpha * 0.52f,
@@ -622,7 +622,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.x += 275;
 
 			Game_Render_String (
-				uiStrings [24],
+				uiStrings [STRING_NO],
 				pos.x, 
 				pos.y, 
 				purchaseAlpha * 0.52f,
@@ -639,7 +639,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			if (gameMode == 0) {
 				
 				Game_Render_String_Centered (
-					uiStrings [16], 
+					uiStrings [STRING_LEVEL_COMPLETE], 
 					scoreLocationX, 
 					messageBoxY, 
 					0.52f, 
@@ -647,7 +647,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					0.0f);
 
 				Game_Render_String_Right_Justified (
-					uiStrings [37], 
+					uiStrings [STRING_SCOREBOARD], 
 					scoreLocationX, 
 					messageBoxY + 95, 
 					0.52f, 
@@ -673,7 +673,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 				if (numP > 1) {
 					Game_Render_String_Centered (
-						uiStrings [43],
+						uiStrings [STRING_TIE_GAME],
 						scoreLocationX, 
 						messageBoxY + 2,
 						0.52f,
@@ -685,7 +685,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						if (players [k].levelComplete) {
 
 							Game_Render_String_Centered (
-								players [k].playerName + "\n" + uiStrings [47],
+								players [k].playerName + "\n" + uiStrings [STRING_WINS],
 								scoreLocationX, 
 								messageBoxY + 2,
 								0.52f,
@@ -701,7 +701,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			if (enableLevelCompleteNextButton) {
 				pos.y = messageBoxY + 195;
 
-				rectVal =  Game_Render_String_Centered (uiStrings [23], scoreLocationX, pos.y,
+				rectVal =  Game_Render_String_Centered (uiStrings [STRING_NEXT], scoreLocationX, pos.y,
 					0.52f, 
 					-1,
 					0.0f);
@@ -721,7 +721,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.y = messageBoxY + 26;
 
 			Game_Render_String (
-				uiStrings [17], 
+				uiStrings [STRING_LEVEL_OBJECTIVE], 
 				pos.x, 
 				pos.y, 
 				0.44f, 
@@ -734,7 +734,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				pos.y += 85;
 
 				pos.x += Game_Render_String (
-					uiStrings [36], 
+					uiStrings [STRING_SCORE], 
 					pos.x, 
 					pos.y,
 					0.44f,
@@ -751,7 +751,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					0.4f);
 
 				Game_Render_String (
-					uiStrings [31], 
+					uiStrings [STRING_POINTS], 
 					pos.x, 
 					pos.y,
 					0.44f, 
@@ -767,7 +767,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				pos.y += 85;
 
 				pos.x += Game_Render_String (
-					uiStrings [18], 
+					uiStrings [STRING_MAKE_TOYS], 
 					pos.x, 
 					pos.y,
 					0.44f,
@@ -799,7 +799,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				pos.y += 85;
 
 				pos.x += Game_Render_String (
-					uiStrings [36], 
+					uiStrings [STRING_SCORE], 
 					pos.x, 
 					pos.y,
 					0.44f,
@@ -813,7 +813,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					0.4f);
 
 				Game_Render_String (
-					uiStrings [31], 
+					uiStrings [STRING_POINTS], 
 					pos.x, 
 					pos.y,
 					0.44f, 
@@ -825,7 +825,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					pos.y += 77;
 
 					pos.x = startX + Game_Render_String (
-						uiStrings [15], 
+						uiStrings [STRING_IN], 
 						startX, 
 						pos.y,
 						0.44f,
@@ -838,7 +838,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						0.4f);
 
 					Game_Render_String (
-						uiStrings [35], 
+						uiStrings [STRING_SECONDS], 
 						pos.x, 
 						pos.y,
 						0.44f, 
@@ -855,7 +855,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				pos.y += 85;
 
 				pos.x += Game_Render_String (
-					uiStrings [18], 
+					uiStrings [STRING_MAKE_TOYS], 
 					pos.x, 
 					pos.y,
 					0.44f,
@@ -865,7 +865,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				if (gameMode == 0) { 
 
 					Game_Render_String (
-						uiStrings [15], 
+						uiStrings [STRING_IN], 
 						pos.x, 
 						pos.y,
 						0.44f,
@@ -882,7 +882,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						0.4f);
 
 					Game_Render_String (
-						uiStrings [35], 
+						uiStrings [STRING_SECONDS], 
 						pos.x, 
 						pos.y,
 						0.44f, 
@@ -917,7 +917,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				pos.y += 105;
 
 				pos.x += Game_Render_String_Centered (
-					uiStrings [2], 
+					uiStrings [STRING_CLEAR_STRIPES], 
 					pos.x, 
 					pos.y,
 					0.44f,
@@ -937,7 +937,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 
 			nudgeBtn = Game_Render_String(
-				uiStrings[3],
+				uiStrings[STRING_CLOSE],
 				adjustX + 540, 
 				messageBoxY + 284, 
 				0.52f,
@@ -991,7 +991,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						pos.y = messageBoxY + 155;
 
 						Game_Render_String_Centered(
-							uiStrings[38],
+							uiStrings[STRING_SWAP_CRATES],
 							pos.x,
 							pos.y,
 							0.52f,
@@ -1012,7 +1012,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						pos.y = messageBoxY + 155;
 
 						Game_Render_String_Centered(
-							uiStrings[39],
+							uiStrings[STRING_SWAP_PARTS],
 							pos.x,
 							pos.y,
 							0.52f,
@@ -1031,7 +1031,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						pos.y = messageBoxY + 155;
 
 						Game_Render_String_Centered(
-							uiStrings[8],
+							uiStrings[STRING_GET_TOYS],
 							pos.x,
 							pos.y,
 							0.52f,
@@ -1057,7 +1057,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		case 11:    //Out of moves, try again
 
 			Game_Render_String_Centered (
-				uiStrings [33],
+				uiStrings [STRING_RESHUFFLING],
 				adjustX + 480, 
 				messageBoxY + 66, 
 				0.52f, 
@@ -1066,7 +1066,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			if (players [playerPairIDA].noPossibleMovesRemain) {
 				Game_Render_String_Centered (
-					uiStrings [25],
+					uiStrings [STRING_NO_POSSIBLE],
 					adjustX + 480, 
 					messageBoxY + 192, 
 					0.45f, 
@@ -1164,7 +1164,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 
 			rectVal = Game_Render_String(
-				uiStrings[3],
+				uiStrings[STRING_CLOSE],
 				adjustX + 730, 
 				messageBoxY + 240, 
 				0.52f,
@@ -1190,7 +1190,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				Color.white);
 
 			Game_Render_String(
-				uiStrings[34],
+				uiStrings[STRING_RESUME_GAME],
 				adjustX + 292,
 				messageBoxY + 161,
 				0.57f,
@@ -1198,7 +1198,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				0);
 
 			Game_Render_String(
-				uiStrings[27],
+				uiStrings[STRING_OPTIONS],
 				adjustX + 292,
 				messageBoxY + 281,
 				0.57f,
@@ -1206,7 +1206,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				0);
 
 			Game_Render_String(
-				uiStrings[10],
+				uiStrings[STRING_HELP],
 				adjustX + 292,
 				messageBoxY + 401,
 				0.57f,
@@ -1214,7 +1214,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				0);
 
 			Game_Render_String(
-				uiStrings[4],
+				uiStrings[STRING_END_GAME],
 				adjustX + 292,
 				messageBoxY + 521,
 				0.57f,
@@ -1295,7 +1295,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					Render_Box_Frame (4, 0.075f * str1Scale, pos.x - 10, pos.y - 4);
 
 					Game_Render_String (
-						uiStrings[23],
+						uiStrings[STRING_NEXT],
 						pos.x + 15,
 						pos.y,
 						str1Scale,
@@ -1335,7 +1335,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 			if (numActivePlayers > 1) {
 				Game_Render_String_Centered (
-					uiStrings [22], 
+					uiStrings [STRING_MUTLIPLAYER], 
 					adjustX + 536, 
 					messageBoxY + 20, 
 					0.52f, 
@@ -1355,7 +1355,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.y = messageBoxY + 325;
 
 			Game_Render_String (
-				uiStrings [23],
+				uiStrings [STRING_NEXT],
 				pos.x, 
 				pos.y,
 				remainAlpha * 0.52f, 
@@ -1365,7 +1365,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			pos.x += 465;
 
 			Game_Render_String (
-				uiStrings [24],
+				uiStrings [STRING_NO],
 				pos.x, 
 				pos.y,
 				purchaseAlpha * 0.52f, 

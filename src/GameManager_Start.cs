@@ -74,9 +74,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			players[playerID].levelComplete = false;
 			players[playerID].backKeyPressed = false;
 			players[playerID].pointsCountingMultiplier = 1;
-			// Produces names such as uiStrings[48] followed by " 1" for player 0 and " 2" for
+			// Produces names such as uiStrings[STRING_PLAYER] followed by " 1" for player 0 and " 2" for
 			// player 1, because the shown number is playerID plus one.
-			players[playerID].playerName = uiStrings[48] + " " + (playerID+1).ToString();
+			players[playerID].playerName = uiStrings[STRING_PLAYER] + " " + (playerID+1).ToString();
 			// -1 lies outside any real texture index, so it means no icon is set yet.
 			players[playerID].curIconTextureID = -1;
 			// 255 lies outside the three playerTools slots (0 to 2), so no tool starts selected.
@@ -139,10 +139,10 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		
 		mapScreenXOffset = -200.0f;
 		
-		gameHints[0].hintText = uiStrings[11];
+		gameHints[0].hintText = uiStrings[STRING_HINT1];
 		gameHints[1].hintText = uiStrings[STRING_HINT2];
-		gameHints[2].hintText = uiStrings[13];
-		gameHints[3].hintText = uiStrings[14];
+		gameHints[2].hintText = uiStrings[STRING_HINT3];
+		gameHints[3].hintText = uiStrings[STRING_HINT4];
 		
 		// Each box value doubles the one before it up to 560, and then steps to 1200.
 		pointsPerBox[0] = 70;
@@ -1112,7 +1112,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// buttons disabled. The second call runs after Load_User_Settings and the board setup.
 		Set_Button_Status(0, 41, false);
 
-		Set_Button_Group_Status(0,true);
+		Set_Button_Group_Status(BUTTON_GROUP_MAIN_MENU,true);
 
 		Set_Slider_Variables(0, 363,254, 213,72, 529,122, 33, 1);
 		Set_Slider_Variables(1, 363,399, 213,217, 529,122, 33, 1);
@@ -1520,7 +1520,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		
 		//initialize board spacing & scale
 		Set_Board_Scale(1.0f);
-		toyFactoryGameState = 6;
+		toyFactoryGameState = GAME_STATE_MAIN_SCREEN;
 		//apply board spacing
 
 		Set_Board_Spacing();

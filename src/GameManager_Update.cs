@@ -86,7 +86,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 				}
 
 				// Timers, cooldowns and particles advance only while toyFactoryGameState is 0.
-				if(toyFactoryGameState != 0)
+				if(toyFactoryGameState != GAME_STATE_NORMAL_PLAY)
 					break; 
 
 				// Round time is held while a message box is on screen, and clamped at zero so it
