@@ -14,7 +14,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         for (byte i = 0; i < NUM_CONVEYOR_BELT_ITEMS; i++)
         {
-            if (players[playerID].conveyorBeltItems[i].value != 255)
+            if (players[playerID].conveyorBeltItems[i].value != ITEM_NULL_VALUE)
             {
                 players[playerID].itemOnConveyorBelt = true;
 
@@ -40,7 +40,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         cur = players[playerID].boardSpaces[itemX, itemY].curItem;
         if (cur >= numBoardItems) { return; }
-        if (players[playerID].items[cur].value == 255 && players[playerID].items[cur].type != ITEM_TYPE_BARRICADE) { return; }
+        if (players[playerID].items[cur].value == ITEM_NULL_VALUE && players[playerID].items[cur].type != ITEM_TYPE_BARRICADE) { return; }
 
         int j;
         ushort mask;
@@ -592,7 +592,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].type = BOARD_SPACE_TYPE_BARRICADE;
                     players[playerID].boardSpaces[boardSpaceX, boardSpaceY].breakStatus = 3;
                     players[playerID].items[curItem].type = ITEM_TYPE_BARRICADE;
-                    players[playerID].items[curItem].value = 255;
+                    players[playerID].items[curItem].value = ITEM_NULL_VALUE;
                 }
                 break;
             case ATTACK_FREEZE_ITEMS:

@@ -362,7 +362,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     itemIndex = players[playerID].boardSpaces[i, j].curItem;
                     if (itemIndex < numBoardItems && players[playerID].items[itemIndex].type == ITEM_TYPE_TOY_PART) {
                         // A value of 255 marks an empty item or belt slot.
-                        if (players[playerID].items[itemIndex].value != 255) {
+                        if (players[playerID].items[itemIndex].value != ITEM_NULL_VALUE) {
                             // Only pieces not already moving are started, so the exit path is set
                             // once and not reset every frame.
                             if (!players[playerID].items[itemIndex].inMotion) {
@@ -389,7 +389,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
         // CONVEYOR BELT
         for (i = 0; i < 6; i++) {
-            if (players[playerID].conveyorBeltItems[i].value != 255) {
+            if (players[playerID].conveyorBeltItems[i].value != ITEM_NULL_VALUE) {
                // Any occupied belt slot keeps the board counted as moving, which blocks matching
                // and move searches until the belt is empty.
                players[playerID].boardInMotion = 1;
@@ -414,7 +414,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 else {
                     players[playerID].conveyorBeltItems[i].removeTimer -= frametime;
                     if (players[playerID].conveyorBeltItems[i].removeTimer <= 0.0f) {
-                        players[playerID].conveyorBeltItems[i].value = 255;
+                        players[playerID].conveyorBeltItems[i].value = ITEM_NULL_VALUE;
                         Game_Game_Play_Sound(3);
                     }
                 }

@@ -88,7 +88,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
         //will fall down and back up
         for (j = 0; j < numBoardItems; j++)
         {
-            if (players[playerID].items[j].value == 255 && players[playerID].items[j].type != ITEM_TYPE_BARRICADE)
+            if (players[playerID].items[j].value == ITEM_NULL_VALUE && players[playerID].items[j].type != ITEM_TYPE_BARRICADE)
                 break;
         }
         // With no free slot the space stays empty and nothing falls.
@@ -170,7 +170,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
         {
             for (byte j = 0; j < 6; j++)
             {
-                players[playerID].conveyorBeltItems[j].value = 255;
+                players[playerID].conveyorBeltItems[j].value = ITEM_NULL_VALUE;
                 players[playerID].conveyorBeltItems[j].inMotion = false;
                 players[playerID].conveyorBeltItems[j].removeTimer = 0f;
             }
@@ -264,7 +264,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                 // all others are cleared to free slots.
                 if (!showTutorial || !players[playerID].items[itemIndex].setManually)
                 {
-                    players[playerID].items[itemIndex].value = 255;
+                    players[playerID].items[itemIndex].value = ITEM_NULL_VALUE;
                     players[playerID].items[itemIndex].type = ITEM_TYPE_BOX;
                     players[playerID].items[itemIndex].collisionMask = 1;
                     players[playerID].items[itemIndex].mask = 0;
@@ -338,7 +338,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
                             // Game_Fill_Board will not take as a free slot.
                             case BoardType.Barricade:
                                 players[playerID].items[startItem].type = ITEM_TYPE_BARRICADE;
-                                players[playerID].items[startItem].value = 255;
+                                players[playerID].items[startItem].value = ITEM_NULL_VALUE;
                                 break;
                             case BoardType.Tape:
                                 players[playerID].items[startItem].type = (byte)PlayerToolType.TAPE;

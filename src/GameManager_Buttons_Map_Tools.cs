@@ -994,7 +994,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						
 						// The Y position is negated because the particle system's Y axis runs
 						// opposite to the UI offsets.
-						Platform_Play_Explosion_Particle(13, effectPos.x, -effectPos.y, Z_EXPLOSION);
+						Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_TOOL, effectPos.x, -effectPos.y, Z_EXPLOSION);
 					}
 					else
 					{
@@ -1016,7 +1016,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 						
 						effectPos.y = players[playerID].screenBottom + itemSpacingHalf;
 						
-						Platform_Play_Explosion_Particle(13, effectPos.x, -effectPos.y, Z_EXPLOSION);
+						Platform_Play_Explosion_Particle(PARTICLE_EXPLOSION_TOOL, effectPos.x, -effectPos.y, Z_EXPLOSION);
 					}
 
 					needToSaveGameData = true;

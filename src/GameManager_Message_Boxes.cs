@@ -131,12 +131,12 @@ public partial class GameManager: MonoBehaviour, IRequestReceiptsListener, IRequ
 			mouseDown[u]=false;
 		}
 		
-		Platform_Create_Particle(0, 1212.5f, -256.5f, 660f, true);
-		Platform_Create_Particle(0, 1163.4f, -297.3f, 660f, true);
-		Platform_Create_Particle(0, 1355.3f, -64.3f, 660f, true);
-		Platform_Create_Particle(0, 1478.7f, -23.9f, 660f, true);
-		Platform_Create_Particle(0, 1644f, -165.8f, 660f, true);
-		Platform_Create_Particle(0, 1706.2f, -194.2f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1212.5f, -256.5f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1163.4f, -297.3f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1355.3f, -64.3f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1478.7f, -23.9f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1644f, -165.8f, 660f, true);
+		Platform_Create_Particle(PARTICLE_SMOKE, 1706.2f, -194.2f, 660f, true);
 		
 		screenChangeWaitTimer = SCREEN_CHANGE_WAIT_TIME;
 		Deactivate_TextBoxes();

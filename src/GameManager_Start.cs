@@ -80,7 +80,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			// -1 lies outside any real texture index, so it means no icon is set yet.
 			players[playerID].curIconTextureID = -1;
 			// 255 lies outside the three playerTools slots (0 to 2), so no tool starts selected.
-			players[playerID].currentTool = 255;
+			players[playerID].currentTool = (byte)PlayerToolType.NONE;
 			players[playerID].currentPaintBrushColor = 0;
 			players[playerID].playingConveyorSound = false;
 
@@ -1552,48 +1552,48 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// index. Keep this order when adding groups.
 		for(ushort i=0; i<40; ++i)
 		{
-			Platform_Create_Particle(1, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_EXPLOSION_BOX, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(2, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_LINE_BREAK, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(3, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_ATTACK_RED_FIREBALL, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(6, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_ATTACK_BLUE_FIREBALL, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(7, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_ATTACK_FROST_METEOR, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(8, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_ATTACK_GREEN_FIREBALL, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(10, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_ATTACK_PURPLE_FIREBALL, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(9, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_EXPLOSION_PALLET, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(11, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_EXPLOSION_TAPE, 0,0,0,false);
 			frozenParticleStartIndex++;
 		}
 		for(ushort i=0; i<10; ++i)
@@ -1604,18 +1604,18 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		for(ushort i=0; i<50; ++i)
 		{
-			Platform_Create_Particle(4, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_FROZEN, 0,0,0,false);
 		}
 		
 		for(ushort i=0; i<10; ++i)
 		{
-			Platform_Create_Particle(5, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_FROZEN_BREAK, 0,0,0,false);
 		}
 
-		// Twelve type 13 particles are created, and the energy bars are set up just after them.
-		for(ushort i=0; i<12; ++i)
+		// One tool explosion particle for each energy bar, which are set up just after them.
+		for(ushort i=0; i<MAX_NUM_ENERGY_BARS; ++i)
 		{
-			Platform_Create_Particle(13, 0,0,0,false);
+			Platform_Create_Particle(PARTICLE_EXPLOSION_TOOL, 0,0,0,false);
 		}
 		Platform_Init_Energy_Bars();
 		
