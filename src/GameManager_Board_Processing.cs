@@ -37,8 +37,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         players[playerID].hasReshuffled = true;
                     }
                     else if (players[playerID].reshuffleTimer > 0.75f && !players[playerID].hasStartedReshuffleAnimation) {
-                        for (i = 0; i < 9; i++) {
-                            for (j = 0; j < 9; j++) {
+                        for (i = 0; i < BOARD_WIDTH; i++) {
+                            for (j = 0; j < BOARD_HEIGHT; j++) {
                                 itemIndex = players[playerID].boardSpaces[i, j].curItem;
 
                                 // A curItem at or above numBoardItems marks an empty space, so
@@ -92,8 +92,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         if (!players[playerID].needToRemoveItems) {
                             Check_For_Possible_Moves(playerID);
                         }
-                        for (i = 0; i < 9; i++) {
-                            for (j = 0; j < 9; j++) {
+                        for (i = 0; i < BOARD_WIDTH; i++) {
+                            for (j = 0; j < BOARD_HEIGHT; j++) {
                                 players[playerID].boardSpaces[i, j].barricadeBrokenThisRound = false;
                             }
                         }
@@ -109,8 +109,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                         while (players[playerID].needToRemoveItems) {
                             players[playerID].needToRemoveItems = false;
 
-                            for (i = 0; i < 9; i++) {
-                                for (j = 0; j < 9; j++) {
+                            for (i = 0; i < BOARD_WIDTH; i++) {
+                                for (j = 0; j < BOARD_HEIGHT; j++) {
                                     if (players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_NULL) {
                                         itemIndex = players[playerID].boardSpaces[i, j].curItem;
 
@@ -316,8 +316,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     players[playerID].hasReshuffled = true;
                 }
                 else if (players[playerID].reshuffleTimer > 0.75f && !players[playerID].hasStartedReshuffleAnimation) {
-                    for (i = 0; i < 9; i++) {
-                        for (j = 0; j < 9; j++) {
+                    for (i = 0; i < BOARD_WIDTH; i++) {
+                        for (j = 0; j < BOARD_HEIGHT; j++) {
                             itemIndex = players[playerID].boardSpaces[i, j].curItem;
 
                             if (itemIndex < numBoardItems) {
@@ -356,8 +356,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         // yet fully broken.
         players[playerID].numTapeReamaing = 0;
 
-        for (i = 0; i < 9; i++) {
-            for (j = 0; j < 9; j++) {
+        for (i = 0; i < BOARD_WIDTH; i++) {
+            for (j = 0; j < BOARD_HEIGHT; j++) {
                 if (players[playerID].boardSpaces[i,j].type == BOARD_SPACE_TYPE_EXIT) {
                     itemIndex = players[playerID].boardSpaces[i, j].curItem;
                     if (itemIndex < numBoardItems && players[playerID].items[itemIndex].type == ITEM_TYPE_TOY_PART) {
@@ -435,15 +435,15 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         }
 
         // An entrance index of 9 or more means that column has no entrance.
-        for (i = 0; i < 9; i++) {
+        for (i = 0; i < BOARD_WIDTH; i++) {
             if (boardSpaceEntrances[i] < 9) {
                 Game_Fill_Board(playerID, (byte)i, boardSpaceEntrances[i]);
             }
         }
 
         // CHECK IF MOVEMENT IS NEEDED
-        for (i = 0; i < 9; i++) {
-            for (j = 0; j < 9; j++) {
+        for (i = 0; i < BOARD_WIDTH; i++) {
+            for (j = 0; j < BOARD_HEIGHT; j++) {
                 switch (players[playerID].boardSpaces[i,j].type) {
                     case 0:
                     case 3:
@@ -509,8 +509,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         // Diagonal slides are tried only when nothing moved last frame and nothing straight was
         // started this frame. Straight falls therefore always take priority.
         if (players[playerID].boardWasInMotion == 0 && players[playerID].boardInMotion == 0) {
-            for (i = 0; i < 9; i++) {
-                for (j = 0; j < 9; j++) {
+            for (i = 0; i < BOARD_WIDTH; i++) {
+                for (j = 0; j < BOARD_HEIGHT; j++) {
                     switch (players[playerID].boardSpaces[i, j].type) {
                         case 0:
                         case 3:
@@ -642,8 +642,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             // whole scan finds nothing.
             preventAutoShuffle = true;
 
-            for (ushort i = 0; i < 9; i++) {
-                for (ushort j = 0; j < 9; j++) {
+            for (ushort i = 0; i < BOARD_WIDTH; i++) {
+                for (ushort j = 0; j < BOARD_HEIGHT; j++) {
                     players[playerID].boardSpaces[i, j].barricadeBrokenThisRound = false;
 
                     // Spaces of types 2, 4 and 5 are skipped both as the source and as the
@@ -728,8 +728,8 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
         {
             byte itemA, itemB, matchesOfThree, matchesOfFour;
 
-            for (ushort i = 0; i < 9; i++) {
-                for (ushort j = 0; j < 9; j++) {
+            for (ushort i = 0; i < BOARD_WIDTH; i++) {
+                for (ushort j = 0; j < BOARD_HEIGHT; j++) {
                     if (players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_NULL && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_BARRICADE && players[playerID].boardSpaces[i, j].type != BOARD_SPACE_TYPE_PALLET) {
                         if ((itemA = players[playerID].boardSpaces[i, j].curItem) < numBoardItems) {
                             int dx;

@@ -247,9 +247,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
             byte i2;
             i = 0;
             byte startItem = 0;
-            for (byte x = 0; x < 9; x++)
+            for (byte x = 0; x < BOARD_WIDTH; x++)
             {
-                for (byte y = 0; y < 9; y++)
+                for (byte y = 0; y < BOARD_HEIGHT; y++)
                 {
                     // All spaces start empty, with numBoardItems as the no-item marker, before
                     // items are placed.
@@ -285,9 +285,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
             // Items are handed out in board order, column by column, one per non-hole space, so
             // item indices follow that order.
             startItem = 0;
-            for (byte x = 0; x < 9; x++)
+            for (byte x = 0; x < BOARD_WIDTH; x++)
             {
-                for (byte y = 0; y < 9; y++)
+                for (byte y = 0; y < BOARD_HEIGHT; y++)
                 {
                     if (players[playerID].boardSpaces[x, y].type != BoardType.Hole)
                     {
@@ -355,9 +355,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
             }
             //set the pieces to their starting positions
             //MPP
-            for (byte x = 0; x < 9; x++)
+            for (byte x = 0; x < BOARD_WIDTH; x++)
             {
-                for (byte y = 0; y < 9; y++)
+                for (byte y = 0; y < BOARD_HEIGHT; y++)
                 {
                     if (players[playerID].boardSpaces[x, y].type != BoardType.Hole)
                     {
@@ -462,9 +462,9 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 
 
         //go through every space on the board
-        for (i = 0; i < 9; i++)
+        for (i = 0; i < BOARD_WIDTH; i++)
         {
-            for (j = 0; j < 9; j++)
+            for (j = 0; j < BOARD_HEIGHT; j++)
             {
                 //if the space is a valid space, let's select it for shuffling
                 if (players[playerID].boardSpaces[i, j].type != BoardType.Hole &&

@@ -1036,7 +1036,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                 {
                                     foundController = Get_Selected_Item(playerIndex, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex], out j, out k);
                                     //BoundaryCheck CurrentItem is located on a game board
-                                    if (j > -1 && j < 9 && k > -1 && k < 9 &&
+                                    if (j > -1 && j < BOARD_WIDTH && k > -1 && k < BOARD_HEIGHT &&
                                         players[playerIndex].boardSpaces[j, k].type != BOARD_SPACE_TYPE_NULL)
                                     {
                                         //only follow the mouse if the board is still and nothing else

@@ -39,7 +39,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		// Rows are counted up from screenBottom, so row 0 is the bottom row.
 		y2 = ( players[playerID].screenBottom-y ) / (int)itemSpacing;
 
-		if ( ( x2 >= 0 ) && ( x2 < 9 ) && ( y2 >= 0 ) && ( y2 < 9 ) )
+		if ( ( x2 >= 0 ) && ( x2 < BOARD_WIDTH ) && ( y2 >= 0 ) && ( y2 < BOARD_HEIGHT ) )
 		{
 			// Type 2 spaces cannot be selected.
 			if ( players[playerID].boardSpaces[x2,y2].type != BOARD_SPACE_TYPE_NULL )
@@ -113,7 +113,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 			}
 			
-			for ( i = x+1; i < 9; i++ )
+			for ( i = x+1; i < BOARD_WIDTH; i++ )
 			{
 				item = players[playerID].boardSpaces[i,y].curItem;
 				
@@ -142,7 +142,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 			}
 			
-			for ( i = y+1; i < 9; i++ )
+			for ( i = y+1; i < BOARD_HEIGHT; i++ )
 			{
 				item = players[playerID].boardSpaces[x,i].curItem;
 
@@ -288,7 +288,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 			}
 			
-			for ( i = x+1; i < 9; i++ )
+			for ( i = x+1; i < BOARD_WIDTH; i++ )
 			{
 				if ( players[playerID].boardSpaces[i,y].type != BOARD_SPACE_TYPE_NULL )
 				{
@@ -332,7 +332,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 				}
 			}
 			
-			for ( i = y+1; i < 9; i++ )
+			for ( i = y+1; i < BOARD_HEIGHT; i++ )
 			{
 				if ( players[playerID].boardSpaces[x,i].type != BOARD_SPACE_TYPE_NULL )
 				{
@@ -398,7 +398,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					// Only the drop column and the columns either side of it are scanned, for a
 					// partial toy of this kind that is still missing a piece whose count is below
 					// numToysPerLevel.
-					for ( i2 = 0; i2 < 9; i2++ )
+					for ( i2 = 0; i2 < BOARD_HEIGHT; i2++ )
 					{
 						for ( j = 0; j < 3; j++ )
 						{
@@ -415,7 +415,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 								break;
 							}
 							
-							if ( ( x > -1 ) && ( x < 9 ) && ( players[playerID].boardSpaces[x,i2].type != BOARD_SPACE_TYPE_NULL ) )
+							if ( ( x > -1 ) && ( x < BOARD_WIDTH ) && ( players[playerID].boardSpaces[x,i2].type != BOARD_SPACE_TYPE_NULL ) )
 							{
 								resultItem = players[playerID].boardSpaces[x,i2].curItem;
 								
@@ -557,9 +557,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 }
 
                 //Count how many pieces there are on the board
-                for ( l = 0; l < 9; l++ )
+                for ( l = 0; l < BOARD_WIDTH; l++ )
                 {
-                    for ( r = 0; r < 9; r++ )
+                    for ( r = 0; r < BOARD_HEIGHT; r++ )
                     {
                         if ( ( players[playerID].boardSpaces[l,r].type != BOARD_SPACE_TYPE_NULL ) && ( ( boardItem = players[playerID].boardSpaces[l,r].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[boardItem].toyID == j ) )
                         {
@@ -617,9 +617,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                 int numParts = 0;
 			
                 //Search the board for parts, if a part can't combine into a toy the ban the toy
-                for ( int i2 = 0; i2 < 9; i2++ )
+                for ( int i2 = 0; i2 < BOARD_WIDTH; i2++ )
                 {
-                    for ( int j2 = 0; j2 < 9; j2++ )
+                    for ( int j2 = 0; j2 < BOARD_HEIGHT; j2++ )
                     {
                         if ( ( players[playerID].boardSpaces[i2,j2].type != BOARD_SPACE_TYPE_NULL ) && ( ( boardItem = players[playerID].boardSpaces[i2,j2].curItem ) < numBoardItems ) && ( players[playerID].items[boardItem].type == ITEM_TYPE_TOY_PART ) && ( players[playerID].items[boardItem].toyID == j ) )
                         {
@@ -764,9 +764,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			break;
 		case 4:		//tapeMode
 			
-			for ( int i = 0; i < 9; i++ )
+			for ( int i = 0; i < BOARD_WIDTH; i++ )
 			{
-				for ( int j = 0; j < 9; j++ )
+				for ( int j = 0; j < BOARD_HEIGHT; j++ )
 				{
 					if ( ( players[playerID].boardSpaces[i,j].type != BOARD_SPACE_TYPE_NULL ) && players[playerID].boardSpaces[i,j].isTape )
 					{
@@ -893,7 +893,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 
-		if ( ( x+1 < 9 ) && ( players[playerID].boardSpaces[x+1,y].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x+1,y].barricadeBrokenThisRound )
+		if ( ( x+1 < BOARD_WIDTH ) && ( players[playerID].boardSpaces[x+1,y].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x+1,y].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x+1,y].curItem ) < numBoardItems )
 			{
@@ -929,7 +929,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 			}
 		}
 		
-		if ( ( y+1 < 9 ) && ( players[playerID].boardSpaces[x,y+1].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x,y+1].barricadeBrokenThisRound )
+		if ( ( y+1 < BOARD_HEIGHT ) && ( players[playerID].boardSpaces[x,y+1].type == BOARD_SPACE_TYPE_BARRICADE ) && !players[playerID].boardSpaces[x,y+1].barricadeBrokenThisRound )
 		{
 			if ( ( item = players[playerID].boardSpaces[x,y+1].curItem ) < numBoardItems )
 			{

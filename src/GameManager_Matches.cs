@@ -149,7 +149,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 							}
 							y++;
 						}
-						if (y >= 9)
+						if (y >= BOARD_HEIGHT)
 						{
 							y = 0;
 							x++;
@@ -199,7 +199,7 @@ public partial class GameManager : MonoBehaviour, IRequestPurchaseListener, IReq
 							}
 							y++;
 						}
-						if (y >= 9)
+						if (y >= BOARD_HEIGHT)
 						{
 							y = 0;
 							x++;

@@ -151,9 +151,9 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             for (int j = 0; j < 2; j++)
                 players[j].items[i].setManually = false;
         }
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < BOARD_WIDTH; i++)
         {
-            for (int j = 0; j < 9; j++)
+            for (int j = 0; j < BOARD_HEIGHT; j++)
             {
                 for (int k = 0; k < 2; k++)
                     players[k].boardSpaces[i, j].isTape = false;
@@ -245,7 +245,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     {
                         int xid = int.Parse(parameters[1], NumberStyles.Any);
                         int yid = int.Parse(parameters[2], NumberStyles.Any);
-                        if (xid > -1 && xid < 9 && yid > -1 && yid < 9)
+                        if (xid > -1 && xid < BOARD_WIDTH && yid > -1 && yid < BOARD_HEIGHT)
                         {
                             for (int i = 0; i < 2; i++)
                             {
@@ -307,7 +307,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     {
                         int xid = int.Parse(parameters[1], NumberStyles.Any);
                         int yid = int.Parse(parameters[2], NumberStyles.Any);
-                        if (xid > -1 && xid < 9 && yid > -1 && yid < 9)
+                        if (xid > -1 && xid < BOARD_WIDTH && yid > -1 && yid < BOARD_HEIGHT)
                         {
                             for (int i = 0; i < 2; i++)
                                 players[i].boardSpaces[xid, yid].isTape = true;
@@ -402,11 +402,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
             players[k].conveyorBeltX = players[k].boardStartingX - itemSpacing;
             float curOffsetY = 7.0f * boardScale;
             float posX = players[k].boardStartingX + boardPieceRenderingOffsetX;
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < BOARD_WIDTH; i++)
             {
                 boardSpaceEntrances[i] = 9;
                 float posY = players[k].boardStartingY + curOffsetY + 8.0f * itemSpacing;
-                for (int j = 0; j < 9; j++)
+                for (int j = 0; j < BOARD_HEIGHT; j++)
                 {
                     players[k].boardSpaces[i, j].posX = posX;
                     players[k].boardSpaces[i, j].posY = posY;
@@ -420,17 +420,17 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                     {
                         boardSpaceEntrances[i] = (byte)j;
                     }
-                    if (players[k].boardSpaces[i, j].moveDx >= 9)
+                    if (players[k].boardSpaces[i, j].moveDx >= BOARD_WIDTH)
                         players[k].boardSpaces[i, j].moveDx = -1;
-                    if (players[k].boardSpaces[i, j].moveLx >= 9)
+                    if (players[k].boardSpaces[i, j].moveLx >= BOARD_WIDTH)
                         players[k].boardSpaces[i, j].moveLx = -1;
-                    if (players[k].boardSpaces[i, j].moveRx >= 9)
+                    if (players[k].boardSpaces[i, j].moveRx >= BOARD_WIDTH)
                         players[k].boardSpaces[i, j].moveRx = -1;
-                    if (players[k].boardSpaces[i, j].moveDy >= 9)
+                    if (players[k].boardSpaces[i, j].moveDy >= BOARD_HEIGHT)
                         players[k].boardSpaces[i, j].moveDy = -1;
-                    if (players[k].boardSpaces[i, j].moveLy >= 9)
+                    if (players[k].boardSpaces[i, j].moveLy >= BOARD_HEIGHT)
                         players[k].boardSpaces[i, j].moveLy = -1;
-                    if (players[k].boardSpaces[i, j].moveRy >= 9)
+                    if (players[k].boardSpaces[i, j].moveRy >= BOARD_HEIGHT)
                         players[k].boardSpaces[i, j].moveRy = -1;
                     if (players[k].boardSpaces[i, j].moveDx > -1 && players[k].boardSpaces[i, j].moveDy > -1)
                     {

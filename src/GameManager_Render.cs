@@ -260,10 +260,10 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                 adjust.x = players [ activeBoardIndex ].boardStartingX + boardSpaceAdjustX;
                 // loop0 is the column and moves right. loop1 is the row and starts at row 8 at the
                 // top, moving down, so row 0 is drawn lowest.
-                for ( loop0 = 0; loop0 < 9; loop0++ )
+                for ( loop0 = 0; loop0 < BOARD_WIDTH; loop0++ )
                 {
                     adjust.y = players [ activeBoardIndex ].boardStartingY + boardSpaceAdjustY + 8 * itemSpacing;
-                    for ( loop1 = 0; loop1 < 9; loop1++ )
+                    for ( loop1 = 0; loop1 < BOARD_HEIGHT; loop1++ )
                     {
                         // Spaces of type 2 get no board tile. The same rule is used for pieces
                         // below.
@@ -345,9 +345,9 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                         }
                     }
                 }
-                for ( loop0 = 0; loop0 < 9; loop0++ )
+                for ( loop0 = 0; loop0 < BOARD_WIDTH; loop0++ )
                 {
-                    for ( loop1 = 0; loop1 < 9; loop1++ )
+                    for ( loop1 = 0; loop1 < BOARD_HEIGHT; loop1++ )
                     {   // display tokens on board
                         // Pieces are drawn at each item's own position rather than its square, so
                         // falling and swapping pieces show mid-move.
@@ -657,7 +657,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                     case 2 : // hammer and toys
                         // The carried piece is only drawn when its square lies inside the 9 × 9
                         // board.
-                        if ( players [ activeBoardIndex ].toolItemX > -1 && players [ activeBoardIndex ].toolItemX < 9 && players [ activeBoardIndex ].toolItemY > -1 && players [ activeBoardIndex ].toolItemY < 9 )
+                        if ( players [ activeBoardIndex ].toolItemX > -1 && players [ activeBoardIndex ].toolItemX < BOARD_WIDTH && players [ activeBoardIndex ].toolItemY > -1 && players [ activeBoardIndex ].toolItemY < BOARD_HEIGHT )
                         {
                             if ( players [ activeBoardIndex ].boardSpaces [ players [ activeBoardIndex ].toolItemX, players [ activeBoardIndex ].toolItemY ].type != 2 )
                             {
@@ -807,7 +807,7 @@ public partial class GameManager : MonoBehaviour , IRequestPurchaseListener, IRe
                             Platform_Sprite_Draw ( curButtonSpriteTexture, adjust, Color.white );
                             break;
                         case 2 : // hammer and toys
-                            if ( players [ activeBoardIndex ].toolItemX > -1 && players [ activeBoardIndex ].toolItemX < 9 && players [ activeBoardIndex ].toolItemY > -1 && players [ activeBoardIndex ].toolItemY < 9 )
+                            if ( players [ activeBoardIndex ].toolItemX > -1 && players [ activeBoardIndex ].toolItemX < BOARD_WIDTH && players [ activeBoardIndex ].toolItemY > -1 && players [ activeBoardIndex ].toolItemY < BOARD_HEIGHT )
                             {
                                 if ( players [ activeBoardIndex ].boardSpaces [ players [ activeBoardIndex ].toolItemX, players [ activeBoardIndex ].toolItemY ].type != 2 )
                                 {
