@@ -970,9 +970,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 					Set_Num_Available_Tools(playerID, (byte)(i), numAvailable);
 					Set_Purchase_Tool_Buttons_Status();
 
-					byte numPlayers = numActivePlayers;
-					
-					if(numPlayers == 1)
+					if(numActivePlayers == 1)
 					{
 						switch(i)
 						{

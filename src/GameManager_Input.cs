@@ -489,7 +489,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                             buttonPressed = this.Get_Button(-1, globalMousePositionX[controllingPlayerIndex], globalMousePositionY[controllingPlayerIndex]);
                             if (buttonPressed < NUM_BUTTONS)
                             {
-                                Game_Game_Play_Sound(4);
+                                Game_Game_Play_Sound(SOUND_BUTTON);
                             }
 
                             mouseDown[controllingPlayerIndex] = true;
@@ -901,7 +901,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                 (mapButtonPressed < NUM_LEVELS &&
                                   gameLevels[mapButtonPressed].unlocked))
                             {
-                                Game_Game_Play_Sound(4);
+                                Game_Game_Play_Sound(SOUND_BUTTON);
                             }
 
                             // This records the anchor for later drag or swipe measurements.
@@ -1356,7 +1356,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
                                         {
                                             this.Handle_Button_Press(controllingPlayerIndex, buttonPressed);
 
-                                            Game_Game_Play_Sound(4);
+                                            Game_Game_Play_Sound(SOUND_BUTTON);
                                         }
                                         else if (!optionsClosed)
                                         {

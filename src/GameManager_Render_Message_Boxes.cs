@@ -1420,12 +1420,11 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 		spacing = 5 * boardScale;
 
 		// Digits are stored least significant first, so j walks from the highest index down. k
-		// counts how many digits remain before the next comma, so m reaching zero emits a
+		// counts how many digits remain before the next comma, so k reaching zero emits a
 		// separator and restarts the group at 2, because this digit is drawn straight after the
 		// comma. Example: 1234567 has 7 digits, so k starts at 1 and draws 1,234,567.
 		for (j = numDigits - 1; j > -1; j--) {
-			int m = k--;
-			if (m == 0) {
+			if (k-- == 0) {
 				pos.x = pos.x + Game_Render_String (",", pos.x, pos.y, scale, -1, 0) + spacing;
 				k = 2;
 			}
