@@ -1073,7 +1073,7 @@ public partial class GameManager : MonoBehaviour, OuyaSDK.IRequestPurchaseListen
 
 		boardPieceRenderingOffsetX = -boardScale*2.0f;
 
-		// Half the width of the nine-cell board, for example ITEM_SPACING 64 at scale 1 gives 288.
+		// Half the width of the nine-cell board, for example ITEM_SPACING 118 at scale 1 gives 531.
 		boardHalfWidth = ( itemSpacing*9.0f )/2.0f;
 	}
 }
